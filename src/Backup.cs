@@ -1,0 +1,7 @@
+using TallyConsoleApplication.Utility;
+
+
+namespace TallyConsoleApplication
+{
+    public delegate void dlgInitializeSessionLoad(string folder, string file, string TSIName, string RemoteIP, string RemotePath, string RemoteFile);
+}
