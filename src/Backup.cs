@@ -1,4 +1,3 @@
-using TallyConsoleApplication.Utility;
 
 
 namespace TallyConsoleApplication

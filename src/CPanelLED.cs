@@ -1,6 +1,4 @@
 using System ;
-using MonitorLib;
-using TallyLib;
 
 namespace TallyConsoleApplication
 {

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Windows.Forms;
 using Newtonsoft.Json;
-using Tally.SERVER;
 using System.Xml.Serialization;
 
 namespace TallyConsoleApplication

@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using GlassButton;
-using TallyLib;
-using MonitorLib;
 using Newtonsoft.Json;
 
 namespace TallyConsoleApplication

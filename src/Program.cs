@@ -5,7 +5,7 @@ using System.Threading;
 using System.Windows.Forms;
 using System.Reflection;
 using System.IO;
-using TallyConsoleApplication.Communication.UDPProtocol;
+using static TallyConsoleApplication.Communication.UDPProtocol;
 
 namespace TallyConsoleApplication
 {

@@ -1,6 +1,5 @@
 namespace TallyConsoleApplication
 {
-    using NodeRestApi;
     using System;
     using System.Collections;
     using System.Collections.Generic;

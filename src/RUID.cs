@@ -1,8 +1,6 @@
-using TallyConsoleApplication.Utility;
 
 namespace TallyConsoleApplication
 {
-    public delegate void ProgressChangedHandler(object sender, ProgressChangedEventArgs e);
 
     /// <summary>
     /// Declaration order fixes each member's underlying value, starting at NONE = 0, so inserting a
@@ -256,7 +254,6 @@ namespace TallyConsoleApplication
         BY_ORDERED_GROUP,
         BY_ORDERED_SEQUENCE
     }
-    public delegate void TSCReaderEndEventHandler(object sender, TSCReaderEventArgs e);
 
 
     public enum TreeListType

@@ -2,7 +2,6 @@
 
 using System;
 
-using DeviceInterfaceLib;
 
 #endregion //Using Directives
 

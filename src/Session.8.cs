@@ -67,7 +67,7 @@ namespace TallyConsoleApplication
                                         case "input":
                                             inputEntry.DeviceInput = reader.ReadString(); reader.ReadEndElement(); break;
                                         default:
-                                            Tracing.Trace.Write(new StackFrame(0, true).GetMethod().Name + ": Unrecognized element <" + name + ">.  Skipping...");
+                                            Trace.Write(new StackFrame(0, true).GetMethod().Name + ": Unrecognized element <" + name + ">.  Skipping...");
                                             reader.Skip(); break;
                                     }
                                 }
@@ -107,7 +107,7 @@ namespace TallyConsoleApplication
                 // The other sections throw when their tag is missing.
                 return true;
             }
-            catch (Exception e) { Tracing.Trace.WriteException(e); ex = e; }
+            catch (Exception e) { Trace.WriteException(e); ex = e; }
             return false;
         }
         #endregion
@@ -219,7 +219,7 @@ namespace TallyConsoleApplication
                                             case "comments":
                                                 buttonGroup.Comments = reader.ReadString(); reader.ReadEndElement(); break;
                                             default:
-                                                Tracing.Trace.Write(new StackFrame(0, true).GetMethod().Name + ": Unrecognized element <" + name + ">.  Skipping...");
+                                                Trace.Write(new StackFrame(0, true).GetMethod().Name + ": Unrecognized element <" + name + ">.  Skipping...");
                                                 reader.Skip(); break;
                                         }
                                     }
@@ -252,7 +252,7 @@ namespace TallyConsoleApplication
 
                 return true;
             }
-            catch (Exception e) { Tracing.Trace.WriteException(e); ex = e; }
+            catch (Exception e) { Trace.WriteException(e); ex = e; }
             return false;
         }
         #endregion
@@ -435,7 +435,7 @@ namespace TallyConsoleApplication
                                     reader.ReadEndElement();
                                     break;
                                 default:
-                                    Tracing.Trace.Write(new StackFrame(0, true).GetMethod().Name + ": Unrecognized element <" + reader.Name + ">.  Skipping...");
+                                    Trace.Write(new StackFrame(0, true).GetMethod().Name + ": Unrecognized element <" + reader.Name + ">.  Skipping...");
                                     reader.Skip();
                                     break;
                             }
@@ -512,7 +512,7 @@ namespace TallyConsoleApplication
                     }
                 }
             }
-            catch (Exception e) { Tracing.Trace.WriteException(e); ex = e; }
+            catch (Exception e) { Trace.WriteException(e); ex = e; }
             // Null is returned only when the entry cannot be read completely, either through an
             // exception or by reaching the end of the file first.
             return null;
@@ -635,7 +635,7 @@ namespace TallyConsoleApplication
                                                 reader.ReadEndElement();
                                                 break;
                                             default:
-                                                Tracing.Trace.Write(new StackFrame(0, true).GetMethod().Name + ": Unrecognized element <" + name + ">.  Skipping...");
+                                                Trace.Write(new StackFrame(0, true).GetMethod().Name + ": Unrecognized element <" + name + ">.  Skipping...");
                                                 reader.Skip();
                                                 break;
                                         }
@@ -676,7 +676,7 @@ namespace TallyConsoleApplication
 
                 return true;
             }
-            catch (Exception e) { Tracing.Trace.WriteException(e); ex = e; }
+            catch (Exception e) { Trace.WriteException(e); ex = e; }
             return false;
         }
         #endregion
@@ -1039,7 +1039,7 @@ namespace TallyConsoleApplication
                     }
                 }
             }
-            catch (Exception e) { Tracing.Trace.WriteException(e); ex = e; }
+            catch (Exception e) { Trace.WriteException(e); ex = e; }
             return false;
         }
 
@@ -1094,7 +1094,7 @@ namespace TallyConsoleApplication
 
                 return true;
             }
-            catch (Exception e) { Tracing.Trace.WriteException(e); ex = e; }
+            catch (Exception e) { Trace.WriteException(e); ex = e; }
             return false;
         }
         #endregion

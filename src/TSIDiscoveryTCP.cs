@@ -5,17 +5,6 @@ using TallyConsoleApplication.Communication;
 
 namespace TallyConsoleApplication
 {
-	enum TCP_COMMS_STATE
-	{
-		ERROR,                          //Error - Something is wrong
-		IDLE,                           // System is idle
-		FULL,                           // System is full - Off Line Database
-		ENQ,                            // Sending an enquiry
-		WAITING,                        // Do not transmit - waiting for reply
-		RECEIVED,                       // Receiving a reply
-		SKIPPED_CONNECTION,             // System is offline - wait
-		DELETING                        // Can't transmit - delete all buffers!
-	}
 
 
 	public class TSIDiscoveryTCP

@@ -7,7 +7,7 @@ using System.Threading;
 using System.Timers;
 using System.Text;
 using TallyConsoleApplication.Communication;
-using TallyConsoleApplication.Communication.UDPProtocol;
+using static TallyConsoleApplication.Communication.UDPProtocol;
 
 namespace TallyConsoleApplication
 {

@@ -1,5 +1,4 @@
 using System;
-using DataTools;
 using System.Collections.Generic;
 using System.Collections;
 
@@ -13,12 +12,12 @@ namespace TallyConsoleApplication
 
         public System.Collections.Hashtable nameTallyMapHash;
 
-        private TallyApplication.TallyMapControl _mainTallyMapControl;
+        private TallyMapControl _mainTallyMapControl;
 
-        private TallyEngineEngineeringMonitor.ControlExpression _defaultUMDTallyMapStyle;
-        private TallyEngineEngineeringMonitor.ControlExpression _defaultGPITallyMapStyle;
-        private TallyEngineEngineeringMonitor.ControlExpression _defaultLEDTallyMapStyle;
-        private TallyEngineEngineeringMonitor.ControlExpression _defaultOpCtlTallyMapStyle;
+        private ControlExpression _defaultUMDTallyMapStyle;
+        private ControlExpression _defaultGPITallyMapStyle;
+        private ControlExpression _defaultLEDTallyMapStyle;
+        private ControlExpression _defaultOpCtlTallyMapStyle;
 
         private bool _profilePanelCollapsed;
 
@@ -156,19 +155,19 @@ namespace TallyConsoleApplication
             return (TallyMapInput)null;
         }
 
-        public void AssociateTallyMapControl(TallyApplication.TallyMapControl tallyMapControl)
+        public void AssociateTallyMapControl(TallyMapControl tallyMapControl)
         {
             _mainTallyMapControl = tallyMapControl;
         }
 
-        public TallyApplication.TallyMapControl GetTallyMapControl()
+        public TallyMapControl GetTallyMapControl()
         {
             return _mainTallyMapControl;
         }
 
         #region ControlExpression Default Methods
 
-        public TallyEngineEngineeringMonitor.ControlExpression DefaultUMDTallyMapStyle
+        public ControlExpression DefaultUMDTallyMapStyle
         {
             get { return _defaultUMDTallyMapStyle; }
             set
@@ -181,7 +180,7 @@ namespace TallyConsoleApplication
                 }
             }
         }
-        public TallyEngineEngineeringMonitor.ControlExpression DefaultGPITallyMapStyle
+        public ControlExpression DefaultGPITallyMapStyle
         {
             get { return _defaultGPITallyMapStyle; }
             set
@@ -193,7 +192,7 @@ namespace TallyConsoleApplication
             }
         }
 
-        public TallyEngineEngineeringMonitor.ControlExpression DefaultLEDTallyMapStyle
+        public ControlExpression DefaultLEDTallyMapStyle
         {
             get { return _defaultLEDTallyMapStyle; }
             set
@@ -204,7 +203,7 @@ namespace TallyConsoleApplication
                 }
             }
         }
-        public TallyEngineEngineeringMonitor.ControlExpression DefaultOpCtlTallyMapStyle
+        public ControlExpression DefaultOpCtlTallyMapStyle
         {
             get { return _defaultOpCtlTallyMapStyle; }
             set

@@ -5,10 +5,7 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.ComponentModel;
 
-using TallyConsoleApplication.Devices;
-using TallyConsoleApplication.Configuration;
 
-using CSharpGlassButton;
 using CSharpCustomTabControl;
 
 namespace TallyConsoleApplication

@@ -7,7 +7,6 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using System.IO;
-using GlassButton;
 using System.Drawing.Drawing2D;
 using Newtonsoft.Json;
 using TallyConsoleApplication.Properties;

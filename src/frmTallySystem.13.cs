@@ -7,7 +7,6 @@ using System.Drawing.Drawing2D;
 using System.IO.Ports;
 using System.Windows.Forms;
 using Renci.SshNet;
-using Calcs;
 using Newtonsoft.Json;
 
 namespace TallyConsoleApplication

@@ -7,8 +7,6 @@ using System.Threading;
 using System.ComponentModel;
 using Renci.SshNet;
 using Newtonsoft.Json;
-using static TallyConsoleApplication.ExpressionParser;
-using static TallyConsoleApplication.ExpressionParser.CompilerProblem.ProblemType;
 
 namespace TallyConsoleApplication
 {

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
 using System.Xml.Serialization;
-using GlassButton;
 using System.Media;
 using System.Linq;
 
@@ -35,16 +34,6 @@ namespace TallyConsoleApplication
 		/// </summary>
 		public static bool applicationShuttingDown = false;
 
-        private struct HelpTopicItem
-		{
-			public TableType tableType;
-			public string helpTopic;
-			public HelpTopicItem(TableType tt, string topic)
-			{
-				tableType = tt;
-				helpTopic = topic;
-			}
-		};
 
 
 		/// <summary>
@@ -123,27 +112,11 @@ namespace TallyConsoleApplication
 		//local function used for sub-thread updates
 		private delegate DialogResult ShowMessageBoxDelegate(string msg, string caption, MessageBoxButtons buttons, MessageBoxIcon icon);
 
-		private delegate void UpdateTSIFunctionDelegate(TSISystem tsi, object[] args);
 
 		private delegate ValidationResult SessionVerifyFullTable(IList table);
 
 		private delegate ValidationResult SessionVerifyRow(IList table, int row);
 
-		/// <summary>
-		/// Pairs an update method with the arguments to pass to it, so the call can be queued now
-		/// and run later against a TSISystem.
-		/// </summary>
-		private struct TSIUpdate
-		{
-			public UpdateTSIFunctionDelegate UpdateFunction;
-			public object[] updateFunctionArgs;
-
-			public TSIUpdate(UpdateTSIFunctionDelegate function, object[] args)
-			{
-				UpdateFunction = function;
-				updateFunctionArgs = args;
-			}
-		};
 
         // used for drag and drop nodes on tree list to a datagrid
 		private struct DragDropNodes

@@ -11,7 +11,6 @@ using TallyConsoleApplication.Communication;
 
 using Renci.SshNet;
 
-using GlassButton;
 using System.IO;
 
 namespace TallyConsoleApplication

@@ -13,9 +13,7 @@ using System.Net.Mail;
 using System.Diagnostics;
 
 
-using ManageSystemExpressionsMappings;
 using TallyConsoleApplication.Communication;
-using GlassButton;
 
 using Renci.SshNet;
 using Renci.SshNet.Common;

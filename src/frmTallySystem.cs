@@ -3,7 +3,6 @@ using System.Windows.Forms;
 using System.Drawing;
 using System.Collections.Generic;
 using System.Diagnostics;
-using TallyCommunicationsLayer;
 using System.Xml.Schema;
 using System.Xml.Serialization;
 using System.Threading;

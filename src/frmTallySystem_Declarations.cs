@@ -7,10 +7,8 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
-using GlassButton;
 using Renci.SshNet;
 using Renci.SshNet.Sftp;
-using Tally.Justification;
 
 namespace TallyConsoleApplication
 {

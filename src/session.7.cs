@@ -6,7 +6,6 @@ using System.Net.NetworkInformation;
 using System.Xml;
 using System.ComponentModel;
 using System.Diagnostics;
-using TallyConsole;
 
 namespace TallyConsoleApplication
 {
@@ -14,16 +13,6 @@ public partial class Session {
     
 
         #region TALLY AREA SAVE AND LOAD
-        /// <summary>
-        /// Every insert during a load goes through this delegate. A CANCELLED result from it makes
-        /// each loader stop at once and report failure.
-        /// </summary>
-        TableOperation InsertTableMethod;
-        /// <summary>
-        /// The extended insert also takes the entry's table and the two hashtables that index it,
-        /// so one call keeps all three in step.
-        /// </summary>
-        TableOperationEx InsertTableMethodEx;
         /// <summary>
         /// Reads one &lt;tally_type&gt; block: its name and any number of &lt;destination&gt;
         /// children. The reader must sit on the &lt;tally_type&gt; start tag. On success the reader

@@ -1,0 +1,18 @@
+#!/bin/bash
+# Installs what is missing (Mono, Xvfb), restores, builds the program and its tests, and runs the
+# tests with xunit.console under Mono. Exits non-zero when the build or a test fails.
+set -e
+cd "$(dirname "$0")/.."
+need=
+command -v mono >/dev/null || need="$need mono-complete"
+command -v xvfb-run >/dev/null || need="$need xvfb xauth"
+if [ -n "$need" ]; then
+  sudo=; [ "$(id -u)" = 0 ] || sudo=sudo
+  $sudo apt-get update -qq && DEBIAN_FRONTEND=noninteractive $sudo apt-get install -y -qq $need >/dev/null
+fi
+dotnet build -c Release -nologo -v q TallyConsole.csproj
+dotnet build -c Release -nologo -v q tests/TallyConsole.Tests/TallyConsole.Tests.csproj
+runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
+export MONO_IOMAP=all
+run() { if [ -n "$DISPLAY" ]; then "$@"; else xvfb-run -a "$@"; fi; }
+run mono "$runner" tests/TallyConsole.Tests/bin/Release/net48/TallyConsole.Tests.dll -noshadow "$@"
