@@ -102,7 +102,8 @@ namespace TallyConsoleApplication
     {
         FINISHED,
         CANCELLED,
-        FAILED
+        FAILED,
+        EXCEPTION
     };
     /// <summary>
     /// STYLE_A is pinned to 10, so STYLE_B is 11 and UNKNOWN is 12; members 0 to 3 keep their
@@ -114,6 +115,7 @@ namespace TallyConsoleApplication
         SECONDARY,
         SHORT_NAME,
         LONG_NAME,
+        IO_NAME = PRIMARY,
         STYLE_A = 10,
         STYLE_B,
         UNKNOWN
@@ -275,6 +277,7 @@ namespace TallyConsoleApplication
         RCP,
         NONE,
         VIRTUAL_GPI_TCPIP,
-        VIRTUAL_GPI_SERIAL
+        VIRTUAL_GPI_SERIAL,
+        UNKNOWN
     }
 }
