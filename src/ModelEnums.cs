@@ -110,4 +110,39 @@ namespace TallyConsoleApplication
         public string TSIInterfaceID;
         public string TSIIPAddress;
     }
+
+    /// <summary>
+    /// The kind of object dragged from a tree onto a grid, a layout or an expression parameter.
+    /// </summary>
+    public enum DragDropObjectType
+    {
+        SOURCE,
+        INPUT_DEVICE_DEFINITION,
+        RESOURCE_IN_IOSPEC,
+        DESTINATION,
+        SIGNAL,
+        RESOURCE_OUT_IOSPEC,
+        GPI_INPUTS,
+        TALLY_AREA,
+        TALLY_MAP_INPUTS,
+        TALLY_TYPE,
+        DISPLAY_UNIT,
+        RCP_BUTTON_GROUP,
+        LED_EXPRESSION,
+        UMD_EXPRESSION,
+        GPI_EXPRESSION,
+        OUTPUT_CTL_EXPRESSION,
+        RCP_DEVICE,
+        RCP_MACRO,
+        SUBROUTINE,
+        LED_OUTPUTS,
+        GPI_OUTPUTS,
+        PARALLEL_4211_DEVICE,
+        PARALLEL_4212_DEVICE,
+        UMD_DEVICE_PORT,
+        SWITCHER_DEVICE_PORT,
+        ROUTER_DEVICE_PORT,
+        GPI_DEVICE_PORT,
+        CPANEL_DEVICE_PORT
+    }
 }
