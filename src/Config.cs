@@ -167,6 +167,7 @@ namespace TallyConsoleApplication
         public static string LocalBackupFolder;
         public static TableSortMethods TableSortMethod;
         public static bool TransmitReadOnlyEntries;
+        public static bool PrecheckCableChange;
         public static string VGPIOutputDefaultPrefix;
         public static bool ShowSaveConfigOnExitPrompt;
         public static bool AutoSaveConfigOnExit;

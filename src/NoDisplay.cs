@@ -117,8 +117,8 @@ namespace TallyConsoleApplication
         /// </summary>
         public override void InitializeLayers()
         {
-            // The overlay boundary is taken from Top, Left, Width and Height at this moment, so it
-            // does not follow later changes to the size or position.
+            // The overlay starts at the present Top, Left, Width and Height; later moves and
+            // resizes of the object are passed on to it.
             Rectangle boundary = new Rectangle();
             boundary.Y = Top;
             boundary.X = Left;

@@ -87,11 +87,11 @@ namespace TallyConsoleApplication
         private PrimaryKeyType _pkType = PrimaryKeyType.NAME;
 
         /// <summary>
-        /// One definition per GPI input, plus two lookups over the same definitions: by address and
-        /// by name.
+        /// One definition per GPI input, plus two lookups over the same definitions: by primary key
+        /// (GPIInputDefinition.PrimaryKey, the name) and by name.
         /// </summary>
         protected SortableBindingList<GPIInputDefinition> _gpiInputDefinitions;
-        // Key = address, Value = GPIVInput definition
+        // Key = primary key (the name), Value = GPIVInput definition
         protected System.Collections.Hashtable _pkGPIInputDefHash;
         // Key = name, Value = GPIVInput definition
         protected System.Collections.Hashtable _nameGPIInputDefHash;
@@ -308,7 +308,7 @@ namespace TallyConsoleApplication
 
 		/// <summary>
 		/// _gpiInputDefinitions contains the GPIVInputDefinition table. It contains one entry for
-		/// each GPI Input. The table is keyed off the gpi input address.
+		/// each GPI Input. The table is keyed off the gpi input name.
 		/// </summary>
 		public SortableBindingList<GPIInputDefinition> GPIInputDefTable
 		{

@@ -106,6 +106,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -280,6 +282,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -709,6 +713,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -754,15 +760,16 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Reads one &lt;signal_input&gt;. It sets dynamicColumn from the target_id element and
+        /// Reads one &lt;signal_input&gt; (or the element named by sectionName) against the dynamic
+        /// columns of the grid given by gridType. It sets dynamicColumn from the target_id element and
         /// inputValue from the value element, which is "" when absent or empty. Returns true only
-        /// after the closing &lt;/signal_input&gt;. It returns false when not positioned on
-        /// signal_input (after skipping that element) or when reading throws.
+        /// after the closing tag. It returns false when not positioned on that element (after
+        /// skipping it) or when reading throws.
         /// </summary>
-        private bool ReadSignalInputValue(XmlTextReader reader, ref Exception ex, ref DynamicColumnInfo dynamicColumn, ref string inputValue)
+        private bool ReadSignalInputValue(XmlTextReader reader, ref Exception ex, ref DynamicColumnInfo dynamicColumn, ref string inputValue,
+            GridType gridType = GridType.SIGNALS, string sectionName = "signal_input")
         {
-            DynamicTableGridView gridSignals = frmTallySystem.GetGridView(GridType.SIGNALS);
-            string sectionName = "signal_input";
+            DynamicTableGridView gridSignals = frmTallySystem.GetGridView(gridType);
 
             try
             {
@@ -876,6 +883,8 @@ namespace TallyConsoleApplication
                             reader.ReadEndElement();
                             return true;
                         }
+                        else
+                            reader.Skip();
                     }
                 }
                 else
@@ -991,6 +1000,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
 
                         }
                     }
@@ -1252,6 +1263,8 @@ namespace TallyConsoleApplication
 
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else

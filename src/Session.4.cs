@@ -190,6 +190,8 @@ namespace TallyConsoleApplication {
                                 } else {
                                     reader.ReadEndElement();
                                 }
+                            } else {
+                                reader.Skip();
                             }
                         }
                     } else {
@@ -333,6 +335,8 @@ namespace TallyConsoleApplication {
                             return true;
                         }
                         reader.ReadEndElement(); // </anything>
+                    } else {
+                        reader.Skip();
                     }
                 }
                 return true;
@@ -696,6 +700,8 @@ namespace TallyConsoleApplication {
                                     return true;
                                 }
                                 reader.ReadEndElement();
+                            } else {
+                                reader.Skip();
                             }
                         }
                     } else {
@@ -1051,6 +1057,8 @@ namespace TallyConsoleApplication {
                                     return true;
                                 }
                                 reader.ReadEndElement();
+                            } else {
+                                reader.Skip();
                             }
                         }
                     } else {

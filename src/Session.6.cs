@@ -225,7 +225,10 @@ namespace TallyConsoleApplication
                                             {
                                                 port.GPIInputDefTable = gpiAliasList;
                                                 foreach (GPIInputDefinition gii in gpiAliasList)
+                                                {
                                                     port.GetGPIInputDefHash()[gii.PrimaryKey] = gii;
+                                                    port.GetGPIInputDefNameHash()[gii.PrimaryName] = new Tables.NameKey { Name = gii.PrimaryName, Entry = gii };
+                                                }
                                                 // The alias list now belongs to the device. A new
                                                 // list is started so aliases from the next entry are
                                                 // not appended to this device's table.
@@ -266,7 +269,10 @@ namespace TallyConsoleApplication
                                             {
                                                 port.GPIInputDefTable = gpiAliasList;
                                                 foreach (GPIInputDefinition gii in gpiAliasList)
+                                                {
                                                     port.GetGPIInputDefHash()[gii.PrimaryKey] = gii;
+                                                    port.GetGPIInputDefNameHash()[gii.PrimaryName] = new Tables.NameKey { Name = gii.PrimaryName, Entry = gii };
+                                                }
                                                 gpiAliasList = new SortableBindingList<GPIInputDefinition>();
                                             }
                                             if (AddParallelDeviceEntry(s, type, port, loadFileAsReadOnly) == TableOperationResult.CANCELLED) return false;
@@ -293,7 +299,10 @@ namespace TallyConsoleApplication
                                             {
                                                 port.GPIInputDefTable = gpiAliasList;
                                                 foreach (GPIInputDefinition gii in gpiAliasList)
+                                                {
                                                     port.GetGPIInputDefHash()[gii.PrimaryKey] = gii;
+                                                    port.GetGPIInputDefNameHash()[gii.PrimaryName] = new Tables.NameKey { Name = gii.PrimaryName, Entry = gii };
+                                                }
                                                 gpiAliasList = new SortableBindingList<GPIInputDefinition>();
                                             }
                                             if (AddParallelDeviceEntry(s, type, port, loadFileAsReadOnly) == TableOperationResult.CANCELLED) return false;
@@ -335,7 +344,10 @@ namespace TallyConsoleApplication
                                             {
                                                 port.GPIInputDefTable = gpiAliasList;
                                                 foreach (GPIInputDefinition gii in gpiAliasList)
+                                                {
                                                     port.GetGPIInputDefHash()[gii.PrimaryKey] = gii;
+                                                    port.GetGPIInputDefNameHash()[gii.PrimaryName] = new Tables.NameKey { Name = gii.PrimaryName, Entry = gii };
+                                                }
                                                 gpiAliasList = new SortableBindingList<GPIInputDefinition>();
                                             }
 
@@ -379,6 +391,8 @@ namespace TallyConsoleApplication
                                 // the loop keeps moving forward.
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -747,6 +761,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -960,6 +976,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else

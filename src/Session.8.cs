@@ -98,6 +98,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -242,6 +244,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -459,6 +463,8 @@ namespace TallyConsoleApplication
                                 reader.ReadEndElement();
                             }
                         }
+                        else
+                            reader.Skip();
                     }
                     else
                     {
@@ -666,6 +672,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -900,6 +908,8 @@ namespace TallyConsoleApplication
                                 return true;
                             }
                         }
+                        else
+                            reader.Skip();
                     }
                     else
                     {
@@ -1084,6 +1094,8 @@ namespace TallyConsoleApplication
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else

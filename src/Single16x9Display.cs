@@ -80,11 +80,11 @@ namespace TallyConsoleApplication
 
             _displayOverlay.Boundary = r;
             // The anchors are opposite, so _textIsBelow puts text below the display area.
-            _displayOverlay.Anchor = (_textIsBelow) ? Anchor.End : Anchor.Start;
+            _displayOverlay.Anchor = (_textIsBelow) ? Anchor.TOP : Anchor.BOTTOM;
 
             _textOverlay.Boundary = r;
             _textOverlay.ResizeOnHeight = true;
-            _textOverlay.Anchor = (_textIsBelow) ? Anchor.Start : Anchor.End;
+            _textOverlay.Anchor = (_textIsBelow) ? Anchor.BOTTOM : Anchor.TOP;
 
             _layers.Add(_displayOverlay);
             // The info overlay is built from the display overlay and is layered between the

@@ -84,12 +84,12 @@ namespace TallyConsoleApplication
             _displayOverlay.Boundary = r;
             // The display and text overlays take opposite anchors, so the text sits below the
             // display area when _textIsBelow is true and above it when false.
-            _displayOverlay.Anchor = (_textIsBelow) ? Anchor.End : Anchor.Start;
+            _displayOverlay.Anchor = (_textIsBelow) ? Anchor.TOP : Anchor.BOTTOM;
             ((UMDSingleDisplayOverlay)_displayOverlay).SetDisplayAreas();
 
             _textOverlay.Boundary = r;
             _textOverlay.ResizeOnHeight = true;
-            _textOverlay.Anchor = (_textIsBelow) ? Anchor.Start : Anchor.End;
+            _textOverlay.Anchor = (_textIsBelow) ? Anchor.BOTTOM : Anchor.TOP;
 
             // Layers are added display, then info, then text. The info overlay needs the display
             // overlay, so it is created after it.

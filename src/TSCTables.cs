@@ -745,7 +745,7 @@ namespace TallyConsoleApplication
                     var ic = Tables.interconnectList[n];
                     if (ic.OriginName == src)
                     {
-                        _mainForm.AddSingleIOSpecToDynamicColumn(GridType.SIGNALS, n, dest);
+                        _mainForm.AddSingleIOSpecToDynamicColumn(GridType.SIGNALS, n, dest, null);
                         return src;
                     }
                 }
@@ -764,7 +764,7 @@ namespace TallyConsoleApplication
                 gridView[gridView.Columns["SignalOriginIOColumn"].Index, Tables.interconnectList.Count - 1].Value = sourceValue;
 
                 // The new signal is the last row, so its index is the count minus one.
-                _mainForm.AddSingleIOSpecToDynamicColumn(GridType.SIGNALS, Tables.interconnectList.Count - 1, dest);
+                _mainForm.AddSingleIOSpecToDynamicColumn(GridType.SIGNALS, Tables.interconnectList.Count - 1, dest, null);
             }
             catch (Exception e)
             {

@@ -1,4 +1,6 @@
 using System.Collections.Generic;
+using System.IO;
+using System.Text;
 using Newtonsoft.Json;
 using TallyConsoleApplication.SSH_handler;
 using System.Windows.Forms;
@@ -123,6 +125,33 @@ namespace TallyConsoleApplication
       // The non-short-circuit & is used here, but both calls have already run, so it acts the same
       // as &&.
       return (result1 & result2);
+    }
+
+    /// <summary>
+    /// Reads the list of TSI units (InstallFolder + RemoteTSIs.json, a JSON array) into
+    /// LocalSettings.List. Returns false only when the file cannot be opened, including when
+    /// another handle holds it, since FileShare.None is used. Deserialization exceptions are not
+    /// caught here.
+    /// </summary>
+    public static bool LoadTSISettings(ref TSIOpenSettingsList LocalSettings)
+    {
+      Stream file;
+      try
+      {
+        file = new FileStream(Config.InstallFolder + TsiSSH.default_tsiview_list, FileMode.Open, FileAccess.Read, FileShare.None);
+      }
+      catch
+      {
+        return false;
+      }
+
+      using (file)
+      {
+        byte[] settingsBytes = new byte[file.Length];
+        file.Read(settingsBytes, 0, (int)file.Length);
+        LocalSettings.List = JsonConvert.DeserializeObject<List<TSIOpenSettings>>(Encoding.ASCII.GetString(settingsBytes));
+      }
+      return true;
     }
 
     // Version 2 UpdateAction with fewer arguments

@@ -26,8 +26,8 @@ namespace TallyConsoleApplication
         private List<FileControlActionValidateStatus> _backupValidateStatus;
         private List<ConfigStatus> _backupConfigStatus;
         private List<string> _validatedBackupFile; 
-        private int _curTSIFreeSpace;
-        private int _curTSITotalSpace;
+        private int _curTSIFreeSpace = -1;
+        private int _curTSITotalSpace = -1;
         private string _udpComMsg;
         private bool _udpComErrorFlag;
         private TSIBackup _backupProcess;
@@ -739,8 +739,8 @@ namespace TallyConsoleApplication
 
             Trace.Write("TCP/IP Backup Query Process Started");
             _tcpBackupQuery = new TSIDiscoveryTCP(IPAddress);
-            _tcpBackupQuery.StartQuery(false);
             _tcpBackupQuery.TCPReceived += new DiscoveredTSIHandler(TCPBackupQuery_Handler);
+            _tcpBackupQuery.StartQuery(false);
         }
 
         private void RunUdpBackupQuery()

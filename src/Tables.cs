@@ -781,17 +781,14 @@ namespace TallyConsoleApplication
                     }
                     else
                     {
-                        // Assigning through the list indexer hands the new object to the list.
-                        // Whether the old reference keeps its values depends on the entry's own
-                        // CopyTo handling.
-                        tableList[oldIdx] = entryToAdd; // TableEntry uses CopyTo to copy values
-                        // into the old reference so that the old reference
-                        // remains valid
-                        pk[tableEntry.PrimaryKey] = entryToAdd;
+                        // As in Merge, the new values are copied into the existing row, which stays
+                        // in the list and the tables, so that the old reference remains valid.
+                        tableEntry.CopyTo((TableEntry)tableList[oldIdx]);
+                        pk[tableEntry.PrimaryKey] = tableList[oldIdx];
 
                         // Add never sets OwnerID. Names added here count as owned by nobody if a
                         // later merge meets them.
-                        NameKey ne = new NameKey { Name = tableEntry.PrimaryName, Entry = entryToAdd };
+                        NameKey ne = new NameKey { Name = tableEntry.PrimaryName, Entry = tableList[oldIdx] };
 
                         _nameHash[tableEntry.PrimaryName] = ne;
                     }
@@ -874,10 +871,10 @@ namespace TallyConsoleApplication
                     }
                     else
                     {
-                        tableList[oldIdx] = entryToAdd; // TableEntry uses CopyTo to copy values into the old reference so that the old reference remains valid
-                        pk[tableEntry.PrimaryKey] = entryToAdd;
+                        tableEntry.CopyTo((TableEntry)tableList[oldIdx]); // copied into the old reference, as in Merge, so that the old reference remains valid
+                        pk[tableEntry.PrimaryKey] = tableList[oldIdx];
 
-                        NameKey ne = new NameKey { Name = tableEntry.PrimaryName, Entry = entryToAdd };
+                        NameKey ne = new NameKey { Name = tableEntry.PrimaryName, Entry = tableList[oldIdx] };
 
                         _nameHash[tableEntry.PrimaryName] = ne;
                     }
@@ -1059,9 +1056,9 @@ namespace TallyConsoleApplication
                         // allocation navingation entries to not get hit
                         foreach (ITableEntry te in (System.Collections.IList)table)
                         {
-                            if (tableEntry != te && !nm.ContainsKey(te.PrimaryName))
+                            if (tableEntry != te && te.PrimaryName == tableEntry.PrimaryName)
                             {
-                                nm[tableEntry.PrimaryName] = te;
+                                nm[tableEntry.PrimaryName] = new NameKey { Name = te.PrimaryName, Entry = te };
                                 break;
                             }
                         }
@@ -1256,9 +1253,9 @@ namespace TallyConsoleApplication
                                 // for all navigational entries to not get hit correctly
                                 foreach (ITableEntry te in (System.Collections.IList)table)
                                 {
-                                    if (tableEntry != te && !nm.ContainsKey(te.PrimaryName))
+                                    if (tableEntry != te && te.PrimaryName == tableEntry.PrimaryName)
                                     {
-                                        nm[tableEntry.PrimaryName] = te;
+                                        nm[tableEntry.PrimaryName] = new NameKey { Name = te.PrimaryName, Entry = te };
                                         break;
                                     }
                                 }
@@ -1696,9 +1693,9 @@ namespace TallyConsoleApplication
         {
             foreach (TopologyObject swrd in switcherRouterDeviceList.GetUnfilteredList())
             {
-                // Routers are always treated as single-level, using the unnamed level, even when
-                // they define levels.
-                if (swrd.GetDeviceType() == ResourceType.ROUTER || swrd.Levels.Count == 0)
+                // A device without levels keeps its items under the unnamed level; one with
+                // levels, router or switcher, keeps them per level (as TopologyObject stores them).
+                if (swrd.Levels.Count == 0)
                 {
                     if (swrd[null]._resourceItemInList == itemTable)
                     {

@@ -28,9 +28,8 @@ namespace TallyConsoleApplication
 
             if (displayAreas.Length > 0)
             {
-                // Model types other than the default get a narrower 120 by 90 box; the default
-                // type gets 160 by 90.
-                if (_displayObject.LayoutObjectType != default(ModelType))
+                // 4:3 displays get a 120 by 90 box; the 16:9 display gets 160 by 90.
+                if (_displayObject.LayoutObjectType != LayoutObjectType.UMD_SINGLE_16x9)
                     _initialDisplayArea = new Rectangle(0, 0, 120, 90);
                 else
                     _initialDisplayArea = new Rectangle(0, 0, 160, 90);

@@ -80,12 +80,12 @@ namespace TallyConsoleApplication
             _displayOverlay.Boundary = r;
             // The display area and the text area anchor to opposite edges, so the text sits below
             // or above the picture as TextIsBelow asks.
-            _displayOverlay.Anchor = _textIsBelow ? Anchor.BOTTOM : Anchor.TOP;
+            _displayOverlay.Anchor = _textIsBelow ? Anchor.TOP : Anchor.BOTTOM;
             ((UMDSingleDisplayOverlay)_displayOverlay).SetDisplayAreas();
 
             _textOverlay.Boundary = r;
             _textOverlay.ResizeOnHeight = true;
-            _textOverlay.Anchor = _textIsBelow ? Anchor.TOP : Anchor.BOTTOM;
+            _textOverlay.Anchor = _textIsBelow ? Anchor.BOTTOM : Anchor.TOP;
 
             _layers.Add(_displayOverlay);
             // The info overlay takes the display overlay so it paints inside the same display

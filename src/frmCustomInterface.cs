@@ -1430,7 +1430,6 @@ namespace TallyConsoleApplication
 		private void InitializeComponent()
 		{
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmCustomInterface));
             System.Windows.Forms.TreeNode treeNode1 = new System.Windows.Forms.TreeNode("New");
             System.Windows.Forms.TreeNode treeNode2 = new System.Windows.Forms.TreeNode("Open");
             System.Windows.Forms.TreeNode treeNode3 = new System.Windows.Forms.TreeNode("Open Backup On TSI");
@@ -2030,7 +2029,10 @@ namespace TallyConsoleApplication
             // 
             // imageList1
             // 
-            this.imageList1.ImageStream = ((System.Windows.Forms.ImageListStreamer)(resources.GetObject("imageList1.ImageStream")));
+            this.imageList1.Images.AddRange(new System.Drawing.Image[] {
+            new System.Drawing.Bitmap(16, 16),
+            new System.Drawing.Bitmap(16, 16),
+            new System.Drawing.Bitmap(16, 16)});
             this.imageList1.TransparentColor = System.Drawing.Color.Transparent;
             this.imageList1.Images.SetKeyName(0, "CloseIcon.bmp");
             this.imageList1.Images.SetKeyName(1, "CloseIcon-Inactive.bmp");

@@ -16,7 +16,6 @@ namespace TallyConsoleApplication
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmFuncAssist));
             this.funcListBox = new System.Windows.Forms.ListBox();
             this.funcUsageTextBox = new System.Windows.Forms.RichTextBox();
             this.funcDescriptionTextBox = new System.Windows.Forms.TextBox();
@@ -153,7 +152,7 @@ namespace TallyConsoleApplication
             // 
             this.btnFontSize.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Bottom | System.Windows.Forms.AnchorStyles.Right)));
             this.btnFontSize.ContextMenuStrip = this.contextMSFontSize;
-            this.btnFontSize.Image = ((System.Drawing.Image)(resources.GetObject("btnFontSize.Image")));
+            this.btnFontSize.Image = new System.Drawing.Bitmap(16, 16);
             this.btnFontSize.Location = new System.Drawing.Point(530, 247);
             this.btnFontSize.Name = "btnFontSize";
             this.btnFontSize.Size = new System.Drawing.Size(37, 23);

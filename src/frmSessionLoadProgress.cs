@@ -43,8 +43,7 @@ namespace TallyConsoleApplication
         {
             if (!this.InvokeRequired)
             {
-                // A section with no case leaves statusMsg as it was, so the label keeps the
-                // previous section's text.
+                // Every section has its own text; NONE clears the label.
                 switch (ls)
                 {
                     case LoadingSection.NONE:
@@ -123,6 +122,15 @@ namespace TallyConsoleApplication
                         break;
                     case LoadingSection.TALLY_MAP_LAYOUTS:
                         statusMsg = "Tally Map Layouts";
+                        break;
+                    case LoadingSection.FUNCTIONKEYS:
+                        statusMsg = "Function Key Assignments";
+                        break;
+                    case LoadingSection.CONFIGUPLOAD:
+                        statusMsg = "Configuration Upload Options";
+                        break;
+                    case LoadingSection.BACKUPQUERYTPES:
+                        statusMsg = "Backup Query Types";
                         break;
                 }
 

@@ -29,7 +29,6 @@ namespace TallyConsoleApplication
         private void InitializeComponent()
         {
             this.components = new System.ComponentModel.Container();
-            System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(frmTSIOpen));
             this.frmTSIListView = new System.Windows.Forms.TreeView();
             this.frmTSIFileView = new System.Windows.Forms.TreeView();
             this.frmTSIOpenAddButton = new System.Windows.Forms.Button();
@@ -97,7 +96,7 @@ namespace TallyConsoleApplication
             // 
             // button1
             // 
-            this.button1.Image = ((System.Drawing.Image)(resources.GetObject("button1.Image")));
+            this.button1.Image = new System.Drawing.Bitmap(16, 16);
             this.button1.Location = new System.Drawing.Point(13, 295);
             this.button1.Margin = new System.Windows.Forms.Padding(2, 3, 2, 3);
             this.button1.Name = "button1";

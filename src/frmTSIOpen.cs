@@ -322,30 +322,7 @@ namespace TallyConsoleApplication
         /// </summary>
         private static bool LoadTSISettings( ref TSIOpenSettingsList LocalSettings )
         {
-            Stream file;
-            // This is the stream end point to respective file
-            try
-            {
-                 file = new FileStream(Config.InstallFolder + TsiSSH.default_tsiview_list, FileMode.Open, FileAccess.Read, FileShare.None);
-            }
-            catch
-            {
-                return false;
-            }
-
-            byte[] settingsBytes = new byte[file.Length];
-            file.Read(settingsBytes, 0, (int)file.Length);
-
-            string settingsString = new string(Encoding.ASCII.GetChars(settingsBytes));
-
-
-            // do the heavy lifting of the deserialization
-            LocalSettings.List = JsonConvert.DeserializeObject<List<TSIOpenSettings>>(settingsString);
-      
-            file.Close();
-
-            return true;
-
+            return TSIOpenSettings.LoadTSISettings(ref LocalSettings);
         }
 
         private void frmTSIOpen_Load(object sender, EventArgs e)

@@ -507,10 +507,10 @@ namespace TallyConsoleApplication
                     // breaks out of the loop, and the block below is then skipped.
                     if (!sessionList[i].ReadOnly && firstWritableSession == "<New Unsaved Session>")
                         firstWritableSession = sessionList[i].Filename;
-                    // The fourth argument is the merge rule, and the library flag is always false,
-                    // unlike the merge methods. The first file of a new unsaved console loads as
-                    // the base, and support files load as merges.
-                    success = session.LoadSession(fullPath, sessionList[i].ReadOnly, sessionList[i].IsSupportFile, !(originalNew && (i == 0)) || sessionList[i].IsSupportFile, false);
+                    // The arguments are in the same order as in the merge methods: library flag,
+                    // then merge rule. The first file of a new unsaved console loads as the base,
+                    // and support files load as merges.
+                    success = session.LoadSession(fullPath, sessionList[i].ReadOnly, sessionList[i].IsSupportFile, sessionList[i].IsLibraryFile, !(originalNew && (i == 0)) || sessionList[i].IsSupportFile);
                     if (success)
                     {
                         if (i == sessionList.Count - 1)

@@ -733,7 +733,7 @@ namespace TallyConsoleApplication
 
                             // The type is fetched again from the area by name. If the area lacks
                             // that name, the _destinationList access below would throw.
-                            TallyType refType = tallyArea.GetTallyType(tallyType.Name);
+                            TallyAreaEntry refType = tallyArea.GetTallyType(tallyType.Name);
 
                             for (int loop2 = 0; loop2 < existingTallyAreaNode.Nodes.Count; loop2++)
                             {

@@ -1,9 +1,6 @@
 using System.Windows.Forms;
 using System;
 
-//CUSTOM NAMESPACES
-using Ini;
-
 namespace TallyConsoleApplication
 { 
     public partial class frmTsiOpenSettings : Form

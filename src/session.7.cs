@@ -80,6 +80,8 @@ public partial class Session {
                                 return tallyEntry;
                             }
                         }
+                        else
+                            reader.Skip();
                     }
                     else
                     {
@@ -181,6 +183,8 @@ public partial class Session {
                                 return TableOperationResult.ADDED;
                             }
                         }
+                        else
+                            reader.Skip();
                     }
                     else
                     {
@@ -514,6 +518,8 @@ public partial class Session {
                                 // handled above, are consumed here.
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -769,6 +775,8 @@ public partial class Session {
                                 // </device_expression_entry> after its insert.
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -979,6 +987,8 @@ public partial class Session {
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else
@@ -1168,6 +1178,8 @@ public partial class Session {
                                 }
                                 reader.ReadEndElement();
                             }
+                            else
+                                reader.Skip();
                         }
                     }
                     else

@@ -56,7 +56,8 @@ namespace TallyConsoleApplication.Communication {
             QUERY_TSI_DATE,
             QUERY_TSI_TIME,
             SET_TSI_DATE,
-            SET_TSI_TIME
+            SET_TSI_TIME,
+            HELLO
         };
 
         public delegate void DisconnectHandler(object sender, DisconnectEventArgs e);
@@ -430,7 +431,7 @@ namespace TallyConsoleApplication.Communication {
             // definitions are selected and the item is a source.
             if (!allMsgSend && 
                 (!selectedMsgLookup[frmTallySystem.MsgGroups.INPUT_OUTPUT_NAMES] &&
-                (!selectedMsgLookup[frmTallySystem.MsgGroups.SOURCE_DEFINITIONS] || resource.IOType != ResourceItemIOType.SOURCE)
+                (!selectedMsgLookup[frmTallySystem.MsgGroups.SOURCE_DEFINITIONS] || resource.IOType != ResourceItemType.INPUT)
                 )
                  ) return;
             MessageRequest newMsgRequest = new MessageRequest();

@@ -15,11 +15,7 @@ namespace TallyConsoleApplication.Communication
         private const int MAX_RETRY_COUNT = 2;
         private const int RECIEVE_TIMEOUT = 3000;
 
-        /// <summary>
-        /// The receive buffer is static, so it is shared by every TCPNetwork instance, and each
-        /// reply is read into that same buffer.
-        /// </summary>
-        private static byte[] _recvBuffer = new byte[RECEIVE_BUFFER_SIZE];
+        private byte[] _recvBuffer = new byte[RECEIVE_BUFFER_SIZE];
 
         private TcpClient _tcpClient;
         private string _tsiIPAddress;
@@ -76,7 +72,7 @@ namespace TallyConsoleApplication.Communication
 
         /// <summary>
         /// The timer is started before the first query, so a repeat query can fire while Connect is
-        /// still running. Errors are only traced.
+        /// still running. A failure (such as a refused connection) is traced and reported as null.
         /// </summary>
         public void StartQuery(bool repeatAllowed)
         {
@@ -99,6 +95,7 @@ namespace TallyConsoleApplication.Communication
             catch (Exception ex)
             {
                 Trace.WriteException(ex);
+                OnNetworkDataReceive(null);
             }
         }
 
@@ -236,11 +233,14 @@ namespace TallyConsoleApplication.Communication
 
                 int receivedCount = stream.EndRead(results);
 
+                byte[] reply = new byte[receivedCount];
+                Array.Copy(_recvBuffer, reply, receivedCount);
+
                 // Trace the received data
-                Trace.WriteBytes(_recvBuffer);
+                Trace.WriteBytes(reply);
 
                 // Notify the respective receiver with the captured tsc command
-                ReceiveEventArgs e = new ReceiveEventArgs(_recvBuffer);
+                ReceiveEventArgs e = new ReceiveEventArgs(reply);
                 OnNetworkDataReceive(e);
             }
             catch

@@ -370,7 +370,7 @@ namespace TallyConsoleApplication.SSH_handler
             return 0;
         }
 
-        public Renci.SshNet.Sftp.SftpFile GetFileInfo(string ip, string remoteDirectory, string remoteFile, frmTallySystem ts)
+        public Renci.SshNet.Sftp.ISftpFile GetFileInfo(string ip, string remoteDirectory, string remoteFile, frmTallySystem ts)
         {
             StatusUpdate(ts, "Connecting to " + ip);
             using (var client = connect(ip))
