@@ -306,9 +306,17 @@ namespace TallyConsoleApplication
             set
             {
                 _allDynamicColumnsVisible = value;
-                RefreshDynamicColumnHeaders();
-                ApplyColumnVisibility();
+                if (InvokeRequired)
+                    Invoke(new MethodInvoker(ApplyDynamicColumnState));
+                else
+                    ApplyDynamicColumnState();
             }
+        }
+
+        private void ApplyDynamicColumnState()
+        {
+            RefreshDynamicColumnHeaders();
+            ApplyColumnVisibility();
         }
 
         private void ApplyColumnVisibility()
@@ -415,6 +423,9 @@ namespace TallyConsoleApplication
         /// <summary>Adds a column at the end of the subgroup baseIndex and returns its name.</summary>
         public string AddDynamicColumn(string prefix, string target, int baseIndex)
         {
+            // The session loader adds columns from its own thread.
+            if (InvokeRequired)
+                return (string)Invoke(new Func<string, string, int, string>(AddDynamicColumn), prefix, target, baseIndex);
             DynamicColumnInfo last = FindLargestChildIndexCol(baseIndex);
             if (last == null)
                 return CreateDynamicColumn(prefix, target, baseIndex, 0, EndOfDynamicColumns());
@@ -555,7 +566,7 @@ namespace TallyConsoleApplication
         public void SetPendingDynamicColumnValueUpdate(bool pending)
         {
             _pendingDynamicValueUpdate = pending;
-            if (pending)
+            if (pending && IsHandleCreated && !InvokeRequired)
                 Invalidate();
         }
 
@@ -646,20 +657,45 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// The trees list the rows in table order, so after a sort the table's branch is emptied
-        /// and built again by the tree callbacks.
+        /// The tree callbacks match the table's branch to the rows by position, so after a sort
+        /// the branch's nodes of the rows (found by their text, the row name) are first put in
+        /// the new row order; nodes that are not rows stay after them.
         /// </summary>
         public void ClearAndUpdateTreeListOnSort()
         {
-            if (ParentTreeListNode == null || !UpdateTree || _treeCallbacks.Length == 0)
+            IList list = DataSource as IList;
+            if (ParentTreeListNode == null || !UpdateTree || list == null)
                 return;
-            MultiselectTreeView tree = ParentTreeListNode.TreeView as MultiselectTreeView;
-            if (tree != null)
+
+            TreeNodeCollection nodes = ParentTreeListNode.Nodes;
+            Dictionary<string, Queue<TreeNode>> byText = new Dictionary<string, Queue<TreeNode>>();
+            foreach (TreeNode node in nodes)
             {
-                foreach (TreeNode node in ParentTreeListNode.Nodes)
-                    tree.RemoveHeaderNode(node);
+                if (!byText.ContainsKey(node.Text))
+                    byText[node.Text] = new Queue<TreeNode>();
+                byText[node.Text].Enqueue(node);
             }
-            ParentTreeListNode.Nodes.Clear();
+            List<TreeNode> order = new List<TreeNode>();
+            foreach (object o in list)
+            {
+                ITableEntry entry = o as ITableEntry;
+                Queue<TreeNode> match;
+                if (entry != null && entry.Name != null && byText.TryGetValue(entry.Name, out match) && match.Count > 0)
+                    order.Add(match.Dequeue());
+            }
+            bool inOrder = true;
+            for (int i = 0; i < order.Count && inOrder; i++)
+                inOrder = (nodes[i] == order[i]);
+            if (!inOrder)
+            {
+                TreeView tree = ParentTreeListNode.TreeView;
+                if (tree != null) tree.BeginUpdate();
+                foreach (TreeNode node in order)
+                    nodes.Remove(node);
+                for (int i = 0; i < order.Count; i++)
+                    nodes.Insert(i, order[i]);
+                if (tree != null) tree.EndUpdate();
+            }
             UpdateTreeList();
         }
 
@@ -904,6 +940,19 @@ namespace TallyConsoleApplication
                 rows.Add(CurrentRow);
             rows.Sort((a, b) => b.Index.CompareTo(a.Index));
 
+            // The current cell is moved to a row that stays (the one above, else below), so the
+            // grid does not start a new row in place of the deleted one.
+            if (CurrentCell != null && rows.Contains(CurrentRow))
+            {
+                int keep = rows[rows.Count - 1].Index - 1;
+                for (int i = rows[0].Index + 1; keep < 0 && i < RowCount; i++)
+                {
+                    if (!Rows[i].IsNewRow)
+                        keep = i;
+                }
+                CurrentCell = (keep >= 0) ? this[CurrentCell.ColumnIndex, keep] : null;
+            }
+
             foreach (DataGridViewRow row in rows)
             {
                 if (row.IsNewRow || row.DataBoundItem == null) continue;
@@ -996,7 +1045,10 @@ namespace TallyConsoleApplication
             {
                 if (CellContentValidate)
                     RunRowCallbacks(e.RowIndex);
-                frmTallySystem.SetModifiedSession(true);
+                // An edit (or drop) in the current cell changes the session; cells the form
+                // fills while it shows a table do not.
+                if (CurrentCellAddress.X == e.ColumnIndex && CurrentCellAddress.Y == e.RowIndex)
+                    frmTallySystem.SetModifiedSession(true);
             }
         }
 
@@ -1073,6 +1125,8 @@ namespace TallyConsoleApplication
         protected override void OnSorted(EventArgs e)
         {
             _sortedDynamicColumnName = null;
+            foreach (DynamicColumnInfo info in dynamicColumnList)
+                info.Column.HeaderCell.SortGlyphDirection = SortOrder.None;
             base.OnSorted(e);
             AfterSort();
         }

@@ -175,7 +175,8 @@ namespace TallyConsoleApplication
                 HeaderNode header = GetHeaderNode(node);
                 if (header != null && ClickedOnPlusMinus(header, e.Location))
                 {
-                    if (!NodeIsHidden(node))
+                    // Where the glyph lies over the tree's own plus/minus, the tree toggles itself.
+                    if (!NodeIsHidden(node) && HitTest(e.Location).Location != TreeViewHitTestLocations.PlusMinus)
                         node.Toggle();
                 }
                 else if (!NodeIsHidden(node))

@@ -16,7 +16,7 @@ namespace TallyConsoleApplication
 	/// (including all objects).
 	/// </summary>
 	/// <remarks>Note: the RCPLayoutControl contains the RCPLayout object.</remarks>
-	public class RCPLayoutControl : MonitorWallControl
+	public partial class RCPLayoutControl : MonitorWallControl
 	{
 		private bool _dragButtonsMode = false;		//used to determin if dragging buttons to another panel
 		private RCPPanelObject _moveToPanel = null;
@@ -543,7 +543,7 @@ namespace TallyConsoleApplication
 								// box appears.
 								messageBoxError = false;
 
-								foreach(TargetReferenceObject r in referencedObjects)
+								foreach(TargetReferenceObject r in referencedObjects.GetRange(idx, 1))
 								{
 									newStatus = Tables.GetDefaultLEDExpression(r.type);	//this accounts for feedback=1, momentary=2, toggle=3, pulse=4, animated=5, macro=6
 
@@ -552,9 +552,8 @@ namespace TallyConsoleApplication
 										if(po.AssignControlExpressionToButton(bo, newStatus, true))
 										{
 											led = bo.RCPButton.LEDOutputEntry;
-											// This indexes by idx, not by r, so an unassigned
-											// button gets the same source once for each entry in
-											// the list.
+											// Only item idx is visited, so an unassigned button gets
+											// its own item once, styled by that item's type.
 											led.GetExpressionLevelParameters().AddParameter(referencedObjects[idx], NodeName.ConvertFromDragDropType(referencedObjects[idx].type));
 											led.UpdateRawExpression();
 
@@ -708,7 +707,7 @@ namespace TallyConsoleApplication
 					if(lo is RCPPanelObject)
 					{
 						((RCPPanelObject) lo).UnselectButtons();
-						lo.Selected = false;
+						LayoutSource.UnSelectObject(lo);
 					}
 		}
 
@@ -737,11 +736,13 @@ namespace TallyConsoleApplication
 		/// <param name="e">KeyEventArgs</param>
 		protected override void OnKeyDown(KeyEventArgs e)
 		{
+			if(ReOrderKeyDown(e))
+				return;
 			if(e.KeyCode == Keys.Delete)
 			{
 				// Delete asks for confirmation only when something is selected, and answering No
 				// consumes the key so the base handler never removes anything.
-				if(LayoutSource.SelectedCount > 0)
+				if(LayoutSource != null && LayoutSource.SelectedCount > 0)
 				{
 					DialogResult dr = System.Windows.Forms.MessageBox.Show(
 														"One or more panels will be removed from the layout.  Continue?",

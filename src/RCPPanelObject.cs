@@ -1124,19 +1124,20 @@ namespace TallyConsoleApplication
 
                         led = destOverlay.RCPButton.LEDOutputEntry;
                         if (led == null)
-                            led = this.FindAndAssignLocalStyleToLEDOutput(destPanel.RCPPanel, destOverlay.RCPButton, prevCloneStruct.styleName);
+                            led = destPanel.FindAndAssignLocalStyleToLEDOutput(destPanel.RCPPanel, destOverlay.RCPButton, prevCloneStruct.styleName);
                         // The cloned parameter list and hashtable are applied, because the live
                         // LED entry of the source may since have been reset or reused.
                         led.AssignStyleNameAndParameters(prevCloneStruct.cloneOfRCPButton.StyleName, prevCloneStruct.cloneOfAssignedParameters, prevCloneStruct.cloneOfAssignedParameterObjects);
+                        // The cloned %PN and %BT name the source; they are pointed back here.
+                        this.ApplyPanelAndButtonObjectParameters(led.GetExpressionLevelParameters(), destOverlay.RCPButton);
                         led.UpdateRawExpression();
                     }
                     else
                     {
-                        // The new button takes this panel as its owner even when destPanel is a
-                        // different panel.
-                        RCPButton newRCPButton = new RCPButton(this, destOverlay, null);                        
+                        // The new button and its LED belong to the destination panel.
+                        RCPButton newRCPButton = new RCPButton(destPanel, destOverlay, null);                        
                         newRCPButton.RCPButtonStyleName = prevCloneStruct.cloneOfRCPButton.RCPButtonStyleName;
-                        led = this.FindAndAssignLocalStyleToLEDOutput(destPanel.RCPPanel, newRCPButton, prevCloneStruct.styleName);
+                        led = destPanel.FindAndAssignLocalStyleToLEDOutput(destPanel.RCPPanel, newRCPButton, prevCloneStruct.styleName);
 
                         destOverlay.AssignButton();
                         destPanel.panelButtons.Add(newRCPButton);

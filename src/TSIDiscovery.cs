@@ -266,7 +266,8 @@ namespace TallyConsoleApplication
             }
             set
             {
-                _netInfoList = new List<NetInfoType>(value);
+                // A reply without attached units (no field 0x10) gives an empty list.
+                _netInfoList = value != null ? new List<NetInfoType>(value) : new List<NetInfoType>();
             }
         }
 
@@ -674,8 +675,8 @@ namespace TallyConsoleApplication
         #region TSI Discovery Timer Elapse Event (No Broadcast)
         /// <summary>
         /// Sends one directed query per tick. After MAX_DISCOVERY_QUERIES tries it keeps sending
-        /// without counting further. The failure object built here is never raised, so callers only
-        /// see the trace output.
+        /// without counting further, and reports the missing reply on each tick as a
+        /// communication error.
         /// </summary>
         private void t_TSIDiscovery_NoBroadcastElapsed(Object sender, ElapsedEventArgs e)
         {
@@ -703,6 +704,7 @@ namespace TallyConsoleApplication
                 udpResponse.FileControlValidatedStatus = new List<FileControlActionValidateStatus>() { FileControlActionValidateStatus.NONE };
                 udpResponse.isUDPComError = true;
                 udpResponse.UDPComStatus = callBackMessage;
+                OnDiscoveredTSI(new DiscoveredTSIEventArgs(udpResponse));
             }
         }
 

@@ -31,9 +31,9 @@ namespace TallyConsoleApplication
         {
             _tallyMapHashTable = new System.Collections.Hashtable();
             nameTallyMapHash = new System.Collections.Hashtable();
-            // Assigning through the property here goes through the change check above, so the
-            // session is marked modified only if the backing field was not already true.
-            ProfilePanelCollapsed = true;
+            // Set on the field: the property marks the session modified, also while a session
+            // loads.
+            _profilePanelCollapsed = true;
             // Set through the properties so the installed-font check and the 8 to 16 size range
             // apply to the defaults as well.
             InputAxisFontName = "Arial";

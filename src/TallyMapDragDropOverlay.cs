@@ -265,15 +265,14 @@ namespace TallyConsoleApplication
 
             dragBrush.Dispose();
 
-            // Adding AutoScrollPosition moves the text with the scrolled control, while the box
-            // itself is drawn at unscrolled Left and Top.
+            // The canvas paints in virtual coordinates, so the text is placed like the box.
             Font textFont = new Font("Arial", 9);
 
             // Display the message vertically for the Output Overlay.
             UIGraphics.RotateText(g, textFont, "+  Drag-drop Outputs", 0,
                 new SolidBrush(Color.White),
-                curX + 8 + _parentObject.TallyMapControl.AutoScrollPosition.X,
-                curY + 8 + _parentObject.TallyMapControl.AutoScrollPosition.Y);
+                curX + 8,
+                curY + 8);
 
             textFont.Dispose();
         }
@@ -294,8 +293,8 @@ namespace TallyConsoleApplication
             // clear the slant.
             UIGraphics.RotateText(g, new Font("Arial", 9), "+  Drag-drop Outputs", 60,
                 new SolidBrush(Color.White),
-                curX + 26 + _parentObject.TallyMapControl.AutoScrollPosition.X,
-                curY + 4 + _parentObject.TallyMapControl.AutoScrollPosition.Y);
+                curX + 26,
+                curY + 4);
         }
     }
 }

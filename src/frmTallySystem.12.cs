@@ -352,7 +352,7 @@ namespace TallyConsoleApplication
 
                                 // A double-click that misses every button on the panel does
                                 // nothing.
-                                if (buttonOverlay.RCPButton != null)
+                                if (buttonOverlay != null && buttonOverlay.RCPButton != null)
                                 {
                                     frmRCPButtonProperties buttonPropertiesForm =
                                         new frmRCPButtonProperties(buttonOverlay.RCPButton);
@@ -426,10 +426,8 @@ namespace TallyConsoleApplication
                                         {
                                             if (objectInLayout is RCPPanelObject)
                                             {
-                                                // modified is overwritten on each pass, so it keeps
-                                                // only the last panel's result, and an earlier
-                                                // panel's change is not carried forward.
-                                                modified = objectInLayout
+                                                // Any panel's change marks the layout modified.
+                                                modified |= objectInLayout
                                                     .OnDragDropToSelectedObjects(sender,
                                                         clientMouseLocation.X,
                                                         clientMouseLocation.Y, dropData,
@@ -437,7 +435,7 @@ namespace TallyConsoleApplication
                                             }
                                         }
                                     }
-                                    else if ((buttonOverlay.RCPButton != null) &&
+                                    else if ((buttonOverlay != null) && (buttonOverlay.RCPButton != null) &&
                                              (buttonOverlay.RCPButton.Group != null))
                                     {
                                         // A drop onto a button that belongs to a group applies to

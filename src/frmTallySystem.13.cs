@@ -33,7 +33,7 @@ namespace TallyConsoleApplication
                     if (((DisplayObject)monitorWallControl.LayoutSource.MainSelectedObject).TallyTextSize != DisplayObject.TallySize.ENTIRE_DISPLAY)
                         SetModifiedSession(true);
                     ((DisplayObject)monitorWallControl.LayoutSource.MainSelectedObject).TallyTextSize = DisplayObject.TallySize.ENTIRE_DISPLAY;
-                    UpdateBelowDisplayContext(((DisplayObject)monitorWallControl.LayoutSource.MainSelectedObject).TextIsBelow);
+                    UpdateTallyTextSizeContext(((DisplayObject)monitorWallControl.LayoutSource.MainSelectedObject).TallyTextSize);
                 }
                 else if (monitorWallControl.LayoutSource.MainSelectedObject is Quad16x9Object)
                 {
@@ -392,7 +392,8 @@ namespace TallyConsoleApplication
                                 {
                                     if (lo is DisplayObject)
                                     {
-                                        UpdateTSIConfiguration((UMDDevice)lo.ReferencedObject);
+                                        // The section's own device, which OnDragDrop returned.
+                                        UpdateTSIConfiguration((UMDDevice)destinationObject);
                                     }
                                     else if (lo is Quad16x9Object)
                                     {

@@ -53,12 +53,12 @@ namespace TallyConsoleApplication
         /// <param name="args"></param>
         private void UpdateTSIStatusDeviceStaticVariables(TSISystem tsi, params object[] args)
         {
-            TallyConsoleModel.UMDDevice umd = null;
+            UMDDevice umd = null;
             // Nothing is scheduled unless exactly three arguments are given: the device, the
             // command string and the border command string, in that order.
             if (args.Length == 3)
             {
-                umd = (TallyConsoleModel.UMDDevice)args[0];
+                umd = (UMDDevice)args[0];
                 string command = (string)args[1];
                 string cmdborder = (string)args[2];
 
@@ -75,7 +75,7 @@ namespace TallyConsoleApplication
         /// <param name="args"></param>
         private void UpdateTSIScreenDevice(TSISystem tsi, params object[] args)
         {
-            TallyConsoleModel.PortDevice port = (TallyConsoleModel.PortDevice)args[0];
+            PortDevice port = (PortDevice)args[0];
             // The "as object" step lets deviceInfo be cast to StatusDeviceInfo. A null deviceInfo
             // gives null here, but a non-null value of another type throws an
             // InvalidCastException.
@@ -261,7 +261,7 @@ namespace TallyConsoleApplication
                     object[] umds = (object[])args[k];
                     for (int i = 0; i < umds.Length; i++)
                     {
-                        TallyConsoleModel.UMDDevice umd = (TallyConsoleModel.UMDDevice)umds[i];
+                        UMDDevice umd = (UMDDevice)umds[i];
 
                         // UMD port desginated?
                         if (umd.Port != null)

@@ -1086,6 +1086,9 @@ namespace TallyConsoleApplication
             this.layoutTree.AddHeaderNode(treeNode26);
             this.layoutTree.AddHeaderNode(treeNode27);
             this.layoutTree.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.layoutTree_ItemDrag);
+            this.layoutTree.DrawNode += new System.Windows.Forms.DrawTreeNodeEventHandler(this.layoutTree_DrawNode);
+            this.layoutTree.MouseDown += new System.Windows.Forms.MouseEventHandler(this.layoutTree_MouseDown);
+            this.layoutTree.MouseClick += new System.Windows.Forms.MouseEventHandler(this.layoutTree_MouseClick);
             // expressionTree
             this.expressionTree.Dock = System.Windows.Forms.DockStyle.Fill;
             this.expressionTree.ItemHeight = 20;
@@ -1410,6 +1413,7 @@ namespace TallyConsoleApplication
                         this.MonitorWallNameColumn, this.MonitorWallViewButtonColumn, this.MonitorWallFilterColumn});
             this.monitorWallGridView.Dock = System.Windows.Forms.DockStyle.Fill;
             this.monitorWallGridView.Name = "monitorWallGridView";
+            this.monitorWallGridView.CellContentClick += new System.Windows.Forms.DataGridViewCellEventHandler(this.monitorWallGridView_CellContentClick);
             // ParallelDeviceNameColumn
             this.ParallelDeviceNameColumn.HeaderText = "Device Name";
             this.ParallelDeviceNameColumn.Name = "ParallelDeviceNameColumn";
@@ -2141,6 +2145,7 @@ namespace TallyConsoleApplication
             this.monitorWallControl.DragLeave += new System.EventHandler(this.monitorWallControl_DragLeave);
             this.monitorWallControl.DragOver += new System.Windows.Forms.DragEventHandler(this.monitorWallControl_DragOver);
             this.monitorWallControl.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.monitorWallControl_MouseDoubleClick);
+            this.monitorWallControl.MouseUp += new System.Windows.Forms.MouseEventHandler(this.monitorWallControl_MouseUp);
             // RCPLayoutEditorToolStripControl
             this.RCPLayoutEditorToolStripControl.Dock = System.Windows.Forms.DockStyle.Top;
             this.RCPLayoutEditorToolStripControl.Name = "RCPLayoutEditorToolStripControl";

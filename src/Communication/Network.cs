@@ -155,9 +155,11 @@ namespace TallyConsoleApplication.Communication
 
             StopKeepAlive();
             client.Close();
-            if (_stopping || client != _client)
+            if (client != _client)
                 return;
             _state = ConnectState.DISCONNECTED;
+            if (_stopping)
+                return;
             Trace.Write(Name + ": " + ConnectionIPAddress + ":" + ConnectionPort + " closed the connection");
             if (OnDisconnect != null)
                 OnDisconnect(this, new NetworkEventArgs(ConnectState.DISCONNECTED));

@@ -187,7 +187,7 @@ namespace TallyConsoleApplication.Communication
                     
                     stream.Write(dataToSend, 0, dataToSend.Length);
                     stream.ReadTimeout = RECIEVE_TIMEOUT;
-                    // Each send starts its own asynchronous read into the shared buffer. The read
+                    // Each send starts its own asynchronous read into the receive buffer. The read
                     // timeout does not apply to BeginRead.
                     stream.BeginRead(_recvBuffer, 0, _recvBuffer.Length, ReceiveData, stream);
                 }

@@ -7,7 +7,9 @@
 //          --log FILE       also append every log line to FILE
 //          --id N           unit ID, the TSI's interface number (1)
 //          --backup-dir DIR folder of the backup files, that is the TSIBCKUP folder of the FTP
-//                           server that serves this address; without it no backup is reported
+//                           server that serves this address (for example Debian's python3-pyftpdlib:
+//                           python3 -m pyftpdlib -i 127.0.0.1 -p 21 -w -d ROOT, then ROOT/TSIBCKUP);
+//                           without it no backup is reported
 //          --type T, --mac M, --mask M, --gateway G    what the unit reports of itself
 // The console reaches it through the session's TSI table (IP address 127.0.0.1) and its default
 // ports: TCP 10014 (config link), TCP 10015 (console link), TCP 10023 and UDP 10021 (queries).
@@ -297,10 +299,9 @@ namespace TsiStandIn
                                     stream.Write(reply, 0, reply.Length);
                             }
                         }
-                        catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
+                        catch (Exception ex) when (ex is IOException || ex is InvalidDataException || ex is ObjectDisposedException)
                         {
-                            // InvalidDataException (an IOException) too: the peer closed, or sent
-                            // something that is not IVUDP.
+                            // The peer closed, or sent something that is not IVUDP.
                         }
                         client.Close();
                     });
