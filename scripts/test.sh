@@ -15,4 +15,8 @@ dotnet build -c Release -nologo -v q tests/TallyConsole.Tests/TallyConsole.Tests
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 export MONO_IOMAP=all
 run() { if [ -n "$DISPLAY" ]; then "$@"; else xvfb-run -a "$@"; fi; }
-run mono "$runner" tests/TallyConsole.Tests/bin/Release/net48/TallyConsole.Tests.dll -noshadow "$@"
+# The main window reads its command line at start and takes a file name with an extension for a
+# session to open, so the test assembly is handed to the runner under a name without one.
+cd tests/TallyConsole.Tests/bin/Release/net48
+cp TallyConsole.Tests.dll TallyConsoleTests
+run mono "$runner" TallyConsoleTests -noshadow "$@"
