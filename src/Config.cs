@@ -292,6 +292,22 @@ namespace TallyConsoleApplication
             ConfigOpenCloseMsgs=true;
         }
         /// <summary>
+        /// Opens a settings key for writing, created when missing: under LocalMachine, or under
+        /// CurrentUser when LocalMachine may not be written (a user who is not an administrator;
+        /// Mono keeps LocalMachine in a system folder), the hive the loads fall back to.
+        /// </summary>
+        private static RegistryKey OpenSubKeyForWrite(string subkey)
+        {
+            try
+            {
+                return Registry.LocalMachine.CreateSubKey(subkey);
+            }
+            catch (Exception exc) when (exc is System.Security.SecurityException || exc is UnauthorizedAccessException)
+            {
+                return Registry.CurrentUser.CreateSubKey(subkey);
+            }
+        }
+        /// <summary>
         /// Writes the application-level subset that LoadAppRegistrySettings reads back: startup
         /// session, folders, timeouts, ports, open folder and MRU entries. Returns false after
         /// warning the user if any write fails; values written before the failure stay written.
@@ -303,17 +319,7 @@ namespace TallyConsoleApplication
 
             try
 			{
-				key = Registry.LocalMachine.OpenSubKey(SUBKEY, true);
-				
-				//if no registry is opened, might be that the version was uninstalled earlier and
-				//the registry is removed.  Create a new subkey instead.
-				if (key == null)
-				{
-					// CreateSubKey's result is not used. The key is reopened with write access so
-					// that the SetValue calls below have a writable handle.
-					Registry.LocalMachine.CreateSubKey(SUBKEY);
-					key = Registry.LocalMachine.OpenSubKey(SUBKEY, true);
-				}
+				key = OpenSubKeyForWrite(SUBKEY);
 
                 // important to save startup session info
                 Utils.WriteDebugOutput01(string.Format("StartupSessionTSI {0} {1} {2} {3} ", StartupSessionTsiName, Session.RemoteSessionTSIName, Utils.__LINE__(), Utils.__FUNCTION__("SaveAppRegistrySettings")));
@@ -366,16 +372,7 @@ namespace TallyConsoleApplication
 			RegistryKey key = null;
 			try
 			{
-				key = Registry.LocalMachine.OpenSubKey(SUBKEY, true);
-				
-				//if no registry is opened, might be that the version was uninstalled earlier and the registry is removed.  
-				//Create a new subkey instead.
-				if (key == null)
-				{
-					Registry.LocalMachine.CreateSubKey(SUBKEY);
-					key = Registry.LocalMachine.OpenSubKey(SUBKEY, true);
-					
-				}
+				key = OpenSubKeyForWrite(SUBKEY);
                 // A bool passed with RegistryValueKind.DWord is stored as 1 or 0, the same as the
                 // explicit ?1:0 form used further down. Convert.ToBoolean on load treats any
                 // nonzero value as true.
@@ -459,13 +456,7 @@ namespace TallyConsoleApplication
             RegistryKey key=null;
             try
             {
-                key = Registry.LocalMachine.OpenSubKey(SUBKEY, true);
-
-                if (key == null)
-                {
-                    Registry.LocalMachine.CreateSubKey(SUBKEY);
-                    key = Registry.LocalMachine.OpenSubKey(SUBKEY, true);
-                }
+                key = OpenSubKeyForWrite(SUBKEY);
                 for (int i = 0; i < MRUList.Count; i++)
                     key.SetValue(MRUConfigStrings[i], MRUList[i], RegistryValueKind.String);
                 key.Close();
@@ -866,16 +857,7 @@ namespace TallyConsoleApplication
             RegistryKey key = null;
             try
             {
-                key = Registry.LocalMachine.OpenSubKey(LIBRARY_SUBKEY, true);
-                
-                //if no registry is opened, might be that the version was uninstalled earlier and
-				//the registry is removed.  Create a new subkey instead.
-				if (key == null)
-				{
-					Registry.LocalMachine.CreateSubKey(LIBRARY_SUBKEY);
-					key = Registry.LocalMachine.OpenSubKey(LIBRARY_SUBKEY, true);
-					
-				}
+                key = OpenSubKeyForWrite(LIBRARY_SUBKEY);
                 if (key != null)
                 {
                     foreach (string s in key.GetValueNames())

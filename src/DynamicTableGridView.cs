@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 using MultiLevelHashTable;
 
@@ -63,6 +64,12 @@ namespace TallyConsoleApplication
         private IBindingList _boundList;
         private object _lastAddedItem;
         private Point _dropCell = NoCell;
+        private bool _addingUserRow;
+        private object _untouchedUserRow;
+        // Mono's grid adds the item of a new row as soon as the new row is entered; these let the
+        // row it adds be kept apart (see OnUserAddedRow). Both are null elsewhere.
+        private static readonly FieldInfo MonoNewRowEditing = typeof(DataGridView).GetField("new_row_editing", BindingFlags.Instance | BindingFlags.NonPublic);
+        private static readonly MethodInfo MonoPrepareEditingRow = typeof(DataGridView).GetMethod("PrepareEditingRow", BindingFlags.Instance | BindingFlags.NonPublic);
 
         public DynamicTableGridView()
         {
@@ -906,7 +913,8 @@ namespace TallyConsoleApplication
                     UpdateTreeList();
                 }
             }
-            else if (e.ListChangedType == ListChangedType.Reset)
+            // Rows added, removed or moved: the dynamic cells are filled again from their rows' keys.
+            if (e.ListChangedType != ListChangedType.ItemChanged)
                 SetPendingDynamicColumnValueUpdate(true);
         }
 
@@ -925,15 +933,35 @@ namespace TallyConsoleApplication
             return PrefixKey + n;
         }
 
-        /// <summary>Deletes the rows of the selected cells of the delete column, as the user's Delete would.</summary>
-        private void DeleteSelectedRows()
+        /// <summary>Deletes the rows of the selected cells (Edit > Remove Row), as the user's Delete would.</summary>
+        public void RemoveSelectedRows()
+        {
+            if (AllowUserToDeleteRows && !ReadOnly)
+                DeleteSelectedRows(-1);
+        }
+
+        /// <summary>
+        /// Runs the row's cell logic and passive validation, as an edit of the row does; false
+        /// when the validation finds errors.
+        /// </summary>
+        public bool ValidateRow(int row)
+        {
+            ITableEntry item = RowItem(row);
+            if (item == null || !CellContentValidate) return true;
+            if (_cellChangeLogic != null)
+                _cellChangeLogic(item, row);
+            return _passiveValidation == null || _passiveValidation(this, row).IsValid;
+        }
+
+        /// <summary>Deletes the rows of the selected cells of the column (-1: of any column), as the user's Delete would.</summary>
+        private void DeleteSelectedRows(int column)
         {
             IList list = DataSource as IList;
             if (list == null) return;
             List<DataGridViewRow> rows = new List<DataGridViewRow>();
             foreach (DataGridViewCell cell in SelectedCells)
             {
-                if (cell.ColumnIndex == DeleteColumnIndex && !rows.Contains(cell.OwningRow))
+                if ((column < 0 || cell.ColumnIndex == column) && !rows.Contains(cell.OwningRow))
                     rows.Add(cell.OwningRow);
             }
             if (rows.Count == 0 && CurrentRow != null)
@@ -966,6 +994,9 @@ namespace TallyConsoleApplication
 
         protected override void OnDataSourceChanged(EventArgs e)
         {
+            if (_untouchedUserRow != null && _boundList != null)
+                Tables.Remove(_boundList, _untouchedUserRow);
+            _untouchedUserRow = null;
             if (_boundList != null)
                 _boundList.ListChanged -= BoundList_ListChanged;
             _boundList = DataSource as IBindingList;
@@ -994,6 +1025,68 @@ namespace TallyConsoleApplication
                 }
             }
             base.OnRowsAdded(e);
+        }
+
+        /// <summary>
+        /// Mono adds the item of the new row when the new row is entered, and enters it again
+        /// from inside that addition (which would add a second item); the inner call only marks
+        /// the new row as being edited. The item is committed at once, so that adding the next
+        /// one does not cancel it after the user filled it in; when the user leaves it untouched
+        /// it is taken out again (OnCellEnter).
+        /// </summary>
+        protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
+        {
+            if (_addingUserRow)
+            {
+                if (MonoNewRowEditing != null)
+                    MonoNewRowEditing.SetValue(this, true);
+                return;
+            }
+            IList list = DataSource as IList;
+            int count = (list != null) ? list.Count : 0;
+            _addingUserRow = true;
+            try
+            {
+                base.OnUserAddedRow(e);
+            }
+            finally
+            {
+                _addingUserRow = false;
+            }
+            if (list != null && list.Count > count)
+            {
+                _untouchedUserRow = list[list.Count - 1];
+                if (list is ICancelAddNew)
+                    ((ICancelAddNew)list).EndNew(list.Count - 1);
+            }
+        }
+
+        /// <summary>A new row left without a value typed in it is removed.</summary>
+        protected override void OnCellEnter(DataGridViewCellEventArgs e)
+        {
+            base.OnCellEnter(e);
+            object item = _untouchedUserRow;
+            if (item != null && !_addingUserRow && RowItem(e.RowIndex) != item)
+            {
+                _untouchedUserRow = null;
+                BeginInvoke(new MethodInvoker(() => RemoveUntouchedRow(item)));
+            }
+        }
+
+        private void RemoveUntouchedRow(object item)
+        {
+            IList list = DataSource as IList;
+            if (list == null || !list.Contains(item) || (CurrentRow != null && CurrentRow.DataBoundItem == item))
+                return;
+            list.Remove(item);
+            RemoveKeys((ITableEntry)item);
+            UpdateTreeList();
+            // Mono still takes the removed row for the new row: it is prepared again.
+            if (MonoNewRowEditing != null && MonoPrepareEditingRow != null && (bool)MonoNewRowEditing.GetValue(this))
+            {
+                MonoNewRowEditing.SetValue(this, false);
+                MonoPrepareEditingRow.Invoke(this, new object[] { false, false });
+            }
         }
 
         protected override void OnCellBeginEdit(DataGridViewCellCancelEventArgs e)
@@ -1029,6 +1122,8 @@ namespace TallyConsoleApplication
         protected override void OnCellValueChanged(DataGridViewCellEventArgs e)
         {
             ITableEntry item = (e.RowIndex >= 0 && e.ColumnIndex >= 0 && !_refreshingDynamicValues) ? RowItem(e.RowIndex) : null;
+            if (item == _untouchedUserRow)
+                _untouchedUserRow = null;
             if (item != null)
             {
                 DynamicColumnInfo info = FindDynamicColumn(e.ColumnIndex);
@@ -1082,7 +1177,7 @@ namespace TallyConsoleApplication
             if (e.KeyCode == Keys.Delete && e.Modifiers == Keys.None && !IsCurrentCellInEditMode && AllowUserToDeleteRows && !ReadOnly
                 && SelectedRows.Count == 0 && CurrentCell != null && CurrentCell.ColumnIndex == DeleteColumnIndex)
             {
-                DeleteSelectedRows();
+                DeleteSelectedRows(DeleteColumnIndex);
                 e.Handled = true;
                 return;
             }

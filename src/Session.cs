@@ -80,7 +80,7 @@ namespace TallyConsoleApplication
         }
 
         public static bool RemoteSession;
-        public static string RemoteSessionTSIName;
+        public static string RemoteSessionTSIName = "";
         public static string RemoteSessionIP;
         public static string RemoteSessionPath;
         public static string RemoteSessionFile;

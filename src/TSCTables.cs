@@ -745,7 +745,7 @@ namespace TallyConsoleApplication
                     var ic = Tables.interconnectList[n];
                     if (ic.OriginName == src)
                     {
-                        _mainForm.AddSingleIOSpecToDynamicColumn(GridType.SIGNALS, n, dest, null);
+                        _mainForm.AddSingleIOSpecToDynamicColumn(GridType.SIGNALS, ic.PrimaryKey, dest);
                         return src;
                     }
                 }
@@ -755,16 +755,9 @@ namespace TallyConsoleApplication
                 pon.OriginName = src;
                 Tables.Add(Tables.interconnectList, pon);
 
-                DynamicTableGridView gridView = frmTallySystem.GetGridView(GridType.SIGNALS);
-                // Setting the origin cell to "" and then back to its own value makes the grid see
-                // a change without altering the final value, so the new row's origin cell is
-                // processed.
-                object sourceValue = gridView[gridView.Columns["SignalOriginIOColumn"].Index, Tables.interconnectList.Count - 1].Value;
-                gridView[gridView.Columns["SignalOriginIOColumn"].Index, Tables.interconnectList.Count - 1].Value = "";
-                gridView[gridView.Columns["SignalOriginIOColumn"].Index, Tables.interconnectList.Count - 1].Value = sourceValue;
-
-                // The new signal is the last row, so its index is the count minus one.
-                _mainForm.AddSingleIOSpecToDynamicColumn(GridType.SIGNALS, Tables.interconnectList.Count - 1, dest, null);
+                // The import maps with the grids unbound, as a session load does, so the
+                // destination is stored by the signal's row key rather than written to a grid row.
+                _mainForm.AddSingleIOSpecToDynamicColumn(GridType.SIGNALS, pon.PrimaryKey, dest);
             }
             catch (Exception e)
             {
@@ -2210,6 +2203,10 @@ namespace TallyConsoleApplication
             globalExpression.Name = name;
             globalExpression.Expression = expression;
             globalExpression.Expression = globalExpression.Expression.Replace(Config.DefaultDAImportName + "::", Session.DADeviceName + "::");
+
+            // Imported subroutines go to the unnamed global table, created when the session has none.
+            if (Tables.GetExtendedGlobalTable("") == null)
+                Tables.Add(Tables.extendedGlobalExpList, new ExtendedGlobalTable(""));
 
             // An existing global expression with the same name is kept, and the imported one is
             // discarded.

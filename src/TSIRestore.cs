@@ -419,10 +419,10 @@ namespace TallyConsoleApplication
                     string restoreFilePath = frmTallySystem.mainFormControl.ShowSaveRestoreFileDialog(_restoreFolder + _restoreFilename);
                     if (!String.IsNullOrEmpty(restoreFilePath))
                     {
-                        _restoreFilename = Utils.GetFileName(restoreFilePath);
+                        _restoreFilename = Path.GetFileName(restoreFilePath);
                         // The directory gets a trailing backslash so later folder + filename
                         // concatenation stays valid.
-                        _restoreFolder = Utils.GetDirectory(restoreFilePath) + "\\";
+                        _restoreFolder = Path.GetDirectoryName(restoreFilePath) + "\\";
                     }
                     else
                         throw new Exception("User requested to cancel restore to local file: " + _restoreFolder + _restoreFilename);

@@ -19,7 +19,7 @@ namespace TallyConsoleApplication
             InitializeComponent();
             titleLabel.Text = Constants.APPLICATION_TITLE;
             versionLabel.Text = "Version " + Assembly.GetExecutingAssembly().GetName().Version;
-            buildLabel.Text = "Build date: 01-11-2018 (647)";
+            buildLabel.Text = "Build date: " + Build.BUILD_DATE + " (" + Build.BUILD_NUMBER + ")";
         }
 
         private void InitializeComponent()

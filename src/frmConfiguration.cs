@@ -195,7 +195,9 @@ namespace TallyConsoleApplication
 
             TableLayoutPanel table = SettingsPage(setting.Page);
             int row = table.RowCount++;
-            table.Controls.Add(new Label { Text = setting.Label, AutoSize = true, Anchor = AnchorStyles.Left }, 0, row);
+            // Top-aligned: the last row takes the page's spare height, and a centred label would
+            // drift away from its editor.
+            table.Controls.Add(new Label { Text = setting.Label, AutoSize = true, Anchor = AnchorStyles.Left | AnchorStyles.Top, Margin = new Padding(3, 6, 3, 3) }, 0, row);
             table.Controls.Add(editor, 1, row);
             if (setting.Folder)
             {
@@ -307,10 +309,11 @@ namespace TallyConsoleApplication
             cancelButton.Size = new Size(75, 24);
             cancelButton.Text = "Cancel";
 
+            // The panel has its width before the buttons are anchored to its right edge.
+            buttonPanel.Dock = DockStyle.Bottom;
+            buttonPanel.Size = new Size(564, 40);
             buttonPanel.Controls.Add(okButton);
             buttonPanel.Controls.Add(cancelButton);
-            buttonPanel.Dock = DockStyle.Bottom;
-            buttonPanel.Height = 40;
 
             AcceptButton = okButton;
             CancelButton = cancelButton;

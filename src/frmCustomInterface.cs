@@ -139,6 +139,11 @@ namespace TallyConsoleApplication
 		/// Path of the last file saved or opened successfully. An empty string means none.
 		/// </summary>
 		string file = "";
+		/// <summary>
+		/// The file last saved or opened here, which the main window applies when the dialog
+		/// closes; null when there was none. New and OK clear file but not this.
+		/// </summary>
+		public string InterfaceFile { get; private set; }
 
         private System.ComponentModel.IContainer components = null;
 
@@ -210,7 +215,7 @@ namespace TallyConsoleApplication
                 new NodeKeywordPair("replicatedRowToolStripMenuItem", "ReplicatedRowMenu"),
                 new NodeKeywordPair("nReplicatedRowsToolStripMenuItem", "ReplicatedNRowsMenu"),
                 new NodeKeywordPair("usingCommandWindowToolStripMenuItem", "CmdWindowMenu"),
-                new NodeKeywordPair("navigateToLeftControlToolStrip MenuItem", "NavLeftMenu"),
+                new NodeKeywordPair("navigateToLeftControlToolStripMenuItem", "NavLeftMenu"),
                 new NodeKeywordPair("navigateToRightControlToolStripMenuItem", "NavRightMenu"),
                 new NodeKeywordPair("navigateToUpperControlToolStripMenuItem", "NavUpperMenu"),
                 new NodeKeywordPair("navigateToLowerControlToolStripMenuItem", "NavLowerMenu"),
@@ -1020,6 +1025,7 @@ namespace TallyConsoleApplication
                     // written.
                     this._modified = false;
                     this.file = sfd.FileName;
+                    InterfaceFile = this.file;
                     this.UpdateFileName();
                     useCustomInterfaceButton.Enabled = true;
                     return true;
@@ -1064,6 +1070,7 @@ namespace TallyConsoleApplication
                         }
                         fileIn.Close();
                         this.file = ofd.FileName;
+                        InterfaceFile = this.file;
                         this.UpdateFileName();
                         useCustomInterfaceButton.Enabled = true;
                     }
@@ -1400,13 +1407,17 @@ namespace TallyConsoleApplication
             // The Use button is enabled only after a successful save or open, so file is non-empty
             // here.
             if (res == DialogResult.Yes)
+            {
                 Config.CustomInterfaceFile = this.file;
+                Config.SaveConfigRegistrySettings();
+            }
             UpdateFileName();
         }
 
         private void clearCustomInterfaceButton_Click(object sender, System.EventArgs e)
         {
             Config.CustomInterfaceFile = "";
+            Config.SaveConfigRegistrySettings();
             UpdateFileName();
         }
         

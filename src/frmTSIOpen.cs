@@ -895,9 +895,10 @@ namespace TallyConsoleApplication
 
             FormWidth = (FormSize)new_width;
 
-            // A stored width of zero falls back to BASIC_WIDTH.
+            // The stored width is the advanced one; with none stored, advanced mode opens at
+            // ADVANCED_WIDTH.
             if (new_width == 0)
-                FormWidth = FormSize.BASIC_WIDTH;
+                FormWidth = FormSize.ADVANCED_WIDTH;
 
             string Advanced = advanced.Retreive();
             if (Advanced == true.ToString())

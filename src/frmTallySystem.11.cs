@@ -38,7 +38,7 @@ namespace TallyConsoleApplication
                 Session.RemoteSessionFile = TsiSSH.default_tsi_config_file;
             } else {
                 Session.Filename = FileName;
-                Config.OpenFolder = FileName.Substring(0, FileName.LastIndexOf('\\'));
+                Config.OpenFolder = Path.GetDirectoryName(FileName);
             }
             // ------------------------------------------------------------------
             Session currentSession = new Session(mainFormControl);
@@ -321,6 +321,7 @@ namespace TallyConsoleApplication
                     LoadCustomInterfaceFile(customInterfaceFile);
                 if (Config.DisableSaveInMenu)
                     saveToolStripMenuItem.Enabled = false;
+                RefreshFunctionKeyButtons();
 
                 // Resize the columns since they were created by the setup process
                 if (Session.ColumnsToResize != null) {
@@ -626,6 +627,16 @@ namespace TallyConsoleApplication
                 g.Dispose();
             }
             return nodeBounds;
+        }
+
+        private void hardwareTree_DrawNode(object sender, DrawTreeNodeEventArgs e) {
+            if (paintTree)
+                DrawNodesForTrees(hardwareTree, e);
+        }
+
+        private void sourceSignalTree_DrawNode(object sender, DrawTreeNodeEventArgs e) {
+            if (paintTree)
+                DrawNodesForTrees(sourceSignalTree, e);
         }
 
         private void GPIInputTree_DrawNode(object sender, DrawTreeNodeEventArgs e) {

@@ -38,6 +38,9 @@ namespace TallyConsoleApplication
             // A non-empty parameter means a particular item was picked; the global expressions
             // case uses this to choose between one subroutine table and the subroutine list.
             titlePanelsVisible = (!string.IsNullOrEmpty(parameter));
+            // Kept for the function keys, which bring the table back.
+            shownTableType = t;
+            shownTableParameter = parameter;
             // The title panels are hidden only when nothing is selected.
             if (t == TableType.NONE)
                 HideTitlePanels();
@@ -1034,7 +1037,7 @@ namespace TallyConsoleApplication
                     SelectAreaTabPage(layoutTabPage);
                     UnselectAllNodesForAllTreeViews(layoutTree);
                     layoutTree.UnselectAll();
-                    _currentSelectedTreeNode = layoutTree.Nodes["singleCRNode"];
+                    _currentSelectedTreeNode = layoutTree.Nodes["TallyNode"].Nodes["singleCRNode"];
                     layoutTree.SelectNode(_currentSelectedTreeNode);
                     break;
 
@@ -1065,7 +1068,7 @@ namespace TallyConsoleApplication
                     SelectAreaTabPage(layoutTabPage);
                     UnselectAllNodesForAllTreeViews(layoutTree);
                     layoutTree.UnselectAll();
-                    _currentSelectedTreeNode = layoutTree.Nodes["multiCRNode"];
+                    _currentSelectedTreeNode = layoutTree.Nodes["TallyNode"].Nodes["multiCRNode"];
                     layoutTree.SelectNode(_currentSelectedTreeNode);
                     break;
 
@@ -1474,7 +1477,7 @@ namespace TallyConsoleApplication
                     SelectAreaTabPage(GPIsTabPage);
                     UnselectAllNodesForAllTreeViews(GPIInputTree);
                     GPIInputTree.UnselectAll();
-                    nodeNameKey = NodeName.Generate("Hardware", "GPIInput", parameter);
+                    nodeNameKey = NodeName.Generate("ParallelInputs", "GPI", parameter);
                     _currentSelectedTreeNode = GPIInputTree.Nodes["GPIInNode"].Nodes[nodeNameKey];
                     GPIInputTree.SelectNode(_currentSelectedTreeNode);
                     break;
@@ -1557,6 +1560,14 @@ namespace TallyConsoleApplication
                     layoutTree.UnselectAll();
                     _currentSelectedTreeNode = layoutTree.Nodes["RCPGroupsNode"];
                     layoutTree.SelectNode(_currentSelectedTreeNode);
+                    break;
+
+                case TableType.MONITOR_WALL_LAYOUT:
+                    ShowMonitorWallLayout(parameter);
+                    break;
+
+                case TableType.RCP_PANEL_LAYOUT:
+                    ShowRCPLayout(parameter);
                     break;
 
                 case TableType.TALLY_MAPS_LAYOUT:

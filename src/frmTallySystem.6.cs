@@ -380,8 +380,9 @@ namespace TallyConsoleApplication
 					string param = Environment.GetCommandLineArgs()[elem];
 					Trace.Write("Command line: Found parameter '" + param + "'");
 					// A switch needs at least two characters after the prefix, so a lone "-x" is
-					// not a switch and falls through to the file branch.
-					if (param.Length > 2 && (param[0] == '/' || param[0] == '-' ))
+					// not a switch and falls through to the file branch, as does an existing file
+					// (an absolute path starts with '/' under Mono).
+					if (param.Length > 2 && (param[0] == '/' || param[0] == '-' ) && !File.Exists(param))
 					{
 						// First character indicates this is some type of switch
 						string s = param.Substring(1).ToLower();
@@ -506,6 +507,11 @@ namespace TallyConsoleApplication
 
 			
 
+			// Without an .ini on the command line, the interface chosen with "Use on startup" in
+			// Customize Interface is the one applied.
+			if (String.IsNullOrEmpty(customInterfaceFile))
+				customInterfaceFile = Config.CustomInterfaceFile;
+
 			// Loading the startup session or libraries may mark the session modified, so the flag
 			// is reset first and those loads set it again as needed.
 			SetModifiedSession(false);
@@ -572,6 +578,9 @@ namespace TallyConsoleApplication
 				}
 			}
 
+			// A session load applies the interface file too; this covers a start with no session.
+			if (!String.IsNullOrEmpty(customInterfaceFile))
+				LoadCustomInterfaceFile(customInterfaceFile);
 			RefreshMRUItemsInMenu();
 
 			monitorWallToolStripControl.SetParentMonitorWallControl(monitorWallControl);

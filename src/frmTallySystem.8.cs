@@ -529,6 +529,28 @@ namespace TallyConsoleApplication
 			}
 		}
 		
+		private void inputDefnGridView_DragOver(object sender, DragEventArgs e) {
+			Point cp = ((DataGridView) sender).PointToClient(new Point(e.X, e.Y));
+			DataGridView.HitTestInfo hit = ((DataGridView) sender).HitTest(cp.X, cp.Y);
+			if (hit.Type == DataGridViewHitTestType.Cell && (hit.ColumnIndex == inputDefnDeviceColumn.Index || hit.ColumnIndex == inputDefnDeviceIOColumn.Index)) {
+				DoDragAcceptance(ref e, "ResourceItemIn");
+			} else {
+				e.Effect = DragDropEffects.None;
+			}
+		}
+
+		private void tallyMapInputsGridView_DragOver(object sender, DragEventArgs e) {
+			Point cp = ((DataGridView) sender).PointToClient(new Point(e.X, e.Y));
+			DataGridView.HitTestInfo hit = ((DataGridView) sender).HitTest(cp.X, cp.Y);
+			if (hit.Type == DataGridViewHitTestType.Cell && ((DynamicTableGridView)sender).DragDropColumnIndexList.Contains(hit.ColumnIndex)) {
+				DoDragAcceptance(ref e, "ResourceItemOut", "ResourceItemIn", "InputDefinition", "Source", "Destination", "Signal",
+					"TallyType", "TallyArea", "GPIInput", "PortsSWR", "PortsRTR", "PortsCPanel", "PortsGPI",
+					"OutputControlExpression", "GPIExpression", "UMDExpression", "RCPLEDExpression", "GlobalExpression");
+			} else {
+				e.Effect = DragDropEffects.None;
+			}
+		}
+
 		private void resIOGridView_DragOver(object sender, DragEventArgs e) {
 			Point cp = ((DataGridView) sender).PointToClient(new Point(e.X, e.Y));
 			DataGridView.HitTestInfo hit = ((DataGridView) sender).HitTest(cp.X, cp.Y);
@@ -567,6 +589,12 @@ namespace TallyConsoleApplication
 			// selected node in the tree.
 			if (!String.IsNullOrEmpty(NodeName.Read(tn.Name).destNodeName))
 				this.DoDragDrop(hardwareTree.GetSelectedNodes(), DragDropEffects.Copy);
+		}
+
+		private void sourceSignalTree_ItemDrag(object sender, ItemDragEventArgs e) {
+			TreeNode tn = (TreeNode) e.Item;
+			if (!String.IsNullOrEmpty(NodeName.Read(tn.Name).destNodeName))
+				this.DoDragDrop(sourceSignalTree.GetSelectedNodes(), DragDropEffects.Copy);
 		}
 
 		private void expressionTree_ItemDrag(object sender, ItemDragEventArgs e) {

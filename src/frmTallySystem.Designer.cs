@@ -552,33 +552,42 @@ namespace TallyConsoleApplication
             this.newToolStripMenuItem.Name = "newToolStripMenuItem";
             this.newToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.N)));
             this.newToolStripMenuItem.Text = "&New";
+            this.newToolStripMenuItem.Click += new System.EventHandler(this.newToolStripMenuItem_Click);
             // openToolStripMenuItem
             this.openToolStripMenuItem.Name = "openToolStripMenuItem";
             this.openToolStripMenuItem.ShortcutKeys = ((System.Windows.Forms.Keys)((System.Windows.Forms.Keys.Control | System.Windows.Forms.Keys.O)));
             this.openToolStripMenuItem.Text = "&Open...";
+            this.openToolStripMenuItem.Click += new System.EventHandler(this.openToolStripMenuItem_Click);
             // openFromTsiToolStripMenuItem
             this.openFromTsiToolStripMenuItem.Name = "openFromTsiToolStripMenuItem";
             this.openFromTsiToolStripMenuItem.Text = "Open from &TSI...";
+            this.openFromTsiToolStripMenuItem.Click += new System.EventHandler(this.openFromTsiToolStripMenuItem_Click);
             // openFromFTPBackupToolStripMenuItem
             this.openFromFTPBackupToolStripMenuItem.Name = "openFromFTPBackupToolStripMenuItem";
             this.openFromFTPBackupToolStripMenuItem.Text = "Open &Backup On TSI...";
+            this.openFromFTPBackupToolStripMenuItem.Click += new System.EventHandler(this.openFromFTPBackupToolStripMenuItem_Click);
             // openLocalBackupFileToolStripMenuItem
             this.openLocalBackupFileToolStripMenuItem.Name = "openLocalBackupFileToolStripMenuItem";
             this.openLocalBackupFileToolStripMenuItem.Text = "Open &Downloaded Backup File...";
+            this.openLocalBackupFileToolStripMenuItem.Click += new System.EventHandler(this.openLocalBackupFileToolStripMenuItem_Click);
             // toolStripSeparator1
             this.toolStripSeparator1.Name = "toolStripSeparator1";
             // mergeToolStripMenuItem
             this.mergeToolStripMenuItem.Name = "mergeToolStripMenuItem";
             this.mergeToolStripMenuItem.Text = "&Merge...";
+            this.mergeToolStripMenuItem.Click += new System.EventHandler(this.mergeToolStripMenuItem_Click);
             // mergeAsReadOnlyToolStripMenuItem
             this.mergeAsReadOnlyToolStripMenuItem.Name = "mergeAsReadOnlyToolStripMenuItem";
             this.mergeAsReadOnlyToolStripMenuItem.Text = "Merge As &Read-Only...";
+            this.mergeAsReadOnlyToolStripMenuItem.Click += new System.EventHandler(this.mergeAsReadOnlyToolStripMenuItem_Click);
             // mergeLibrariesToolStripMenuItem
             this.mergeLibrariesToolStripMenuItem.Name = "mergeLibrariesToolStripMenuItem";
             this.mergeLibrariesToolStripMenuItem.Text = "Merge &Libraries";
+            this.mergeLibrariesToolStripMenuItem.Click += new System.EventHandler(this.mergeLibrariesToolStripMenuItem_Click);
             // importToolStripMenuItem
             this.importToolStripMenuItem.Name = "importToolStripMenuItem";
             this.importToolStripMenuItem.Text = "&Import...";
+            this.importToolStripMenuItem.Click += new System.EventHandler(this.importToolStripMenuItem_Click);
             // toolStripSeparator2
             this.toolStripSeparator2.Name = "toolStripSeparator2";
             // saveToolStripMenuItem
@@ -600,24 +609,29 @@ namespace TallyConsoleApplication
             // sendTSIMenuItem
             this.sendTSIMenuItem.Name = "sendTSIMenuItem";
             this.sendTSIMenuItem.Text = "&Update TSI Configuration";
+            this.sendTSIMenuItem.Click += new System.EventHandler(this.sendTSIMenuItem_Click);
             // selectiveSendTSIMenuItem
             this.selectiveSendTSIMenuItem.Name = "selectiveSendTSIMenuItem";
             this.selectiveSendTSIMenuItem.Text = "Update Selected TSI Configuration";
+            this.selectiveSendTSIMenuItem.Click += new System.EventHandler(this.selectiveSendTSIMenuItem_Click);
             // toolStripMenuItem4
             this.toolStripMenuItem4.Name = "toolStripMenuItem4";
             // validateConfigurationToolStripMenuItem
             this.validateConfigurationToolStripMenuItem.Name = "validateConfigurationToolStripMenuItem";
             this.validateConfigurationToolStripMenuItem.Text = "&Validate Configuration";
+            this.validateConfigurationToolStripMenuItem.Click += new System.EventHandler(this.validateConfigurationToolStripMenuItem_Click);
             // toolStripMenuItem5
             this.toolStripMenuItem5.Name = "toolStripMenuItem5";
             // propertiesToolStripMenuItem
             this.propertiesToolStripMenuItem.Name = "propertiesToolStripMenuItem";
             this.propertiesToolStripMenuItem.Text = "&Properties...";
+            this.propertiesToolStripMenuItem.Click += new System.EventHandler(this.propertiesToolStripMenuItem_Click);
             // toolStripMenuItem2
             this.toolStripMenuItem2.Name = "toolStripMenuItem2";
             // exitToolStripMenuItem
             this.exitToolStripMenuItem.Name = "exitToolStripMenuItem";
             this.exitToolStripMenuItem.Text = "E&xit";
+            this.exitToolStripMenuItem.Click += new System.EventHandler(this.exitToolStripMenuItem_Click);
             // fileToolStripMenuItem
             this.fileToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
                         this.newToolStripMenuItem, this.openToolStripMenuItem, this.openFromTsiToolStripMenuItem,
@@ -633,6 +647,7 @@ namespace TallyConsoleApplication
             // currentCellToolStripMenuItem
             this.currentCellToolStripMenuItem.Name = "currentCellToolStripMenuItem";
             this.currentCellToolStripMenuItem.Text = "C&ell";
+            this.currentCellToolStripMenuItem.Click += new System.EventHandler(this.currentCellToolStripMenuItem_Click);
             // copyToolStripMenuItem
             this.copyToolStripMenuItem.Name = "copyToolStripMenuItem";
             this.copyToolStripMenuItem.Text = "&Copy";
@@ -646,6 +661,7 @@ namespace TallyConsoleApplication
             // removeRowToolStripMenuItem
             this.removeRowToolStripMenuItem.Name = "removeRowToolStripMenuItem";
             this.removeRowToolStripMenuItem.Text = "Remove &Row";
+            this.removeRowToolStripMenuItem.Click += new System.EventHandler(this.removeRowToolStripMenuItem_Click);
             // removeColumnToolStripMenuItem
             this.removeColumnToolStripMenuItem.Name = "removeColumnToolStripMenuItem";
             this.removeColumnToolStripMenuItem.Text = "Remove C&olumn";
@@ -653,6 +669,7 @@ namespace TallyConsoleApplication
             // selectAllToolStripMenuItem
             this.selectAllToolStripMenuItem.Name = "selectAllToolStripMenuItem";
             this.selectAllToolStripMenuItem.Text = "Select &All";
+            this.selectAllToolStripMenuItem.Click += new System.EventHandler(this.selectAllToolStripMenuItem_Click);
             // editStripMenuItem
             this.editStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
                         this.currentCellToolStripMenuItem, this.copyToolStripMenuItem, this.pasteToolStripMenuItem,
@@ -663,6 +680,7 @@ namespace TallyConsoleApplication
             // rowsToolStripMenuItem
             this.rowsToolStripMenuItem.Name = "rowsToolStripMenuItem";
             this.rowsToolStripMenuItem.Text = "&Row";
+            this.rowsToolStripMenuItem.Click += new System.EventHandler(this.rowsToolStripMenuItem_Click);
             // columnsToolStripMenuItem
             this.columnsToolStripMenuItem.Name = "columnsToolStripMenuItem";
             this.columnsToolStripMenuItem.Text = "&Column";
@@ -670,14 +688,17 @@ namespace TallyConsoleApplication
             // replicatedRowToolStripMenuItem
             this.replicatedRowToolStripMenuItem.Name = "replicatedRowToolStripMenuItem";
             this.replicatedRowToolStripMenuItem.Text = "Re&plicated Row";
+            this.replicatedRowToolStripMenuItem.Click += new System.EventHandler(this.replicatedRowToolStripMenuItem_Click);
             // nReplicatedRowsToolStripMenuItem
             this.nReplicatedRowsToolStripMenuItem.Name = "nReplicatedRowsToolStripMenuItem";
             this.nReplicatedRowsToolStripMenuItem.Text = "Replicated Rows (&n) Times...";
+            this.nReplicatedRowsToolStripMenuItem.Click += new System.EventHandler(this.nReplicatedRowsToolStripMenuItem_Click);
             // toolStripMenuItem7
             this.toolStripMenuItem7.Name = "toolStripMenuItem7";
             // usingCommandWindowToolStripMenuItem
             this.usingCommandWindowToolStripMenuItem.Name = "usingCommandWindowToolStripMenuItem";
             this.usingCommandWindowToolStripMenuItem.Text = "Use Command &Window...";
+            this.usingCommandWindowToolStripMenuItem.Click += new System.EventHandler(this.usingCommandWindowToolStripMenuItem_Click);
             // insertToolStripMenuItem
             this.insertToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
                         this.rowsToolStripMenuItem, this.columnsToolStripMenuItem, this.replicatedRowToolStripMenuItem,
@@ -688,17 +709,21 @@ namespace TallyConsoleApplication
             // navigateToLeftControlToolStripMenuItem
             this.navigateToLeftControlToolStripMenuItem.Name = "navigateToLeftControlToolStripMenuItem";
             this.navigateToLeftControlToolStripMenuItem.Text = "Navigate to &Left Control";
+            this.navigateToLeftControlToolStripMenuItem.Click += new System.EventHandler(this.navigateToLeftControlToolStripMenuItem_Click);
             // navigateToRightControlToolStripMenuItem
             this.navigateToRightControlToolStripMenuItem.Name = "navigateToRightControlToolStripMenuItem";
             this.navigateToRightControlToolStripMenuItem.Text = "Navigate to &Right Control";
+            this.navigateToRightControlToolStripMenuItem.Click += new System.EventHandler(this.navigateToRightControlToolStripMenuItem_Click);
             // toolStripMenuItem8
             this.toolStripMenuItem8.Name = "toolStripMenuItem8";
             // navigateToUpperControlToolStripMenuItem
             this.navigateToUpperControlToolStripMenuItem.Name = "navigateToUpperControlToolStripMenuItem";
             this.navigateToUpperControlToolStripMenuItem.Text = "Navigate to &Upper Control";
+            this.navigateToUpperControlToolStripMenuItem.Click += new System.EventHandler(this.navigateToUpperControlToolStripMenuItem_Click);
             // navigateToLowerControlToolStripMenuItem
             this.navigateToLowerControlToolStripMenuItem.Name = "navigateToLowerControlToolStripMenuItem";
             this.navigateToLowerControlToolStripMenuItem.Text = "Navigate to Lo&wer Control";
+            this.navigateToLowerControlToolStripMenuItem.Click += new System.EventHandler(this.navigateToLowerControlToolStripMenuItem_Click);
             // viewToolStripMenuItem
             this.viewToolStripMenuItem.DropDownItems.AddRange(new System.Windows.Forms.ToolStripItem[] {
                         this.navigateToLeftControlToolStripMenuItem, this.navigateToRightControlToolStripMenuItem,
@@ -709,14 +734,17 @@ namespace TallyConsoleApplication
             // directSendToUMDToolStripMenuItem
             this.directSendToUMDToolStripMenuItem.Name = "directSendToUMDToolStripMenuItem";
             this.directSendToUMDToolStripMenuItem.Text = "&UMD Direct Entry...";
+            this.directSendToUMDToolStripMenuItem.Click += new System.EventHandler(this.directSendToUMDToolStripMenuItem_Click);
             // toolStripMenuItem10
             this.toolStripMenuItem10.Name = "toolStripMenuItem10";
             // clearTSIBackupDirectoryToolStripMenuItem
             this.clearTSIBackupDirectoryToolStripMenuItem.Name = "clearTSIBackupDirectoryToolStripMenuItem";
             this.clearTSIBackupDirectoryToolStripMenuItem.Text = "&Clear TSI Backup Directory";
+            this.clearTSIBackupDirectoryToolStripMenuItem.Click += new System.EventHandler(this.clearTSIBackupDirectoryToolStripMenuItem_Click);
             // backupSessionToTSIToolStripMenuItem
             this.backupSessionToTSIToolStripMenuItem.Name = "backupSessionToTSIToolStripMenuItem";
             this.backupSessionToTSIToolStripMenuItem.Text = "&Backup Session to TSI";
+            this.backupSessionToTSIToolStripMenuItem.Click += new System.EventHandler(this.backupSessionToTSIToolStripMenuItem_Click);
             // selectConfigDirectOnTSITSMenuItem
             this.selectConfigDirectOnTSITSMenuItem.Name = "selectConfigDirectOnTSITSMenuItem";
             this.selectConfigDirectOnTSITSMenuItem.Text = "Select Config Directory on TSI...";
@@ -749,6 +777,7 @@ namespace TallyConsoleApplication
             this.helpMenuItem.Name = "helpMenuItem";
             this.helpMenuItem.ShortcutKeys = System.Windows.Forms.Keys.F1;
             this.helpMenuItem.Text = "Tally System Console 2 &Help";
+            this.helpMenuItem.Click += new System.EventHandler(this.helpMenuItem_Click);
             // wizardToolStripMenuItem
             this.wizardToolStripMenuItem.Name = "wizardToolStripMenuItem";
             this.wizardToolStripMenuItem.Text = "&Wizards";
@@ -919,9 +948,11 @@ namespace TallyConsoleApplication
             // assignAsParametersToThisRowToolStripMenuItem
             this.assignAsParametersToThisRowToolStripMenuItem.Name = "assignAsParametersToThisRowToolStripMenuItem";
             this.assignAsParametersToThisRowToolStripMenuItem.Text = "Assign as parameters to this row";
+            this.assignAsParametersToThisRowToolStripMenuItem.Click += new System.EventHandler(this.assignAsParametersToThisRowToolStripMenuItem_Click);
             // assignAsSingleParameterToEveryRowToolStripMenuItem
             this.assignAsSingleParameterToEveryRowToolStripMenuItem.Name = "assignAsSingleParameterToEveryRowToolStripMenuItem";
             this.assignAsSingleParameterToEveryRowToolStripMenuItem.Text = "Assign as a single parameter to every row";
+            this.assignAsSingleParameterToEveryRowToolStripMenuItem.Click += new System.EventHandler(this.assignAsSingleParameterToEveryRowToolStripMenuItem_Click);
             // dropTargetMenu
             this.dropTargetMenu.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
                         this.assignAsParametersToThisRowToolStripMenuItem,
@@ -940,9 +971,11 @@ namespace TallyConsoleApplication
             // ContMenuItemAssignKey
             this.ContMenuItemAssignKey.Name = "ContMenuItemAssignKey";
             this.ContMenuItemAssignKey.Text = "Assign Current Table to Key";
+            this.ContMenuItemAssignKey.Click += new System.EventHandler(this.ContMenuItemAssignKey_Click);
             // ContMenuItemUnassignKey
             this.ContMenuItemUnassignKey.Name = "ContMenuItemUnassignKey";
             this.ContMenuItemUnassignKey.Text = "Unassign Key";
+            this.ContMenuItemUnassignKey.Click += new System.EventHandler(this.ContMenuItemUnassignKey_Click);
             // contMenuFuncKeys
             this.contMenuFuncKeys.Items.AddRange(new System.Windows.Forms.ToolStripItem[] {
                         this.ContMenuItemAssignKey, this.ContMenuItemUnassignKey});
@@ -1011,6 +1044,9 @@ namespace TallyConsoleApplication
             this.hardwareTree.AddHeaderNode(treeNode4);
             this.hardwareTree.AddHeaderNode(treeNode5);
             this.hardwareTree.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.resourceList_ItemDrag);
+            this.hardwareTree.DrawNode += new System.Windows.Forms.DrawTreeNodeEventHandler(this.hardwareTree_DrawNode);
+            this.hardwareTree.MouseClick += new System.Windows.Forms.MouseEventHandler(this.hardwareTree_MouseClick);
+            this.hardwareTree.MouseDown += new System.Windows.Forms.MouseEventHandler(this.hardwareTree_MouseDown);
             // displaysTree
             this.displaysTree.Dock = System.Windows.Forms.DockStyle.Fill;
             this.displaysTree.ItemHeight = 20;
@@ -1046,6 +1082,8 @@ namespace TallyConsoleApplication
             this.GPIInputTree.AddHeaderNode(treeNode14);
             this.GPIInputTree.DrawNode += new System.Windows.Forms.DrawTreeNodeEventHandler(this.GPIInputTree_DrawNode);
             this.GPIInputTree.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.GPIInputTree_ItemDrag);
+            this.GPIInputTree.MouseClick += new System.Windows.Forms.MouseEventHandler(this.GPIInputTree_MouseClick);
+            this.GPIInputTree.MouseDown += new System.Windows.Forms.MouseEventHandler(this.GPIInputTree_MouseDown);
             // sourceSignalTree
             this.sourceSignalTree.Dock = System.Windows.Forms.DockStyle.Fill;
             this.sourceSignalTree.ImageList = this.IOImageList;
@@ -1061,6 +1099,10 @@ namespace TallyConsoleApplication
             this.sourceSignalTree.AddHeaderNode(treeNode16);
             this.sourceSignalTree.AddHeaderNode(treeNode17);
             this.sourceSignalTree.AddHeaderNode(treeNode18);
+            this.sourceSignalTree.DrawNode += new System.Windows.Forms.DrawTreeNodeEventHandler(this.sourceSignalTree_DrawNode);
+            this.sourceSignalTree.ItemDrag += new System.Windows.Forms.ItemDragEventHandler(this.sourceSignalTree_ItemDrag);
+            this.sourceSignalTree.MouseClick += new System.Windows.Forms.MouseEventHandler(this.sourceSignalTree_MouseClick);
+            this.sourceSignalTree.MouseDown += new System.Windows.Forms.MouseEventHandler(this.sourceSignalTree_MouseDown);
             // layoutTree
             this.layoutTree.Dock = System.Windows.Forms.DockStyle.Fill;
             this.layoutTree.ItemHeight = 20;
@@ -1164,6 +1206,7 @@ namespace TallyConsoleApplication
             this.signalGridView.Dock = System.Windows.Forms.DockStyle.Fill;
             this.signalGridView.Name = "signalGridView";
             this.signalGridView.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.signalGridView_CellValidating);
+            this.signalGridView.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.TSIRowGridView_CellValueChanged);
             this.signalGridView.ColumnHeaderMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.signalGridView_ColumnHeaderMouseClick);
             this.signalGridView.DragDrop += new System.Windows.Forms.DragEventHandler(this.signalGridView_DragDrop);
             this.signalGridView.DragOver += new System.Windows.Forms.DragEventHandler(this.signalGridView_DragOver);
@@ -1276,6 +1319,7 @@ namespace TallyConsoleApplication
             this.UMDGridView.Dock = System.Windows.Forms.DockStyle.Fill;
             this.UMDGridView.Name = "UMDGridView";
             this.UMDGridView.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.UMDGridView_CellValidating);
+            this.UMDGridView.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.TSIRowGridView_CellValueChanged);
             this.UMDGridView.DragDrop += new System.Windows.Forms.DragEventHandler(this.UMDGridView_DragDrop);
             this.UMDGridView.DragOver += new System.Windows.Forms.DragEventHandler(this.UMDGridView_DragOver);
             this.UMDGridView.MouseDoubleClick += new System.Windows.Forms.MouseEventHandler(this.UMDGridView_MouseDoubleClick);
@@ -1334,6 +1378,7 @@ namespace TallyConsoleApplication
             this.GPIOutGridView.Dock = System.Windows.Forms.DockStyle.Fill;
             this.GPIOutGridView.Name = "GPIOutGridView";
             this.GPIOutGridView.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.GPIOutGridView_CellValidating);
+            this.GPIOutGridView.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.TSIRowGridView_CellValueChanged);
             this.GPIOutGridView.DragDrop += new System.Windows.Forms.DragEventHandler(this.GPIOutGridView_DragDrop);
             this.GPIOutGridView.DragOver += new System.Windows.Forms.DragEventHandler(this.GPIOutGridView_DragOver);
             // TallyTypeColumn
@@ -1397,6 +1442,7 @@ namespace TallyConsoleApplication
             this.sourceGridView.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.sourceGridView_CellValidating);
             this.sourceGridView.ColumnHeaderMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.sourceGridView_ColumnHeaderMouseClick);
             this.sourceGridView.DragOver += new System.Windows.Forms.DragEventHandler(this.sourceGridView_DragOver);
+            this.sourceGridView.DragDrop += new System.Windows.Forms.DragEventHandler(this.sourceGridView_DragDrop);
             // MonitorWallNameColumn
             this.MonitorWallNameColumn.HeaderText = "Name";
             this.MonitorWallNameColumn.Name = "MonitorWallNameColumn";
@@ -1455,6 +1501,7 @@ namespace TallyConsoleApplication
             this.ParallelDeviceGridView.Name = "ParallelDeviceGridView";
             this.ParallelDeviceGridView.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.ParallelDeviceGridView_CellValidating);
             this.ParallelDeviceGridView.DragOver += new System.Windows.Forms.DragEventHandler(this.ParallelDeviceGridView_DragOver);
+            this.ParallelDeviceGridView.DragDrop += new System.Windows.Forms.DragEventHandler(this.ParallelDeviceGridView_DragDrop);
             // deviceExpNameColumn
             this.deviceExpNameColumn.HeaderText = "Style Name";
             this.deviceExpNameColumn.Name = "deviceExpNameColumn";
@@ -1609,6 +1656,7 @@ namespace TallyConsoleApplication
             this.destGridView.Dock = System.Windows.Forms.DockStyle.Fill;
             this.destGridView.Name = "destGridView";
             this.destGridView.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.destGridView_CellValidating);
+            this.destGridView.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.TSIRowGridView_CellValueChanged);
             this.destGridView.DragDrop += new System.Windows.Forms.DragEventHandler(this.destGridView_DragDrop);
             this.destGridView.DragOver += new System.Windows.Forms.DragEventHandler(this.destGridView_DragOver);
             this.destGridView.RowsAdded += new System.Windows.Forms.DataGridViewRowsAddedEventHandler(this.destGridView_RowsAdded);
@@ -1748,6 +1796,8 @@ namespace TallyConsoleApplication
             this.inputDefnFillerColumn.ReadOnly = true;
             // inputDefnGridView
             this.inputDefnGridView.AllowDrop = true;
+            this.inputDefnGridView.DragDrop += new System.Windows.Forms.DragEventHandler(this.inputDefnGridView_DragDrop);
+            this.inputDefnGridView.DragOver += new System.Windows.Forms.DragEventHandler(this.inputDefnGridView_DragOver);
             this.inputDefnGridView.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
                         this.inputDefnAliasColumn, this.inputDefnDeviceColumn, this.inputDefnDeviceIOColumn,
                         this.inputDefnFillerColumn});
@@ -1852,6 +1902,8 @@ namespace TallyConsoleApplication
             this.tallyMapFillerColumn.ReadOnly = true;
             // tallyMapInputsGridView
             this.tallyMapInputsGridView.AllowDrop = true;
+            this.tallyMapInputsGridView.DragDrop += new System.Windows.Forms.DragEventHandler(this.tallyMapInputsGridView_DragDrop);
+            this.tallyMapInputsGridView.DragOver += new System.Windows.Forms.DragEventHandler(this.tallyMapInputsGridView_DragOver);
             this.tallyMapInputsGridView.Columns.AddRange(new System.Windows.Forms.DataGridViewColumn[] {
                         this.tallyMapNameColumn, this.tallyMapControlStyleColumn, this.tallyMapInputObjectsColumn,
                         this.tallyMapOutputTypeColumn, this.tallyMapRawControlColumn, this.tallyMapRawExpressionColumn,
@@ -2312,12 +2364,14 @@ namespace TallyConsoleApplication
             this.searchBox.Location = new System.Drawing.Point(3, 4);
             this.searchBox.Name = "searchBox";
             this.searchBox.Size = new System.Drawing.Size(212, 20);
+            this.searchBox.KeyDown += new System.Windows.Forms.KeyEventHandler(this.searchBox_KeyDown);
             // searchButton
             this.searchButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.searchButton.Location = new System.Drawing.Point(219, 2);
             this.searchButton.Name = "searchButton";
             this.searchButton.Size = new System.Drawing.Size(58, 23);
             this.searchButton.Text = "Search";
+            this.searchButton.Click += new System.EventHandler(this.searchButton_Click);
             // label10
             this.label10.Dock = System.Windows.Forms.DockStyle.Fill;
             this.label10.Font = new System.Drawing.Font("Microsoft Sans Serif", 12F, System.Drawing.FontStyle.Bold);
@@ -2337,10 +2391,12 @@ namespace TallyConsoleApplication
             this.moreColumnsButton.Name = "moreColumnsButton";
             this.moreColumnsButton.Size = new System.Drawing.Size(110, 24);
             this.moreColumnsButton.Text = "Page 1 of 1";
+            this.moreColumnsButton.Click += new System.EventHandler(this.moreColumnsButton_Click);
             // tableHelpButton
             this.tableHelpButton.Name = "tableHelpButton";
             this.tableHelpButton.Size = new System.Drawing.Size(30, 24);
             this.tableHelpButton.Text = "?";
+            this.tableHelpButton.Click += new System.EventHandler(this.tableHelpButton_Click);
             // flowLayoutPanel1
             this.flowLayoutPanel1.Controls.Add(this.moreColumnsButton);
             this.flowLayoutPanel1.Dock = System.Windows.Forms.DockStyle.Fill;
@@ -2363,36 +2419,42 @@ namespace TallyConsoleApplication
             this.F5Button.Name = "F5Button";
             this.F5Button.Size = new System.Drawing.Size(94, 24);
             this.F5Button.Text = "F5";
+            this.F5Button.Click += new System.EventHandler(this.FunctionKeyButton_Click);
             // F6Button
             this.F6Button.ContextMenuStrip = this.contMenuFuncKeys;
             this.F6Button.Location = new System.Drawing.Point(101, 4);
             this.F6Button.Name = "F6Button";
             this.F6Button.Size = new System.Drawing.Size(94, 24);
             this.F6Button.Text = "F6";
+            this.F6Button.Click += new System.EventHandler(this.FunctionKeyButton_Click);
             // F7Button
             this.F7Button.ContextMenuStrip = this.contMenuFuncKeys;
             this.F7Button.Location = new System.Drawing.Point(199, 4);
             this.F7Button.Name = "F7Button";
             this.F7Button.Size = new System.Drawing.Size(94, 24);
             this.F7Button.Text = "F7";
+            this.F7Button.Click += new System.EventHandler(this.FunctionKeyButton_Click);
             // F8Button
             this.F8Button.ContextMenuStrip = this.contMenuFuncKeys;
             this.F8Button.Location = new System.Drawing.Point(297, 4);
             this.F8Button.Name = "F8Button";
             this.F8Button.Size = new System.Drawing.Size(94, 24);
             this.F8Button.Text = "F8";
+            this.F8Button.Click += new System.EventHandler(this.FunctionKeyButton_Click);
             // F9Button
             this.F9Button.ContextMenuStrip = this.contMenuFuncKeys;
             this.F9Button.Location = new System.Drawing.Point(395, 4);
             this.F9Button.Name = "F9Button";
             this.F9Button.Size = new System.Drawing.Size(94, 24);
             this.F9Button.Text = "F9";
+            this.F9Button.Click += new System.EventHandler(this.FunctionKeyButton_Click);
             // F10Button
             this.F10Button.ContextMenuStrip = this.contMenuFuncKeys;
             this.F10Button.Location = new System.Drawing.Point(493, 4);
             this.F10Button.Name = "F10Button";
             this.F10Button.Size = new System.Drawing.Size(94, 24);
             this.F10Button.Text = "F10";
+            this.F10Button.Click += new System.EventHandler(this.FunctionKeyButton_Click);
             // functionKeyPanel
             this.functionKeyPanel.Controls.Add(this.F5Button);
             this.functionKeyPanel.Controls.Add(this.F6Button);
@@ -2418,12 +2480,14 @@ namespace TallyConsoleApplication
             this.refreshWizardButton.Name = "refreshWizardButton";
             this.refreshWizardButton.Size = new System.Drawing.Size(70, 24);
             this.refreshWizardButton.Text = "Refresh";
+            this.refreshWizardButton.Click += new System.EventHandler(this.refreshWizardButton_Click);
             // closeWizardButton
             this.closeWizardButton.Anchor = ((System.Windows.Forms.AnchorStyles)((System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Right)));
             this.closeWizardButton.Location = new System.Drawing.Point(244, 3);
             this.closeWizardButton.Name = "closeWizardButton";
             this.closeWizardButton.Size = new System.Drawing.Size(66, 24);
             this.closeWizardButton.Text = "Close";
+            this.closeWizardButton.Click += new System.EventHandler(this.closeWizardButton_Click);
             // panel1
             this.panel1.Controls.Add(this.wizardTitleLabel);
             this.panel1.Controls.Add(this.wizPageNumLabel);
@@ -2482,6 +2546,7 @@ namespace TallyConsoleApplication
             this.Name = "frmTallySystem";
             this.Text = Constants.APPLICATION_TITLE;
             this.Load += new System.EventHandler(this.Form1_Load);
+            this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmTallySystem_FormClosing);
             ((System.ComponentModel.ISupportInitialize)(this.signalGridView)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.portDeviceGridView)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.UMDGridView)).EndInit();
@@ -3066,6 +3131,7 @@ namespace TallyConsoleApplication
             // set parent and filler column
             ParallelDeviceGridView.ParentTreeListNode = GPIInputTree.Nodes["parallelDevices"];
             ParallelDeviceGridView.FillerColumn = ParallelDeviceFillerColumn;
+            ParallelDeviceGridView.DragDropColumnIndexList.AddRange(new int[] { ParallelDevicePortColumn.Index });
 
             InitializeBindingList<TSISystem>(ref TSISystemList.tsiSystemList);
             TSIGridView.AutoGenerateColumns = false;
@@ -3223,6 +3289,12 @@ namespace TallyConsoleApplication
 
             // set owner draw tree views
             foreach (MultiselectTreeView tree in treeViewList) tree.DrawMode = TreeViewDrawMode.OwnerDrawAll;
+            // a style change rebuilds an output row's raw expression; a double click on an expression cell opens its editor
+            foreach (DynamicTableGridView gv in gridViewList)
+            {
+                if (gv.DescriptionColumnIndex >= 0) gv.CellValueChanged += new DataGridViewCellEventHandler(this.OutputGridView_CellValueChanged);
+                if (gv.DescriptionColumnIndex >= 0 || gv.ExpressionColumns.Count > 0) gv.CellDoubleClick += new DataGridViewCellEventHandler(this.TableGridView_CellDoubleClick);
+            }
 
             InitFuncKeyAssignment();
             ResetSelectiveTSIUpdateVars();

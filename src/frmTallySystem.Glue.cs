@@ -193,7 +193,8 @@ namespace TallyConsoleApplication
 
         /// <summary>
         /// Every second: a label blinks while its count (received console messages, messages
-        /// sent, heartbeats, summed over the connected TSIs) moved since the last tick.
+        /// sent, heartbeats, summed over the connected TSIs) moves. The counts are taken on the
+        /// lit ticks only, so activity that comes every other second (the keep-alives) still shows.
         /// </summary>
         private void tmr_UpdateDataComStatusLbl_Elapsed(object sender, ElapsedEventArgs e)
         {
@@ -216,6 +217,8 @@ namespace TallyConsoleApplication
             ShowComsActivity(RxDataComsLabel, rx != rxDataComsCount);
             ShowComsActivity(TxDataComsLabel, tx != txDataComsCount);
             ShowComsActivity(HBDataComsLabel, hb != hbDataComsCount);
+            if (!currentComsLblStatus)
+                return;
             rxDataComsCount = rx;
             txDataComsCount = tx;
             hbDataComsCount = hb;
@@ -379,12 +382,31 @@ namespace TallyConsoleApplication
             if (fi == null)
                 return;
 
-            string root = new Uri(fi.DirectoryName + Path.DirectorySeparatorChar).AbsoluteUri;
             wizardTitleLabel.Text = item.Text;
             wizardIDHistory.Clear();
             wizardIDHistory.Add(new WizardNavigation.WizardHistory(fi.FullName, null));
             mainSplitContainer.Panel2Collapsed = false;
-            webBrowser1.DocumentText = File.ReadAllText(fi.FullName).Replace(HTML_IMG_SRC_TAG, root);
+            ShowWizardPage(fi.FullName);
+        }
+
+        private void ShowWizardPage(string file)
+        {
+            string root = new Uri(Path.GetDirectoryName(file) + Path.DirectorySeparatorChar).AbsoluteUri;
+            webBrowser1.DocumentText = File.ReadAllText(file).Replace(HTML_IMG_SRC_TAG, root);
+        }
+
+        /// <summary>
+        /// Reads the wizard page shown again, as it may have been edited.
+        /// </summary>
+        private void refreshWizardButton_Click(object sender, EventArgs e)
+        {
+            if (wizardIDHistory.Count > 0)
+                ShowWizardPage(wizardIDHistory[wizardIDHistory.Count - 1].url);
+        }
+
+        private void closeWizardButton_Click(object sender, EventArgs e)
+        {
+            mainSplitContainer.Panel2Collapsed = true;
         }
 
         #endregion

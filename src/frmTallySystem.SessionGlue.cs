@@ -269,7 +269,8 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Opens the restored session file.
+        /// Opens the restored session file. A backup folder without a metadata file finishes with
+        /// no file restored.
         /// </summary>
         private void restore_FinishedRestore(object sender, FinishedRestoreEventArgs e)
         {
@@ -279,6 +280,11 @@ namespace TallyConsoleApplication
                 return;
             }
             HideRestoreProgressForm();
+            if (string.IsNullOrEmpty(restoreProcess.GetRestoreFilename()))
+            {
+                ShowMessageBox("No backup information was found or backup metadata file missing", "Restore Backup", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return;
+            }
             InitializeSessionLoad(e.RestoreFolder, restoreProcess.GetRestoreFilename(), false);
         }
 

@@ -609,7 +609,7 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Forgets the text each UMD last reported.
+        /// Forgets the text each UMD last reported, in the grid and on the monitor walls.
         /// </summary>
         public void ResetUMDLiveDisplayStatus()
         {
@@ -621,6 +621,19 @@ namespace TallyConsoleApplication
             foreach (UMDDevice umd in Tables.umdDeviceList)
                 umd.LiveDisplayContent = null;
             UMDGridView.Invalidate();
+            foreach (MonitorWall wall in Tables.monitorWallList)
+            {
+                foreach (LayoutObject lo in wall.Layout.GridObjects)
+                {
+                    DisplayObject display = lo as DisplayObject;
+                    Quad16x9Object quad = lo as Quad16x9Object;
+                    if (display != null)
+                        display.Section1Text = display.Section2Text = display.Section3Text = null;
+                    for (int slot = 1; quad != null && slot <= quad.TotalObjects; slot++)
+                        quad.SetSectionText(slot, null);
+                }
+            }
+            MonitorWallLayoutGridInvalidate();
         }
 
         /// <summary>

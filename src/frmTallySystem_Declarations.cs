@@ -917,6 +917,188 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
+        /// Reads the tree nodes of a drop on a cell of the grid: false when the drop is not on a
+        /// cell or carries no nodes, and, with a message, when the cell's row is read-only.
+        /// </summary>
+        private bool ReadGridDrop(DynamicTableGridView tgv, DragEventArgs e, out DataGridView.HitTestInfo hittest, out List<TreeNode> nodeList)
+        {
+            Point point = tgv.PointToClient(Control.MousePosition);
+            hittest = tgv.HitTest(point.X, point.Y);
+            string[] formats = e.Data.GetFormats();
+            nodeList = null;
+            if (hittest.Type != DataGridViewHitTestType.Cell || !e.Data.GetDataPresent(formats[0], false))
+                return false;
+            nodeList = (List<TreeNode>)e.Data.GetData(formats[0]);
+            if (tgv[hittest.ColumnIndex, hittest.RowIndex].ReadOnly)
+            {
+                MessageBox.Show("Cannot assign/drop object(s) into a row that is read-only", "Cannot Assign/Drop Object(s)", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+                return false;
+            }
+            return true;
+        }
+
+        private static void ShowIncompatibleDropMessage()
+        {
+            MessageBox.Show("Unable to perform drag and drop operation.  Node(s) are not compatible with the column type.",
+                "Drag Drop Operation Error", MessageBoxButtons.OK, MessageBoxIcon.Warning);
+        }
+
+        /// <summary>
+        /// Router inputs and input definitions: on the short or long name they become its
+        /// redirect text, on a device column the input of that device.
+        /// </summary>
+        private void sourceGridView_DragDrop(object sender, DragEventArgs e)
+        {
+            DataGridView.HitTestInfo hittest;
+            List<TreeNode> nodeList;
+            if (!ReadGridDrop(sourceGridView, e, out hittest, out nodeList))
+                return;
+            if (!ValidateDraggedNodeSource(nodeList, NodeName.nodeType.ResourceItemIn.ToString(), NodeName.nodeType.InputDefinition.ToString()))
+            {
+                ShowIncompatibleDropMessage();
+                return;
+            }
+            DragDropObject ddObject = BuildDragDropRequest(nodeList);
+            if (hittest.ColumnIndex == SourceShortNameColumn.Index || hittest.ColumnIndex == SourceLongNameColumn.Index)
+                DragDrop_IOSpecAsVerbatim(sourceGridView, hittest.RowIndex, hittest.ColumnIndex, ddObject);
+            else if (sourceGridView.HasDynamicColumns() && !(hittest.ColumnIndex < sourceGridView.DynamicColumnIndex))
+                DragDrop_ObjectToDynamicColumn(sourceGridView, hittest.RowIndex, hittest.ColumnIndex, ddObject, true);
+            sourceGridView_PassiveValidation(sender, hittest.RowIndex);
+        }
+
+        /// <summary>
+        /// GPI ports dropped on the port column go to the devices from the drop row on, one each.
+        /// </summary>
+        private void ParallelDeviceGridView_DragDrop(object sender, DragEventArgs e)
+        {
+            DataGridView.HitTestInfo hittest;
+            List<TreeNode> nodeList;
+            if (!ReadGridDrop(ParallelDeviceGridView, e, out hittest, out nodeList) || hittest.ColumnIndex != ParallelDevicePortColumn.Index)
+                return;
+            int row = hittest.RowIndex;
+            foreach (TreeNode node in nodeList)
+            {
+                NodeName.NodeNameStruct ns = NodeName.Read(node.Name);
+                if (ns.source != NodeName.nodeType.PortsGPI.ToString() || row >= ParallelDeviceGridView.RowCount || ParallelDeviceGridView.Rows[row].IsNewRow)
+                    continue;
+                ParallelDeviceGridView.CurrentCell = ParallelDeviceGridView[hittest.ColumnIndex, row];
+                ParallelDeviceGridView[hittest.ColumnIndex, row].Value = ns.destNodeName;
+                row++;
+            }
+        }
+
+        /// <summary>
+        /// Router inputs dropped on the device or IO column become the inputs of the definitions
+        /// from the drop row on.
+        /// </summary>
+        private void inputDefnGridView_DragDrop(object sender, DragEventArgs e)
+        {
+            DataGridView.HitTestInfo hittest;
+            List<TreeNode> nodeList;
+            if (!ReadGridDrop(inputDefnGridView, e, out hittest, out nodeList))
+                return;
+            if (!ValidateDraggedNodeSource(nodeList, NodeName.nodeType.ResourceItemIn.ToString()))
+            {
+                ShowIncompatibleDropMessage();
+                return;
+            }
+            DragDrop_IOSpecToInputDefn(hittest.RowIndex, e);
+            inputDefnGridView.Refresh();
+            for (int row = hittest.RowIndex; row < hittest.RowIndex + nodeList.Count && row < Tables.inputDefinitionList.Count; row++)
+                InputDefnGridView_PassiveValidation(sender, row);
+            SetModifiedSession(true);
+        }
+
+        /// <summary>
+        /// Objects dropped on the objects column of a tally map input become parameters of its
+        /// style; several ask first how to assign them.
+        /// </summary>
+        private void tallyMapInputsGridView_DragDrop(object sender, DragEventArgs e)
+        {
+            DataGridView.HitTestInfo hittest;
+            List<TreeNode> nodeList;
+            if (!ReadGridDrop(tallyMapInputsGridView, e, out hittest, out nodeList) || hittest.ColumnIndex != tallyMapInputObjectsColumn.Index
+                || tallyMapInputsGridView.Rows[hittest.RowIndex].IsNewRow)
+                return;
+            dragDropNodes = new DragDropNodes(tallyMapInputsGridView.DataSource, nodeList, hittest.RowIndex);
+            if (nodeList.Count == 1)
+                AssignDroppedObjects(false);
+            else
+                dropTargetMenu.Show(e.X, e.Y);
+        }
+
+        private void assignAsParametersToThisRowToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            AssignDroppedObjects(false);
+        }
+
+        private void assignAsSingleParameterToEveryRowToolStripMenuItem_Click(object sender, EventArgs e)
+        {
+            AssignDroppedObjects(true);
+        }
+
+        /// <summary>
+        /// The objects of the drop kept in dragDropNodes become parameters of the row they were
+        /// dropped on, or one of each row from it on (as far as the table goes); the rows are
+        /// validated, and sent to the TSIs.
+        /// </summary>
+        private void AssignDroppedObjects(bool onePerRow)
+        {
+            IList list = (IList)dragDropNodes.datasource;
+            DragDropObject request = BuildDragDropRequest((List<TreeNode>)dragDropNodes.dragDropList);
+            List<int> rows = new List<int>();
+            int row = dragDropNodes.dropRowIndex;
+            for (int i = 0; i < request.ObjectCount && row < list.Count; i++)
+            {
+                if (!((ITableEntry)list[row]).ReadOnly && AssignDroppedObject(list[row], request.Reference[i]) && !rows.Contains(row))
+                    rows.Add(row);
+                if (onePerRow)
+                    row++;
+            }
+            foreach (int r in rows)
+            {
+                if (currentGridView == null || currentGridView.DataSource != list || currentGridView.ValidateRow(r))
+                    UpdateTSIConfiguration(list[r]);
+            }
+            if (currentGridView != null)
+                currentGridView.Refresh();
+            if (rows.Count > 0)
+                SetModifiedSession(true);
+        }
+
+        /// <summary>
+        /// Binds a dropped object to the style parameters of an output row (display, GPI output,
+        /// panel LED, destination, tally map input) as a single drop on its style description
+        /// does: a row without a style, or with a tally map one, takes the default style of the
+        /// object's kind. False, with a message, when it has no style and there is no default.
+        /// </summary>
+        private bool AssignDroppedObject(object entry, TargetReferenceObject reference)
+        {
+            MonitorControl control = ((IMonitorControl)entry).GetMonitorControl();
+            ControlExpression defaultStyle = null;
+            if (entry is UMDDevice)
+                defaultStyle = Tables.GetDefaultUMDExpression(reference.type);
+            else if (entry is GPIOutput)
+                defaultStyle = Tables.GetDefaultGPIExpression(reference.type);
+            else if (entry is CPanelLED)
+                defaultStyle = Tables.GetDefaultLEDExpression(reference.type);
+            else if (entry is Destination)
+                defaultStyle = Tables.GetDefaultOutputControlExpression(reference.type);
+            string style = control.ControlStyleName;
+            if (defaultStyle == null && string.IsNullOrEmpty(style))
+            {
+                MessageBox.Show("Unable to associate the row with the dragged object because no control expression was selected or no control expression with Default field set was found",
+                    "Set Expression Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                return false;
+            }
+            if (defaultStyle != null && (string.IsNullOrEmpty(style) || style.Contains("Tally Map")))
+                control.ControlStyleName = defaultStyle.Name;
+            control.AddParameter(reference, NodeName.ConvertFromDragDropType(reference.type));
+            ((IRawExpression)entry).UpdateRawExpression();
+            return true;
+        }
+
+        /// <summary>
         /// This method adds an IOSpec object to a column designated by the IOSpec (i.e. ResourceDevice + Level will match a switcher/level combination)
         /// or place the value into the first available combination that is found
         /// </summary>

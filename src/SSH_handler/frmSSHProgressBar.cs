@@ -52,7 +52,9 @@ namespace TallyConsoleApplication.SSH_handler
             if ((long)bytesDone >= _total)
             {
                 _done = true;
-                Close();
+                // Dispose, not Close: the updates often arrive while a modal dialog (the session
+                // load) has disabled this form, and Mono ignores Close on a disabled form.
+                Dispose();
             }
         }
     }
