@@ -10,8 +10,9 @@ if [ -n "$need" ]; then
   sudo=; [ "$(id -u)" = 0 ] || sudo=sudo
   $sudo apt-get update -qq && DEBIAN_FRONTEND=noninteractive $sudo apt-get install -y -qq $need >/dev/null
 fi
-dotnet build -c Release -nologo -v q TallyConsole.csproj
-dotnet build -c Release -nologo -v q tests/TallyConsole.Tests/TallyConsole.Tests.csproj
+dotnet build -c Release -nologo -v q -clp:NoSummary TallyConsole.csproj
+dotnet build -c Release -nologo -v q -clp:NoSummary tests/TallyConsole.Tests/TallyConsole.Tests.csproj
+dotnet build -c Release -nologo -v q -clp:NoSummary stubs/TsiStandIn/TsiStandIn.csproj
 runner=$(ls -d "${NUGET_PACKAGES:-$HOME/.nuget/packages}"/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe)
 export MONO_IOMAP=all
 run() { if [ -n "$DISPLAY" ]; then "$@"; else xvfb-run -a "$@"; fi; }

@@ -14,8 +14,8 @@ namespace TallyConsoleApplication
     /// and adds, on top of DataGridView:
     /// - the two key tables of the bound list (primaryKeyHashTable by PrimaryKey,
     ///   nameKeyHashTable by PrimaryName, values as Tables.Add stores them), kept in step with
-    ///   rows the user adds, renames and deletes, with a duplicate name refused in the primary
-    ///   column; new rows get the name PrefixKey + number;
+    ///   rows the user adds, renames and deletes (a duplicate name is kept, and the form's
+    ///   passive validation marks it); new rows get the name PrefixKey + number;
     /// - the tree refresh callbacks and the per-row validation / cell logic callbacks;
     /// - column pages: each page is a list of column indexes hidden on that page, on top of the
     ///   columns hidden with HideColumns (or by the designer);
@@ -846,7 +846,8 @@ namespace TallyConsoleApplication
             string name = item.PrimaryName;
             bool changed = Rekey(primaryKeyHashTable, item, item.PrimaryKey, item, out oldKey);
             changed |= Rekey(nameKeyHashTable, item, name, new Tables.NameKey { Name = name, Entry = item }, out oldName);
-            if (oldKey != null && item.PrimaryKey != null)
+            // Under a key another row holds (a duplicate name) the values stay where they are.
+            if (oldKey != null && item.PrimaryKey != null && EntryOf(primaryKeyHashTable[item.PrimaryKey]) == item)
                 multiKeyTable.RenameRowKey(oldKey, item.PrimaryKey);
             return changed;
         }
@@ -1094,25 +1095,6 @@ namespace TallyConsoleApplication
             if (e.ColumnIndex == PrimaryColumnIndex && e.RowIndex >= 0)
                 OriginalValue = this[e.ColumnIndex, e.RowIndex].Value;
             base.OnCellBeginEdit(e);
-        }
-
-        /// <summary>A name already used by another row of the table is refused.</summary>
-        protected override void OnCellValidating(DataGridViewCellValidatingEventArgs e)
-        {
-            if (e.ColumnIndex == PrimaryColumnIndex && e.RowIndex >= 0 && nameKeyHashTable != null)
-            {
-                string name = e.FormattedValue as string;
-                ITableEntry item = RowItem(e.RowIndex);
-                if (!string.IsNullOrEmpty(name) && name != Convert.ToString(this[e.ColumnIndex, e.RowIndex].Value)
-                    && nameKeyHashTable.ContainsKey(name) && EntryOf(nameKeyHashTable[name]) != item)
-                {
-                    MessageBox.Show("The name \"" + name + "\" is already used in this table.", "Duplicate Name",
-                        MessageBoxButtons.OK, MessageBoxIcon.Warning);
-                    e.Cancel = true;
-                    return;
-                }
-            }
-            base.OnCellValidating(e);
         }
 
         /// <summary>

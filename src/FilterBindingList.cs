@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 
 namespace TallyConsoleApplication
 {
@@ -98,8 +99,18 @@ namespace TallyConsoleApplication
         protected override void ClearItems()
         {
             if (!_rebuilding)
+            {
                 _unfiltered.Clear();
+                base.ClearItems();
+                return;
+            }
+            // Rebuilding the view keeps its sort.
+            bool sorted = IsSortedCore;
+            PropertyDescriptor prop = SortPropertyCore;
+            ListSortDirection direction = SortDirectionCore;
             base.ClearItems();
+            if (sorted)
+                ApplySortCore(prop, direction);
         }
     }
 }

@@ -115,7 +115,8 @@ namespace TallyConsoleApplication
             for (int i = 0; i < rows.Count && i < Items.Count; i++)
                 Items[i] = rows[i];
             RaiseListChangedEvents = raise;
-            OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
+            if (raise)
+                OnListChanged(new ListChangedEventArgs(ListChangedType.Reset, -1));
         }
 
         protected override void InsertItem(int index, T item)
@@ -144,7 +145,10 @@ namespace TallyConsoleApplication
 
         protected override void ClearItems()
         {
+            // An emptied table has no order left to keep, so it is no longer sorted.
             _unsorted.Clear();
+            _isSorted = false;
+            _sortProperty = null;
             base.ClearItems();
         }
 

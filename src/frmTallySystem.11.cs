@@ -611,6 +611,10 @@ namespace TallyConsoleApplication
                     }
                 }
                 else { // use default drawing for root nodes
+                    // Mono's default drawing leaves out the node's own back colour, which shows
+                    // the multi-selection (the text is drawn in the selected colour).
+                    if (!e.Node.BackColor.IsEmpty)
+                        e.Graphics.FillRectangle(new SolidBrush(e.Node.BackColor), e.Bounds);
                     e.DrawDefault = true;
                 }
             }

@@ -61,7 +61,9 @@ namespace TallyConsoleApplication
                 return;
 
             bool gpi = IsParallelPortType(pd.Type);
-            SetCellEditable(portDeviceGridView, gridRow.Cells[PortTypeColumn.Index], gpi);
+            // A new row of the GPI ports table has no type yet: its type cell stays open to choose one.
+            SetCellEditable(portDeviceGridView, gridRow.Cells[PortTypeColumn.Index],
+                gpi || (pd.Type == PortDeviceType.NONE && portDeviceGridView.DataSource == PortDeviceList.gpiPortDeviceList));
             SetCellEditable(portDeviceGridView, gridRow.Cells[RouterLevelColumn.Index], pd.Type == PortDeviceType.ROUTER);
             SetCellEditable(portDeviceGridView, gridRow.Cells[UMDGroupNameColumn.Index], pd.Type == PortDeviceType.UMD);
             // The primary IP column only shows the address (PrimaryIPOctets has no setter); the

@@ -547,6 +547,7 @@ namespace TallyConsoleApplication
                 funcAssist.Size = frmFuncAssistSize;
             funcAssist.SetExpression(FunctionAssist.RTFToText(cell.Value as string) ?? "");
             DialogResult result = funcAssist.ShowDialog(this);
+            gv.Focus();
             frmFuncAssistSize = funcAssist.FrmSize;
             frmFuncAssistFontSize = funcAssist.FontSize;
             if (result == DialogResult.OK)

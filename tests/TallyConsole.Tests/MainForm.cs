@@ -43,7 +43,16 @@ namespace TallyConsole.Tests
                 try { action(); } catch (Exception e) { error = e; }
             });
             if (!r.AsyncWaitHandle.WaitOne(TimeSpan.FromSeconds(seconds)))
+            {
+                // A modal dialog runs its own message loop, which still takes posted calls: close
+                // it there so the tests after this one find the window free.
+                Form.BeginInvoke((MethodInvoker)delegate
+                {
+                    foreach (Form f in new System.Collections.ArrayList(Application.OpenForms))
+                        if (f != Form) f.Close();
+                });
                 throw new TimeoutException("the UI thread did not finish (a dialog open?)");
+            }
             if (error != null)
                 throw new Exception(error.Message, error);
         }
@@ -57,6 +66,7 @@ namespace TallyConsole.Tests
         {
             Form.BeginInvoke((MethodInvoker)delegate { Form.Dispose(); Application.ExitThread(); });
             ui.Join(TimeSpan.FromSeconds(10));
+            Sessions.RemoveTemp();
         }
     }
 
