@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Drawing;
+using System.Reflection;
 using System.Windows.Forms;
 
 namespace TallyConsoleApplication
@@ -226,6 +227,21 @@ namespace TallyConsoleApplication
         {
             _pressedNode = null;
             base.OnItemDrag(e);
+        }
+
+        // Mono keeps the row of each shown node (TreeNode.visible_order). Taking a node out of a
+        // closed branch counts the rows again from that hidden node's old row, so the nodes below
+        // are drawn rows away from where they are clicked. The rows are counted again from the
+        // top before each paint, as EndUpdate does. Both are null outside Mono.
+        private static readonly MethodInfo MonoRecalculateVisibleOrder = typeof(TreeView).GetMethod("RecalculateVisibleOrder", BindingFlags.Instance | BindingFlags.NonPublic);
+        private static readonly FieldInfo MonoRootNode = typeof(TreeView).GetField("root_node", BindingFlags.Instance | BindingFlags.NonPublic);
+
+        protected override void WndProc(ref Message m)
+        {
+            const int WM_PAINT = 0x000F;
+            if (m.Msg == WM_PAINT && MonoRecalculateVisibleOrder != null && MonoRootNode != null)
+                MonoRecalculateVisibleOrder.Invoke(this, new object[] { MonoRootNode.GetValue(this) });
+            base.WndProc(ref m);
         }
 
         /// <summary>Up and Down move the selection to the previous or next visible node.</summary>

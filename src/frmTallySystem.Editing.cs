@@ -363,8 +363,8 @@ namespace TallyConsoleApplication
                 FuncKeyLookupValue v;
                 Keys key = Keys.F5 + i;
                 bool assigned = FuncKeyLookup.TryGetValue(key, out v);
-                buttons[i].Text = assigned ? key + ": " + v.TableTitle : key.ToString();
-                buttonToolTip.SetToolTip(buttons[i], assigned ? v.TableTitle : "Right click to assign the current table to " + key);
+                buttons[i].Text = assigned ? v.TableTitle : key.ToString();
+                buttonToolTip.SetToolTip(buttons[i], assigned ? key + ": " + v.TableTitle : "Right click to assign the current table to " + key);
             }
         }
 

@@ -1003,9 +1003,9 @@ namespace TallyConsoleApplication
                 return;
             }
             DragDrop_IOSpecToInputDefn(hittest.RowIndex, e);
-            inputDefnGridView.Refresh();
             for (int row = hittest.RowIndex; row < hittest.RowIndex + nodeList.Count && row < Tables.inputDefinitionList.Count; row++)
                 InputDefnGridView_PassiveValidation(sender, row);
+            inputDefnGridView.Refresh();
             SetModifiedSession(true);
         }
 
