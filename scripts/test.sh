@@ -6,6 +6,8 @@ cd "$(dirname "$0")/.."
 need=
 command -v mono >/dev/null || need="$need mono-complete"
 command -v xvfb-run >/dev/null || need="$need xvfb xauth"
+# The FTP/SFTP stand-in (stubs/TsiFileStandIn) the backup test starts runs on Debian's Python.
+/usr/bin/python3 -c 'import pyftpdlib, asyncssh' 2>/dev/null || need="$need python3-pyftpdlib python3-asyncssh"
 if [ -n "$need" ]; then
   sudo=; [ "$(id -u)" = 0 ] || sudo=sudo
   $sudo apt-get update -qq && DEBIAN_FRONTEND=noninteractive $sudo apt-get install -y -qq $need >/dev/null

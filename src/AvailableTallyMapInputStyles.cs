@@ -9,7 +9,25 @@ namespace TallyConsoleApplication
     /// </summary>
     public class AvailableTallyMapInputStyles
     {
-        private BindingList<ControlExpression> _availabilityList = new BindingList<ControlExpression>();
+        private BindingList<ControlExpression> _availabilityList = new StyleList();
+
+        /// <summary>
+        /// Its items are read through the properties of ControlExpression: Mono takes a list's
+        /// item properties from its first item, whose TallyInputStyleName (that of a UMD style)
+        /// cannot be read from the other kinds of style.
+        /// </summary>
+        private class StyleList : BindingList<ControlExpression>, ITypedList
+        {
+            public PropertyDescriptorCollection GetItemProperties(PropertyDescriptor[] listAccessors)
+            {
+                return TypeDescriptor.GetProperties(typeof(ControlExpression));
+            }
+
+            public string GetListName(PropertyDescriptor[] listAccessors)
+            {
+                return "";
+            }
+        }
 
         public BindingList<ControlExpression> AvailabilityList
         {

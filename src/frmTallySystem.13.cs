@@ -913,7 +913,7 @@ namespace TallyConsoleApplication
                 }
 
                 foreach (TallyMap tallyMap in Tables.tallyMapList)
-                    tallyMap.GetTallyMapControl().GetOutputAxisOverlay().RemoveItem(deletedRow);
+                    tallyMap.GetTallyMapControl()?.GetOutputAxisOverlay().RemoveItem(deletedRow);
 
                 // Configuration is re-sent only for destinations that had an expression. Clearing
                 // the style name and rebuilding the expression first means the update carries the

@@ -354,6 +354,7 @@ namespace TallyConsoleApplication
 			deviceExpGridView.SetRowOperationCallbackFunctions(DeviceExpGridView_PassiveValidation, DeviceExpGridView_CellChangeLogic);
 			outCtrlGridView.SetRowOperationCallbackFunctions(OutputCtrlExpGridView_PassiveValidation, OutputCtrlGridView_CellChangeLogic);
 			globExpGridView.SetRowOperationCallbackFunctions(GlobalExpGridView_PassiveValidation, GlobalExpGridView_CellChangeLogic);
+			resIOGridView.SetRowOperationCallbackFunctions(ResourceIOGridView_PassiveValidation, resIOGridView_CellChangeLogic);
 			TSIGridView.SetRowOperationCallbackFunctions(TSIGridView_PassiveValidation, null);
 			inputDefnGridView.SetRowOperationCallbackFunctions(InputDefnGridView_PassiveValidation, null);
 			signalGridView.SetRowOperationCallbackFunctions(signalGridView_PassiveValidation, null);

@@ -43,6 +43,9 @@ namespace TallyConsoleApplication
 			// then re-enables only what applies to the selected device.
 			if (deviceConfigurationPanelControls != null)
 			{
+				// Mono keeps cleared bindings listening to bs, so bs lets go of the previous port
+				// before its check boxes are unticked.
+				bs.DataSource = null;
 				foreach(Control control in deviceConfigurationPanelControls)
 				{
 					control.DataBindings.Clear();
@@ -506,14 +509,14 @@ namespace TallyConsoleApplication
 		private void UMDGridView_RowsRemoved(object sender, DataGridViewRowsRemovedEventArgs e)
 		{
 			// LastRowDeleted holds the removed UMD. It is unlinked from every tally map overlay
-			// and from the TSI configuration, then cleared so a later removal is not handled
+			// (a map never opened has no control, so no outputs) and from the TSI configuration, then cleared so a later removal is not handled
 			// twice.
 			if (UMDGridView.LastRowDeleted != null)
 			{
 				UMDDevice newDeleteUMD = (UMDDevice)UMDGridView.LastRowDeleted;
 				foreach (TallyMap tMap in Tables.tallyMapList)
 				{
-					tMap.GetTallyMapControl().GetOutputAxisOverlay().RemoveItem(newDeleteUMD);
+					tMap.GetTallyMapControl()?.GetOutputAxisOverlay().RemoveItem(newDeleteUMD);
 				}
 				RemoveTSIConfiguration(newDeleteUMD);
 				UMDGridView.ClearLastDeletedRow();
@@ -807,6 +810,18 @@ namespace TallyConsoleApplication
                 }
 				else if ((e.ColumnIndex == deviceExpTallyMapCtrlColumn.Index) || (e.ColumnIndex == deviceExpControlColumn.Index) || (e.ColumnIndex == deviceExpDescColumn.Index))
 				{
+					// Every display, GPI/LED output and tally map input styled by this expression
+					// takes the new text; changed raw expressions are sent to the TSIs.
+					List<IMonitorControl> users = new List<IMonitorControl>(Tables.umdDeviceList);
+					foreach (GPIOutputUnit unit in Tables.gpiOutList)
+						users.AddRange(unit.GPIOutput);
+					foreach (CPanel panel in Tables.controlPanelList)
+						users.AddRange(panel.PanelLEDs);
+					foreach (TallyMap map in Tables.tallyMapList)
+						users.AddRange(map.GetTallyMapInputs());
+					foreach (IMonitorControl user in users)
+						ChangedControlExpressionHandler(user, sdce);
+					UpdateAllGridViewRawExpressions();
                 }
 				else if (e.ColumnIndex == deviceExpTallyMapInputLabelColumn.Index)
 				{

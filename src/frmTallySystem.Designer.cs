@@ -1876,6 +1876,7 @@ namespace TallyConsoleApplication
             this.tallyMapNameColumn.Width = 150;
             // tallyMapControlStyleColumn
             this.tallyMapControlStyleColumn.HeaderText = "Control Style";
+            this.tallyMapControlStyleColumn.CellTemplate = new DataGridViewValueComboBoxCell();
             this.tallyMapControlStyleColumn.Name = "tallyMapControlStyleColumn";
             this.tallyMapControlStyleColumn.Width = 150;
             // tallyMapInputObjectsColumn

@@ -192,24 +192,29 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Clears the selection of every drop-down of the panel.
+        /// Clears the selection of every drop-down of the panel. Mono keeps cleared bindings
+        /// listening to bs, which already holds the port, so bs is suspended meanwhile.
         /// </summary>
         private void ResetPortDropDownSelection()
         {
+            bs.SuspendBinding();
             foreach (ComboBox combo in new ComboBox[] { portPrimaryCOM, portSecondaryCOM, portBaud, portDataBits, portStopBits, portParity })
             {
                 combo.SelectedIndex = -1;
                 combo.Text = "";
             }
+            bs.ResumeBinding();
         }
 
         /// <summary>
-        /// Empties every text box of the panel.
+        /// Empties every text box of the panel (bs suspended, as above).
         /// </summary>
         private void ResetTextEntries()
         {
+            bs.SuspendBinding();
             foreach (TextBox box in new TextBox[] { portDeviceAddress, portIP1, portIP2, portPortNum1, portPortNum2 })
                 box.Text = "";
+            bs.ResumeBinding();
         }
 
         #endregion

@@ -214,7 +214,8 @@ namespace TallyConsoleApplication
         #region GPI tree: parallel interface devices
 
         /// <summary>
-        /// The device nodes of all four groups under "Parallel Interface Devices".
+        /// The device nodes of all four groups under "Parallel Interface Devices", then the GPI
+        /// input and output units that follow the devices (after a load or a device edit).
         /// </summary>
         public void UpdateTreeListInterfaceDeviceNames()
         {
@@ -226,6 +227,28 @@ namespace TallyConsoleApplication
                 UpdateInterfaceDeviceNodes("device4212", Tables.interfaceDevice4212List, "Parallel4212Device");
                 UpdateTreeListRCPInterfaceDevice();
                 UpdateInterfaceDeviceNodes("deviceVGPI", Tables.interfaceDeviceVGPIList, "VirtualGPIDevice");
+                RekeyDeviceUnits(Tables.gpiOutList);
+                RekeyDeviceUnits(Tables.controlPanelList);
+                UpdateTreeListGPIInputUnits();
+                UpdateTreeListGPIOutputUnits();
+            }
+        }
+
+        /// <summary>
+        /// GPI output units and control panels are named after their device, so a device renamed
+        /// in its table moves its unit to the new name in the unit table's key tables.
+        /// </summary>
+        private static void RekeyDeviceUnits(IList units)
+        {
+            Tables.KeyHTStruct keys = Tables.GetAssociatedHashTable(units);
+            keys.PrimaryKey.Clear();
+            keys.Name.Clear();
+            foreach (ITableEntry unit in units)
+            {
+                if (string.IsNullOrEmpty(unit.PrimaryKey))
+                    continue;
+                keys.PrimaryKey[unit.PrimaryKey] = unit;
+                keys.Name[unit.PrimaryName] = new Tables.NameKey { Name = unit.PrimaryName, Entry = unit };
             }
         }
 

@@ -55,12 +55,28 @@ namespace TallyConsole.Tests
 
         public bool Contains(string text)
         {
-            try
+            return Text.Contains(text);
+        }
+
+        /// <summary>All the log has so far.</summary>
+        public string Text
+        {
+            get
             {
-                using (FileStream f = new FileStream(Log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
-                    return new StreamReader(f).ReadToEnd().Contains(text);
+                try
+                {
+                    using (FileStream f = new FileStream(Log, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+                        return new StreamReader(f).ReadToEnd();
+                }
+                catch (IOException) { return ""; }
             }
-            catch (IOException) { return false; }
+        }
+
+        /// <summary>A command on the stand-in's standard input (see its Program.cs).</summary>
+        public void Command(string line)
+        {
+            process.StandardInput.WriteLine(line);
+            process.StandardInput.Flush();
         }
 
         public bool WaitFor(string text, int seconds = 15)

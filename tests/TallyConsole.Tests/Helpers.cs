@@ -140,6 +140,18 @@ namespace TallyConsole.Tests
         }
     }
 
+    internal static class Poll
+    {
+        /// <summary>Waits until the condition holds (what another thread does); false on timeout.</summary>
+        public static bool Until(Func<bool> condition, int seconds = 10)
+        {
+            DateTime until = DateTime.Now.AddSeconds(seconds);
+            while (!condition() && DateTime.Now < until)
+                Thread.Sleep(100);
+            return condition();
+        }
+    }
+
     /// <summary>
     /// The user's mouse and keys on a control of the window.
     /// </summary>

@@ -18,6 +18,9 @@ namespace TallyConsole.Tests
 
         public MainForm()
         {
+            // The settings the window reads and writes (Mono's file registry) are this run's own,
+            // set before the first use of the registry, which fixes its folder.
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Sessions.Temp("registry"));
             ui = new Thread(() =>
             {
                 Form = new frmTallySystem();
