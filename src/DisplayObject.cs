@@ -393,6 +393,7 @@ namespace TallyConsoleApplication
                         newUMD.Section = section;
                         Tables.Add(Tables.umdDeviceList, newUMD);
                         SectionReference[(section - 1)] = newUMD;
+                        updateObject = newUMD;
                     }
                 }
             }
@@ -429,6 +430,7 @@ namespace TallyConsoleApplication
                         Tables.Add(Tables.umdDeviceList, newUMD);
                         SectionReference[(section - 1)]= newUMD;
                         umdTemp = newUMD;
+                        updateObject = newUMD;
                     }
                     if (umdTemp != null)
                     {

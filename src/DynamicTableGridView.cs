@@ -1010,13 +1010,21 @@ namespace TallyConsoleApplication
         protected override void OnDataBindingComplete(DataGridViewBindingCompleteEventArgs e)
         {
             SetPendingDynamicColumnValueUpdate(true);
+            // Mono adds the rows of a new data source without OnRowsAdded.
+            LockReadOnlyRows(0, RowCount);
             base.OnDataBindingComplete(e);
         }
 
-        /// <summary>Entries from read-only sessions and libraries are locked.</summary>
         protected override void OnRowsAdded(DataGridViewRowsAddedEventArgs e)
         {
-            for (int row = e.RowIndex; row < e.RowIndex + e.RowCount && row < RowCount; row++)
+            LockReadOnlyRows(e.RowIndex, e.RowCount);
+            base.OnRowsAdded(e);
+        }
+
+        /// <summary>Entries from read-only sessions and libraries are locked.</summary>
+        private void LockReadOnlyRows(int first, int count)
+        {
+            for (int row = first; row < first + count && row < RowCount; row++)
             {
                 ITableEntry item = RowItem(row);
                 if (item != null && item.ReadOnly)
@@ -1025,7 +1033,6 @@ namespace TallyConsoleApplication
                     Rows[row].DefaultCellStyle.ForeColor = Color.DimGray;
                 }
             }
-            base.OnRowsAdded(e);
         }
 
         /// <summary>
@@ -1164,6 +1171,15 @@ namespace TallyConsoleApplication
                 return;
             }
             base.OnKeyDown(e);
+        }
+
+        /// <summary>
+        /// Mono raises no SelectionChanged for SelectAll, so the copy range is taken here too.
+        /// </summary>
+        public new void SelectAll()
+        {
+            base.SelectAll();
+            OnSelectionChanged(EventArgs.Empty);
         }
 
         protected override void OnSelectionChanged(EventArgs e)

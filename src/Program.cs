@@ -156,6 +156,12 @@ namespace TallyConsoleApplication
 			_deviceType = ParallelInterfaceDeviceType.VIRTUAL_GPI;
 		}
 
+		public override void CopyTo(TableEntry e)
+		{
+			base.CopyTo(e);
+			((VirtualGPIDevice)e)._ipAddress = _ipAddress;
+		}
+
 		public override string ParallelTXIType
 		{
 			get { return null; }

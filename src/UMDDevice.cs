@@ -60,12 +60,14 @@ namespace TallyConsoleApplication
         object ICloneable.Clone() { return this.Clone(); }
         public virtual UMDDevice Clone()
         {
-            // MemberwiseClone shares monitorControl, originalStyleControl and userRawControlRTF
-            // with the source; only the port, the raw expression and the tally area get their own
-            // copies.
+            // MemberwiseClone shares userRawControlRTF with the source; the port, the raw
+            // expression, the style control and the tally area get their own copies, so a clone
+            // taken for another section takes a style of its own.
             UMDDevice device = (UMDDevice) this.MemberwiseClone();
             device._port = _port.Clone();
             device._rawExpression = _rawExpression.Clone();
+            device.monitorControl = monitorControl.Clone();
+            device.originalStyleControl = (originalStyleControl == monitorControl) ? device.monitorControl : originalStyleControl;
             if (this._tallyArea != null)
                 device._tallyArea = this._tallyArea.Clone();
             else

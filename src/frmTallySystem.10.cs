@@ -91,7 +91,10 @@ namespace TallyConsoleApplication
                                 Session.optionEntries.Add(opt);
                             SessionMetadataEntry mentry = new SessionMetadataEntry(Session.GetPropertyName(Session.SessionPropertyType.AUTOMERGE),
                                     MergeSessionInfo.ToMetadataStringExpression(sessions[sessionIdx]));
-                            Session.metadataEntries.Add(mentry);
+                            // Only a read-only merge is kept as a merge_file reference: its rows are
+                            // not saved, while the rows of a plain merge are saved with the session.
+                            if (sessions[sessionIdx].ReadOnly)
+                                Session.metadataEntries.Add(mentry);
                             foreach (TSIActiveMergeEntry tsiAMEntry in header.tsiActiveAfterMerge)
                             {
                                 Session.tsiActiveEntryAfterMerge.Add(tsiAMEntry);

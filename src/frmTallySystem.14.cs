@@ -1373,8 +1373,11 @@ namespace TallyConsoleApplication
                     else
                         newTitleText = "Subroutines";
                     globalTable = Tables.GetExtendedGlobalTable(parameter);
-                    // When no global table matches, the grid keeps its earlier data source and key
-                    // tables.
+                    // The unnamed table, shown under the Subroutines node itself, is made on first
+                    // use (as the import makes it). When no other global table matches, the grid
+                    // keeps its earlier data source and key tables.
+                    if (globalTable == null && String.IsNullOrEmpty(parameter))
+                        Tables.Add(Tables.extendedGlobalExpList, globalTable = new ExtendedGlobalTable(""));
                     if (globalTable != null)
                     {
                         globExpGridView.primaryKeyHashTable = uniqueIDPKTables.globalControlExp;

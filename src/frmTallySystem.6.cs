@@ -299,6 +299,8 @@ namespace TallyConsoleApplication
 				r5 = expressionDefinition.LoadDefinition(Application.StartupPath + "\\Functions.def");
 				if (r5 == LoadDefinitionResult.FILE_MISSING)
 					MessageBox.Show("Unable to locate definition file: Functions.def\nPlease make sure this file exists in " + Config.DefinitionsFolder, "Load Definitions", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				else if (r5 == LoadDefinitionResult.OK)
+					funcAssist.SetFuncList(expressionDefinition.GetFunctionDefinitionList());
 			}
 			else if (r5 == LoadDefinitionResult.PARSE_ERROR)
 				MessageBox.Show("Parse error with definition file: Functions.def.  File may be corrupted.", "Load Definitions", MessageBoxButtons.OK, MessageBoxIcon.Error);

@@ -322,9 +322,9 @@ namespace TallyConsoleApplication
 					TSIBackupComsLabel.Text = "";
 				}
 			} else {
-				// Invoke rather than BeginInvoke, so callers on other threads wait until the
-				// toolbar has been updated.
-				this.Invoke(new MethodInvoker(this.UpdateConnectedTSIBackupStateToolbar));
+				// BeginInvoke, as the comms code does: a backup task ending (or a query thread)
+				// must not wait for a UI thread that may itself wait for it (StopBackupProcess).
+				this.BeginInvoke(new MethodInvoker(this.UpdateConnectedTSIBackupStateToolbar));
 			}
 		}
 

@@ -1196,6 +1196,7 @@ namespace TallyConsoleApplication
             this.SignalSortIndexColumn.Visible = false;
             // SignalFillerColumn
             this.SignalFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.SignalFillerColumn.HeaderText = "";
             this.SignalFillerColumn.Name = "SignalFillerColumn";
             this.SignalFillerColumn.ReadOnly = true;
             // signalGridView
@@ -1248,6 +1249,7 @@ namespace TallyConsoleApplication
             this.UMDPrimaryIPColumn.Name = "UMDPrimaryIPColumn";
             // PortFillerColumn
             this.PortFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.PortFillerColumn.HeaderText = "";
             this.PortFillerColumn.Name = "PortFillerColumn";
             this.PortFillerColumn.ReadOnly = true;
             // portDeviceGridView
@@ -1307,6 +1309,7 @@ namespace TallyConsoleApplication
             this.UMDRawExpressionColumn.Width = 200;
             // UMDFillerColumn
             this.UMDFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.UMDFillerColumn.HeaderText = "";
             this.UMDFillerColumn.Name = "UMDFillerColumn";
             this.UMDFillerColumn.ReadOnly = true;
             // UMDGridView
@@ -1366,6 +1369,7 @@ namespace TallyConsoleApplication
             this.GPIOutRawExpressionColumn.Width = 200;
             // GPIOutFillerColumn
             this.GPIOutFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.GPIOutFillerColumn.HeaderText = "";
             this.GPIOutFillerColumn.Name = "GPIOutFillerColumn";
             this.GPIOutFillerColumn.ReadOnly = true;
             // GPIOutGridView
@@ -1429,6 +1433,7 @@ namespace TallyConsoleApplication
             this.SourceSortIndexColumn.Visible = false;
             // SourceFillerColumn
             this.SourceFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.SourceFillerColumn.HeaderText = "";
             this.SourceFillerColumn.Name = "SourceFillerColumn";
             this.SourceFillerColumn.ReadOnly = true;
             // sourceGridView
@@ -1452,6 +1457,7 @@ namespace TallyConsoleApplication
             this.MonitorWallViewButtonColumn.Name = "MonitorWallViewButtonColumn";
             // MonitorWallFilterColumn
             this.MonitorWallFilterColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.MonitorWallFilterColumn.HeaderText = "";
             this.MonitorWallFilterColumn.Name = "MonitorWallFilterColumn";
             this.MonitorWallFilterColumn.ReadOnly = true;
             // monitorWallGridView
@@ -1489,6 +1495,7 @@ namespace TallyConsoleApplication
             this.ParallelDeviceAddressColumn.Name = "ParallelDeviceAddressColumn";
             // ParallelDeviceFillerColumn
             this.ParallelDeviceFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.ParallelDeviceFillerColumn.HeaderText = "";
             this.ParallelDeviceFillerColumn.Name = "ParallelDeviceFillerColumn";
             this.ParallelDeviceFillerColumn.ReadOnly = true;
             // ParallelDeviceGridView
@@ -1540,6 +1547,7 @@ namespace TallyConsoleApplication
             this.deviceExpCommentColumn.Width = 150;
             // deviceExpFillerColumn
             this.deviceExpFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.deviceExpFillerColumn.HeaderText = "";
             this.deviceExpFillerColumn.Name = "deviceExpFillerColumn";
             this.deviceExpFillerColumn.ReadOnly = true;
             // deviceExpGridView
@@ -1567,6 +1575,7 @@ namespace TallyConsoleApplication
             this.SubroutineCommentColumn.Width = 150;
             // globExpFillerColumn
             this.globExpFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.globExpFillerColumn.HeaderText = "";
             this.globExpFillerColumn.Name = "globExpFillerColumn";
             this.globExpFillerColumn.ReadOnly = true;
             // globExpGridView
@@ -1600,6 +1609,7 @@ namespace TallyConsoleApplication
             this.TSINetworksColumn.Width = 150;
             // TSIFillerColumn
             this.TSIFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.TSIFillerColumn.HeaderText = "";
             this.TSIFillerColumn.Name = "TSIFillerColumn";
             this.TSIFillerColumn.ReadOnly = true;
             // TSIGridView
@@ -1645,6 +1655,7 @@ namespace TallyConsoleApplication
             this.DestRawExpressionColumn.Width = 200;
             // DestFillerColumn
             this.DestFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.DestFillerColumn.HeaderText = "";
             this.DestFillerColumn.Name = "DestFillerColumn";
             this.DestFillerColumn.ReadOnly = true;
             // destGridView
@@ -1696,6 +1707,7 @@ namespace TallyConsoleApplication
             this.outCtrlCommentColumn.Width = 150;
             // outCtrlFillerColumn
             this.outCtrlFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.outCtrlFillerColumn.HeaderText = "";
             this.outCtrlFillerColumn.Name = "outCtrlFillerColumn";
             this.outCtrlFillerColumn.ReadOnly = true;
             // outCtrlGridView
@@ -1743,6 +1755,7 @@ namespace TallyConsoleApplication
             this.ResourceIOPriorityColumn.Name = "ResourceIOPriorityColumn";
             // ResourceIOFillerColumn
             this.ResourceIOFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.ResourceIOFillerColumn.HeaderText = "";
             this.ResourceIOFillerColumn.Name = "ResourceIOFillerColumn";
             this.ResourceIOFillerColumn.ReadOnly = true;
             // resIOGridView
@@ -1771,6 +1784,7 @@ namespace TallyConsoleApplication
             this.RCPMacroCommentColumn.Width = 150;
             // RCPMacroFillerColumn
             this.RCPMacroFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.RCPMacroFillerColumn.HeaderText = "";
             this.RCPMacroFillerColumn.Name = "RCPMacroFillerColumn";
             this.RCPMacroFillerColumn.ReadOnly = true;
             // macroEditorGridView
@@ -1792,6 +1806,7 @@ namespace TallyConsoleApplication
             this.inputDefnDeviceIOColumn.Name = "inputDefnDeviceIOColumn";
             // inputDefnFillerColumn
             this.inputDefnFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.inputDefnFillerColumn.HeaderText = "";
             this.inputDefnFillerColumn.Name = "inputDefnFillerColumn";
             this.inputDefnFillerColumn.ReadOnly = true;
             // inputDefnGridView
@@ -1809,6 +1824,7 @@ namespace TallyConsoleApplication
             this.taNameColumn.Width = 150;
             // taFillerColumn
             this.taFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.taFillerColumn.HeaderText = "";
             this.taFillerColumn.Name = "taFillerColumn";
             this.taFillerColumn.ReadOnly = true;
             // tallyAreasListGridView
@@ -1836,6 +1852,7 @@ namespace TallyConsoleApplication
             this.gpiInputColorSelectColumn.Name = "gpiInputColorSelectColumn";
             // gpiInputDefFillerColumn
             this.gpiInputDefFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.gpiInputDefFillerColumn.HeaderText = "";
             this.gpiInputDefFillerColumn.Name = "gpiInputDefFillerColumn";
             this.gpiInputDefFillerColumn.ReadOnly = true;
             // GPIInputDefinitionGridView
@@ -1862,6 +1879,7 @@ namespace TallyConsoleApplication
             this.RCPBtnGroupsCommentColumn.Width = 150;
             // RCPBtnGroupsFillerColumn
             this.RCPBtnGroupsFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.RCPBtnGroupsFillerColumn.HeaderText = "";
             this.RCPBtnGroupsFillerColumn.Name = "RCPBtnGroupsFillerColumn";
             this.RCPBtnGroupsFillerColumn.ReadOnly = true;
             // RCPButtonGroupsGridView
@@ -1899,6 +1917,7 @@ namespace TallyConsoleApplication
             this.tallyMapRawExpressionColumn.Width = 200;
             // tallyMapFillerColumn
             this.tallyMapFillerColumn.AutoSizeMode = System.Windows.Forms.DataGridViewAutoSizeColumnMode.Fill;
+            this.tallyMapFillerColumn.HeaderText = "";
             this.tallyMapFillerColumn.Name = "tallyMapFillerColumn";
             this.tallyMapFillerColumn.ReadOnly = true;
             // tallyMapInputsGridView

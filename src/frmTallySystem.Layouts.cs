@@ -75,12 +75,13 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Brings up a designer tab: no table is current, and the layout's node is selected in
-        /// the layout tree.
+        /// Brings up a designer tab under its title: no table is current, and the layout's node
+        /// is selected in the layout tree.
         /// </summary>
         private void ShowLayoutDesigner(int tab, string title, string parentNodeName, string layoutName)
         {
             TitleText = title;
+            ShowTitlePanels();
             resourceTableTab.SelectedIndex = tab;
             currentGridView = null;
             moreColumnsButton.Enabled = false;
@@ -174,16 +175,12 @@ namespace TallyConsoleApplication
         /// A branch opens its list; a wall or RCP layout opens in its designer, a tally map in
         /// the tally-map designer, and the other items open the table they belong to (a tally
         /// type its area, a macro its group's macros, a tally-map input its map's inputs).
+        /// Ctrl and Shift clicks only select, as in the other trees.
         /// </summary>
         private void layoutTree_MouseClick(object sender, MouseEventArgs e)
         {
-            MultiselectTreeView tree = layoutTree;
-            TreeNode t = tree.GetNodeAt(e.Location);
-            _currentSelectedTreeNode = t;
+            TreeNode t = ClickedTreeNode(layoutTree, e);
             if (t == null)
-                return;
-            HeaderNode hn = tree.GetHeaderNode(t);
-            if (hn != null && tree.ClickedOnPlusMinus(hn, e.Location))
                 return;
 
             switch (t.Name)

@@ -48,6 +48,7 @@ namespace TallyConsoleApplication
             currentTallyMap = map;
             currentGridView = null;
             TitleText = "Tally Map Layout: " + map.Name;
+            ShowTitlePanels();
             resourceTableTab.SelectedIndex = TALLY_MAP_LAYOUT_TAB;
             SelectAreaTabPage(layoutTabPage);
             UnselectAllNodesForAllTreeViews(layoutTree);

@@ -81,7 +81,30 @@ namespace DataGridViewRichTextBox
             if (string.IsNullOrEmpty(s) || IsRtf(s)) return s;
             Converter.Clear();
             Converter.Text = s;
-            return Converter.Rtf;
+            return WithoutFinalPar(Converter.Rtf);
+        }
+
+        /// <summary>
+        /// A RichTextBox under Mono ends its Rtf with a \par that comes back as an empty last line
+        /// when the RTF is loaded again (a paragraph mark in the editor, a newline in the text).
+        /// </summary>
+        internal static string WithoutFinalPar(string rtf)
+        {
+            int i = rtf.LastIndexOf(@"\par", StringComparison.Ordinal);
+            if (i < 0 || (i + 4 < rtf.Length && char.IsLetter(rtf[i + 4])))
+                return rtf;
+            return rtf.Remove(i, 4);
+        }
+
+        /// <summary>
+        /// Mono's DataGridViewCell leaves the editor on the cell when the edit ends (Escape,
+        /// Return); its own text box cell hides it here.
+        /// </summary>
+        public override void DetachEditingControl()
+        {
+            base.DetachEditingControl();
+            if (DataGridView != null && DataGridView.EditingControl is DataGridViewRichTextBoxEditingControl)
+                DataGridView.EditingControl.Visible = false;
         }
 
         protected override bool SetValue(int rowIndex, object value)
@@ -208,7 +231,7 @@ namespace DataGridViewRichTextBox
 
         public object EditingControlFormattedValue
         {
-            get { return Rtf; }
+            get { return DataGridViewRichTextBoxCell.WithoutFinalPar(Rtf); }
             set
             {
                 _loading = true;
@@ -234,7 +257,7 @@ namespace DataGridViewRichTextBox
 
         public object GetEditingControlFormattedValue(DataGridViewDataErrorContexts context)
         {
-            return Rtf;
+            return DataGridViewRichTextBoxCell.WithoutFinalPar(Rtf);
         }
 
         public void ApplyCellStyleToEditingControl(DataGridViewCellStyle dataGridViewCellStyle)
