@@ -189,14 +189,14 @@ namespace TallyConsoleApplication
             {
                 RemoveDataSources();
 
-                string fullPath = sessions[sessionIdx].Filename;
+                string fullPath = System.IO.Path.GetFullPath(sessions[sessionIdx].Filename);
                 // when we merge multiple sessions the current directory needs to be set correctly otherwise
                 // we try to read in sub-sessions using the current directory, which is what we don't want 
                 // to happen
-                int sepidx = sessions[sessionIdx].Filename.LastIndexOf('\\');
+                int sepidx = fullPath.LastIndexOf(System.IO.Path.DirectorySeparatorChar);
                 if (sepidx >= 0)
                 {
-                    Config.OpenFolder = sessions[sessionIdx].Filename.Substring(0, sepidx);                    
+                    Config.OpenFolder = fullPath.Substring(0, sepidx);                    
                     System.IO.Directory.SetCurrentDirectory(Config.OpenFolder);
                 }
                 currentMergeMode = sessions[sessionIdx].MergeType;
