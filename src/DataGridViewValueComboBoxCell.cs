@@ -25,6 +25,16 @@ namespace TallyConsoleApplication
                 ?? base.ParseFormattedValue(formattedValue, cellStyle, formattedValueTypeConverter, valueTypeConverter);
         }
 
+        /// <summary>Mono binds the editing control to the list at its first item; it is set to the cell's item.</summary>
+        public override void InitializeEditingControl(int rowIndex, object initialFormattedValue, DataGridViewCellStyle dataGridViewCellStyle)
+        {
+            base.InitializeEditingControl(rowIndex, initialFormattedValue, dataGridViewCellStyle);
+            ComboBox combo = DataGridView.EditingControl as ComboBox;
+            int index = (combo != null && DataSource != null) ? combo.FindStringExact(initialFormattedValue as string) : -1;
+            if (index >= 0)
+                combo.SelectedIndex = index;
+        }
+
         /// <summary>The member "to" of the item whose member "from" is key; null when none is.</summary>
         private object Lookup(object key, string from, string to)
         {

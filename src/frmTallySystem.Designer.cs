@@ -1231,6 +1231,7 @@ namespace TallyConsoleApplication
             this.RouterLevelColumn.Name = "RouterLevelColumn";
             // PortProtocolColumn
             this.PortProtocolColumn.HeaderText = "Protocol";
+            this.PortProtocolColumn.CellTemplate = new DataGridViewValueComboBoxCell();
             this.PortProtocolColumn.Name = "PortProtocolColumn";
             this.PortProtocolColumn.Width = 200;
             // ParallelPortColumn
