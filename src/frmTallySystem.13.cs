@@ -955,13 +955,25 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Navigates to the displays table when the displays node or a display is clicked.
+        /// Navigates to the displays table when a display node is clicked.
         /// </summary>
         private void displaysTree_MouseClick(object sender, MouseEventArgs e)
         {
-            // Clicks on the expand/collapse glyph only toggle the node. They don't navigate.
-            if (ClickedTreeNode(displaysTree, e) != null)
-                NavigateToTable(TableType.DISPLAYS, null, true);
+            MultiselectTreeView tree = displaysTree;
+            TreeNode t = tree.GetNodeAt(e.Location);
+            // The current node is recorded even when the click hit empty space, in which case it
+            // becomes null.
+            _currentSelectedTreeNode = t;
+            if (t != null)
+            {
+                HeaderNode hn = tree.GetHeaderNode(t);
+                if (hn != null)
+                {
+                    // Clicks on the expand/collapse glyph only toggle the node. They don't
+                    // navigate.
+                    if (!tree.ClickedOnPlusMinus(hn, e.Location)) NavigateToTable(TableType.DISPLAYS, null, true);
+                }
+            }
         }
 
         /// <summary>
@@ -1019,43 +1031,50 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Navigates to the expression table that matches the clicked node; an expression opens
-        /// the table it is listed in.
+        /// Navigates to the expression table that matches the clicked node.
         /// </summary>
         private void expressionTree_MouseClick(object sender, MouseEventArgs e)
         {
-            TreeNode t = ClickedTreeNode(expressionTree, e);
-            while (t != null && !expressionTree.IsHeaderNode(t) && t.Parent != null)
-                t = t.Parent;
-            if (t == null)
-                return;
-            // Header node names pick the expression table to open.
-            switch (t.Name)
+            MultiselectTreeView tree = expressionTree;
+            TreeNode t = tree.GetNodeAt(e.Location);
+            _currentSelectedTreeNode = t;
+            if (t != null)
             {
-                case "umdControlNode":
-                    NavigateToTable(TableType.UMD_EXPRESSIONS, null, true);
-                    break;
-                case "gpiControlNode":
-                    NavigateToTable(TableType.GPI_EXPRESSIONS, null, true);
-                    break;
-                case "LEDControlNode":
-                    NavigateToTable(TableType.LED_EXPRESSIONS, null, true);
-                    break;
-                case "outputControlNode":
-                    NavigateToTable(TableType.CROSSPOINT_EXPRESSIONS, null, true);
-                    break;
-                default:
-                    if (t.Name.StartsWith("globalControlNode"))
+                HeaderNode hn = tree.GetHeaderNode(t);
+                if (hn != null)
+                {
+                    if (!tree.ClickedOnPlusMinus(hn, e.Location))
                     {
-                        String key;
-                        // Eighteen is the length of "globalControlNode:", so the rest
-                        // of the name becomes the key. "globalControlNode:Main" gives
-                        // "Main"; a bare "globalControlNode" gives an empty key.
-                        if (t.Name.StartsWith("globalControlNode:")) key = t.Name.Substring(18);
-                        else key = "";
-                        NavigateToTable(TableType.GLOBAL_EXPRESSIONS, key, true);
+                        // Header node names pick the expression table to open.
+                        switch (t.Name)
+                        {
+                            case "umdControlNode":
+                                NavigateToTable(TableType.UMD_EXPRESSIONS, null, true);
+                                break;
+                            case "gpiControlNode":
+                                NavigateToTable(TableType.GPI_EXPRESSIONS, null, true);
+                                break;
+                            case "LEDControlNode":
+                                NavigateToTable(TableType.LED_EXPRESSIONS, null, true);
+                                break;
+                            case "outputControlNode":
+                                NavigateToTable(TableType.CROSSPOINT_EXPRESSIONS, null, true);
+                                break;
+                            default:
+                                if (t.Name.StartsWith("globalControlNode"))
+                                {
+                                    String key;
+                                    // Eighteen is the length of "globalControlNode:", so the rest
+                                    // of the name becomes the key. "globalControlNode:Main" gives
+                                    // "Main"; a bare "globalControlNode" gives an empty key.
+                                    if (t.Name.StartsWith("globalControlNode:")) key = t.Name.Substring(18);
+                                    else key = "";
+                                    NavigateToTable(TableType.GLOBAL_EXPRESSIONS, key, true);
+                                }
+                                break;
+                        }
                     }
-                    break;
+                }
             }
         }
     }

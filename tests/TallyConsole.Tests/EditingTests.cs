@@ -45,7 +45,6 @@ namespace TallyConsole.Tests
                 new[] { "hardwareTree", "gpiPorts", "Comm Port Setup - Parallel Interface Ports" },
                 new[] { "hardwareTree", "Hardware|PortsSWR|SW_PORT1", "Comm Port Setup - Production & M/C Switchers" },
                 new[] { "displaysTree", "UMDNode", "Display Devices (UMDs)" },
-                new[] { "displaysTree", "Displays|UMD|UMD_PORT1/1/1", "Display Devices (UMDs)" },
                 new[] { "GPIInputTree", "device4211", "Parallel Interface Device - 4211" },
                 new[] { "GPIInputTree", "device4212", "Parallel Interface Device - TXI-Series" },
                 new[] { "GPIInputTree", "deviceRCP", "Remote Control Panels" },
@@ -82,8 +81,7 @@ namespace TallyConsole.Tests
                 new[] { "expressionTree", "LEDControlNode", "RCP LED Control Expressions" },
                 new[] { "expressionTree", "outputControlNode", "Crosspoint Control Expressions" },
                 new[] { "expressionTree", "globalControlNode", "Subroutines" },
-                new[] { "expressionTree", "Expressions|UMDExpression|UMD_SRC", "UMD Control Expressions" },
-                new[] { "expressionTree", "Expressions|GlobalExpression|SUB1", "MAIN" },
+                new[] { "expressionTree", "globalControlNode:MAIN", "MAIN" },
             };
             Sessions.Open(ui, Sessions.Data("editing.tc2"));
             ui.Run(() =>
