@@ -50,7 +50,7 @@ namespace TallyConsoleApplication
             {
 
                 // A missing file becomes an ordinary exception. The catch block then reports it
-                // through OnFinishedLoad with FAILED status, not as a separate error path.
+                // through OnFinishedLoad with EXCEPTION status, not as a separate error path.
                 FileInfo f = new FileInfo(s);
 
                 if (!f.Exists)
@@ -553,7 +553,7 @@ namespace TallyConsoleApplication
                         if (!fNoExceptions)
                         {
                             // Rethrowing sends the loader's exception to the catch below. The
-                            // remaining sections are not read, and the load ends with FAILED
+                            // remaining sections are not read, and the load ends with EXCEPTION
                             // status.
                             if (exception != null)
                                 throw exception;
@@ -561,7 +561,7 @@ namespace TallyConsoleApplication
                             {
                                 // Returning from inside the try still runs the finally block. So a
                                 // cancelled load raises OnFinishedLoad twice: first with CANCELLED
-                                // here, then with FINISHED or FAILED from the finally block.
+                                // here, then with FINISHED or EXCEPTION from the finally block.
                                 // Handlers of that event see both calls.
                                 SessionEventArgs userCancelled = new SessionEventArgs(s, ReadStatus.CANCELLED, new Exception("User cancelled operation"));
                                 OnFinishedLoad(userCancelled);
@@ -589,7 +589,7 @@ namespace TallyConsoleApplication
             {
                 // The status comes from result, which is set at the end of the try block or in the
                 // catch.
-                rs = result ? ReadStatus.FINISHED : ReadStatus.FAILED;
+                rs = result ? ReadStatus.FINISHED : ReadStatus.EXCEPTION;
 
                 // The accessed-name hash tables are reset on every exit path, whether the load
                 // succeeded, failed or was cancelled.
