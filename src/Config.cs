@@ -302,7 +302,11 @@ namespace TallyConsoleApplication
             {
                 return Registry.LocalMachine.CreateSubKey(subkey);
             }
-            catch (Exception exc) when (exc is System.Security.SecurityException || exc is UnauthorizedAccessException)
+            catch (System.Security.SecurityException)
+            {
+                return Registry.CurrentUser.CreateSubKey(subkey);
+            }
+            catch (UnauthorizedAccessException)
             {
                 return Registry.CurrentUser.CreateSubKey(subkey);
             }

@@ -104,13 +104,13 @@ namespace TallyConsoleApplication
         /// </summary>
         public string RTFPrimaryExpression
         {
-            get { return FunctionAssist.BuildRTFForExpression(_expression, frmTallySystem.mainFormControl?.expressionDefinition); }
+            get { return FunctionAssist.BuildRTFForExpression(_expression, frmTallySystem.mainFormControl != null ? frmTallySystem.mainFormControl.expressionDefinition : null); }
             set { _expression = FunctionAssist.RTFToText(value); }
         }
 
         public string RTFSecondaryExpression
         {
-            get { return FunctionAssist.BuildRTFForExpression(_secondaryExpression, frmTallySystem.mainFormControl?.expressionDefinition); }
+            get { return FunctionAssist.BuildRTFForExpression(_secondaryExpression, frmTallySystem.mainFormControl != null ? frmTallySystem.mainFormControl.expressionDefinition : null); }
             set { _secondaryExpression = FunctionAssist.RTFToText(value); }
         }
 

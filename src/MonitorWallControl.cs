@@ -428,10 +428,18 @@ namespace TallyConsoleApplication
                             if (lo.Selectable)
                                 _layoutSource.AddToSelectedObjects(lo);
                     break;
-                case Keys.Left: dx = -LayoutGrid.GRID_UNIT; break;
-                case Keys.Right: dx = LayoutGrid.GRID_UNIT; break;
-                case Keys.Up: dy = -LayoutGrid.GRID_UNIT; break;
-                case Keys.Down: dy = LayoutGrid.GRID_UNIT; break;
+                case Keys.Left:
+                    dx = -LayoutGrid.GRID_UNIT;
+                    break;
+                case Keys.Right:
+                    dx = LayoutGrid.GRID_UNIT;
+                    break;
+                case Keys.Up:
+                    dy = -LayoutGrid.GRID_UNIT;
+                    break;
+                case Keys.Down:
+                    dy = LayoutGrid.GRID_UNIT;
+                    break;
                 default:
                     return;
             }

@@ -820,10 +820,18 @@ namespace TallyConsoleApplication
                     return;
                 switch (name)
                 {
-                    case "destination_definitions": Config.uploadDestinationDef = Boolean.Parse(value); break;
-                    case "input_names": Config.uploadInputNames = Boolean.Parse(value); break;
-                    case "output_names": Config.uploadOutputNames = Boolean.Parse(value); break;
-                    default: Trace.Write("LoadSessionConfigurationUpload: Unrecognized element <" + name + ">.  Skipping..."); break;
+                    case "destination_definitions":
+                        Config.uploadDestinationDef = Boolean.Parse(value);
+                        break;
+                    case "input_names":
+                        Config.uploadInputNames = Boolean.Parse(value);
+                        break;
+                    case "output_names":
+                        Config.uploadOutputNames = Boolean.Parse(value);
+                        break;
+                    default:
+                        Trace.Write("LoadSessionConfigurationUpload: Unrecognized element <" + name + ">.  Skipping...");
+                        break;
                 }
             }, ref ex);
         }
@@ -851,10 +859,18 @@ namespace TallyConsoleApplication
                     return;
                 switch (name)
                 {
-                    case "auto": Config.autoBackupQuery = Boolean.Parse(value); break;
-                    case "udp": Config.UDPBackupQuery = Boolean.Parse(value); break;
-                    case "tcp": Config.TCPBackupQuery = Boolean.Parse(value); break;
-                    default: Trace.Write("LoadSessionBackupQueryTypes: Unrecognized element <" + name + ">.  Skipping..."); break;
+                    case "auto":
+                        Config.autoBackupQuery = Boolean.Parse(value);
+                        break;
+                    case "udp":
+                        Config.UDPBackupQuery = Boolean.Parse(value);
+                        break;
+                    case "tcp":
+                        Config.TCPBackupQuery = Boolean.Parse(value);
+                        break;
+                    default:
+                        Trace.Write("LoadSessionBackupQueryTypes: Unrecognized element <" + name + ">.  Skipping...");
+                        break;
                 }
             }, ref ex);
         }

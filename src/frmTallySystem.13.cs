@@ -913,7 +913,8 @@ namespace TallyConsoleApplication
                 }
 
                 foreach (TallyMap tallyMap in Tables.tallyMapList)
-                    tallyMap.GetTallyMapControl()?.GetOutputAxisOverlay().RemoveItem(deletedRow);
+                    if (tallyMap.GetTallyMapControl() != null)
+                        tallyMap.GetTallyMapControl().GetOutputAxisOverlay().RemoveItem(deletedRow);
 
                 // Configuration is re-sent only for destinations that had an expression. Clearing
                 // the style name and rebuilding the expression first means the update carries the

@@ -516,7 +516,8 @@ namespace TallyConsoleApplication
 				UMDDevice newDeleteUMD = (UMDDevice)UMDGridView.LastRowDeleted;
 				foreach (TallyMap tMap in Tables.tallyMapList)
 				{
-					tMap.GetTallyMapControl()?.GetOutputAxisOverlay().RemoveItem(newDeleteUMD);
+					if (tMap.GetTallyMapControl() != null)
+						tMap.GetTallyMapControl().GetOutputAxisOverlay().RemoveItem(newDeleteUMD);
 				}
 				RemoveTSIConfiguration(newDeleteUMD);
 				UMDGridView.ClearLastDeletedRow();

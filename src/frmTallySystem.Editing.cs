@@ -59,12 +59,24 @@ namespace TallyConsoleApplication
                 t = t.Parent;
             switch (t.Name)
             {
-                case "TSISystemsNode": NavigateToTable(TableType.TSI_SYSTEMS, null, true); break;
-                case "PortsNode": NavigateToTable(TableType.ALL_PORTS, null, true); break;
-                case "swrPorts": NavigateToTable(TableType.SWR_PORTS, null, true); break;
-                case "rtrPorts": NavigateToTable(TableType.RTR_PORTS, null, true); break;
-                case "umdPorts": NavigateToTable(TableType.UMD_PORTS, null, true); break;
-                case "gpiPorts": NavigateToTable(TableType.PARALLEL_INTERFACE_PORTS, null, true); break;
+                case "TSISystemsNode":
+                    NavigateToTable(TableType.TSI_SYSTEMS, null, true);
+                    break;
+                case "PortsNode":
+                    NavigateToTable(TableType.ALL_PORTS, null, true);
+                    break;
+                case "swrPorts":
+                    NavigateToTable(TableType.SWR_PORTS, null, true);
+                    break;
+                case "rtrPorts":
+                    NavigateToTable(TableType.RTR_PORTS, null, true);
+                    break;
+                case "umdPorts":
+                    NavigateToTable(TableType.UMD_PORTS, null, true);
+                    break;
+                case "gpiPorts":
+                    NavigateToTable(TableType.PARALLEL_INTERFACE_PORTS, null, true);
+                    break;
             }
         }
 
@@ -88,10 +100,18 @@ namespace TallyConsoleApplication
             string name = NodeName.Read(t.Name).destNodeName;
             switch (t.Name)
             {
-                case "device4211": NavigateToTable(TableType.MODEL_4211_PARALLEL_INTERFACE_DEVICES, null, true); break;
-                case "device4212": NavigateToTable(TableType.TXI_PARALLEL_INTERFACE_DEVICES, null, true); break;
-                case "deviceRCP": NavigateToTable(TableType.RCP_DEVICES, null, true); break;
-                case "deviceVGPI": NavigateToTable(TableType.VIRTUAL_GPI_RECEIVERS, null, true); break;
+                case "device4211":
+                    NavigateToTable(TableType.MODEL_4211_PARALLEL_INTERFACE_DEVICES, null, true);
+                    break;
+                case "device4212":
+                    NavigateToTable(TableType.TXI_PARALLEL_INTERFACE_DEVICES, null, true);
+                    break;
+                case "deviceRCP":
+                    NavigateToTable(TableType.RCP_DEVICES, null, true);
+                    break;
+                case "deviceVGPI":
+                    NavigateToTable(TableType.VIRTUAL_GPI_RECEIVERS, null, true);
+                    break;
                 default:
                     if (t.Parent.Name == "GPIInNode")
                         NavigateToTable(TableType.GPI_INPUT_DEFINITIONS, name, true);
@@ -119,10 +139,18 @@ namespace TallyConsoleApplication
                 t = t.Parent;
             switch (t.Name)
             {
-                case "SignalNode": NavigateToTable(TableType.SIGNALS, null, true); break;
-                case "SourcesNode": NavigateToTable(TableType.SOURCES, null, true); break;
-                case "InputDefsNode": NavigateToTable(TableType.INPUT_DEFINITIONS, null, true); break;
-                case "DestinationsNode": NavigateToTable(TableType.DESTINATIONS, null, true); break;
+                case "SignalNode":
+                    NavigateToTable(TableType.SIGNALS, null, true);
+                    break;
+                case "SourcesNode":
+                    NavigateToTable(TableType.SOURCES, null, true);
+                    break;
+                case "InputDefsNode":
+                    NavigateToTable(TableType.INPUT_DEFINITIONS, null, true);
+                    break;
+                case "DestinationsNode":
+                    NavigateToTable(TableType.DESTINATIONS, null, true);
+                    break;
                 default:
                     string source = NodeName.Read(t.Name).source;
                     if (source == "ResourceItemIn")

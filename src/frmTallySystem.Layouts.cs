@@ -185,14 +185,26 @@ namespace TallyConsoleApplication
 
             switch (t.Name)
             {
-                case "singleCRNode": NavigateToTable(TableType.SINGLE_CR_TALLY_AREA_LIST, null, true); return;
-                case "multiCRNode": NavigateToTable(TableType.MULTI_CR_TALLY_AREA_LIST, null, true); return;
-                case "MonitorWallNode": NavigateToTable(TableType.MONITOR_WALLS, null, true); return;
-                case "RCPNode": NavigateToTable(TableType.RCP_LAYOUTS, null, true); return;
+                case "singleCRNode":
+                    NavigateToTable(TableType.SINGLE_CR_TALLY_AREA_LIST, null, true);
+                    return;
+                case "multiCRNode":
+                    NavigateToTable(TableType.MULTI_CR_TALLY_AREA_LIST, null, true);
+                    return;
+                case "MonitorWallNode":
+                    NavigateToTable(TableType.MONITOR_WALLS, null, true);
+                    return;
+                case "RCPNode":
+                    NavigateToTable(TableType.RCP_LAYOUTS, null, true);
+                    return;
                 case "RCPGroupsNode":
-                case "RCPGroupPropNode": NavigateToTable(TableType.RCP_BUTTON_GROUPS, null, true); return;
+                case "RCPGroupPropNode":
+                    NavigateToTable(TableType.RCP_BUTTON_GROUPS, null, true);
+                    return;
                 case "tallyMapsNode":
-                case "tallyMapsInputNode": NavigateToTable(TableType.TALLY_MAPS, null, true); return;
+                case "tallyMapsInputNode":
+                    NavigateToTable(TableType.TALLY_MAPS, null, true);
+                    return;
             }
 
             // Items: by the branch they are in, or for a second-level item (tally type, macro,
@@ -205,14 +217,30 @@ namespace TallyConsoleApplication
             string name = item.Text;
             switch (item.Parent.Name)
             {
-                case "singleCRNode": NavigateToTable(TableType.LEGACY_TALLY_AREAS, name, true); break;
-                case "multiCRNode": NavigateToTable(TableType.MULTI_TALLY_AREAS, name, true); break;
-                case "MonitorWallNode": ShowMonitorWallLayout(name); break;
-                case "RCPNode": ShowRCPLayout(name); break;
-                case "RCPGroupsNode": NavigateToTable(TableType.RCP_BUTTON_GROUPS, null, true); break;
-                case "RCPGroupPropNode": NavigateToTable(TableType.RCP_MACROS, name, true); break;
-                case "tallyMapsNode": NavigateToTable(TableType.TALLY_MAPS_LAYOUT, name, true); break;
-                case "tallyMapsInputNode": NavigateToTable(TableType.TALLY_MAP_INPUTS, name, true); break;
+                case "singleCRNode":
+                    NavigateToTable(TableType.LEGACY_TALLY_AREAS, name, true);
+                    break;
+                case "multiCRNode":
+                    NavigateToTable(TableType.MULTI_TALLY_AREAS, name, true);
+                    break;
+                case "MonitorWallNode":
+                    ShowMonitorWallLayout(name);
+                    break;
+                case "RCPNode":
+                    ShowRCPLayout(name);
+                    break;
+                case "RCPGroupsNode":
+                    NavigateToTable(TableType.RCP_BUTTON_GROUPS, null, true);
+                    break;
+                case "RCPGroupPropNode":
+                    NavigateToTable(TableType.RCP_MACROS, name, true);
+                    break;
+                case "tallyMapsNode":
+                    NavigateToTable(TableType.TALLY_MAPS_LAYOUT, name, true);
+                    break;
+                case "tallyMapsInputNode":
+                    NavigateToTable(TableType.TALLY_MAP_INPUTS, name, true);
+                    break;
             }
         }
     }

@@ -71,15 +71,33 @@ namespace TsiStandIn
                 string value = i + 1 < args.Length ? args[i + 1] : "";
                 switch (args[i])
                 {
-                    case "--address": address = IPAddress.Parse(value); break;
-                    case "--log": logFile = new StreamWriter(value, true) { AutoFlush = true }; break;
-                    case "--id": identity[Field.UNIT_ID] = value; break;
-                    case "--backup-dir": backupDir = value; break;
-                    case "--type": identity[Field.UNIT_TYPE] = value; break;
-                    case "--mac": identity[Field.MAC_ADDRESS] = value; break;
-                    case "--mask": identity[Field.SUBNET_MASK] = value; break;
-                    case "--gateway": identity[Field.GATEWAY] = value; break;
-                    default: Console.Error.WriteLine("Unknown option " + args[i] + " (see Program.cs)"); return 2;
+                    case "--address":
+                        address = IPAddress.Parse(value);
+                        break;
+                    case "--log":
+                        logFile = new StreamWriter(value, true) { AutoFlush = true };
+                        break;
+                    case "--id":
+                        identity[Field.UNIT_ID] = value;
+                        break;
+                    case "--backup-dir":
+                        backupDir = value;
+                        break;
+                    case "--type":
+                        identity[Field.UNIT_TYPE] = value;
+                        break;
+                    case "--mac":
+                        identity[Field.MAC_ADDRESS] = value;
+                        break;
+                    case "--mask":
+                        identity[Field.SUBNET_MASK] = value;
+                        break;
+                    case "--gateway":
+                        identity[Field.GATEWAY] = value;
+                        break;
+                    default:
+                        Console.Error.WriteLine("Unknown option " + args[i] + " (see Program.cs)");
+                        return 2;
                 }
             }
             identity[Field.IP_ADDRESS] = address.ToString();
@@ -176,7 +194,10 @@ namespace TsiStandIn
                     }
                 }
             }
-            catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
+            catch (IOException)
+            {
+            }
+            catch (ObjectDisposedException)
             {
             }
             lock (Lock)
@@ -216,7 +237,11 @@ namespace TsiStandIn
                 link.GetStream().Write(bytes, 0, bytes.Length);
                 Log(port, "> " + Readable(frame));
             }
-            catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException || ex is InvalidOperationException)
+            catch (IOException ex)
+            {
+                Log(port, "! send failed: " + ex.Message);
+            }
+            catch (InvalidOperationException ex)    // also ObjectDisposedException
             {
                 Log(port, "! send failed: " + ex.Message);
             }
@@ -299,9 +324,15 @@ namespace TsiStandIn
                                     stream.Write(reply, 0, reply.Length);
                             }
                         }
-                        catch (Exception ex) when (ex is IOException || ex is InvalidDataException || ex is ObjectDisposedException)
+                        // The peer closed, or sent something that is not IVUDP.
+                        catch (IOException)
                         {
-                            // The peer closed, or sent something that is not IVUDP.
+                        }
+                        catch (InvalidDataException)
+                        {
+                        }
+                        catch (ObjectDisposedException)
+                        {
                         }
                         client.Close();
                     });
