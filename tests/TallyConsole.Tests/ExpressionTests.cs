@@ -38,7 +38,7 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
-        public void SourcesDroppedOnADestinationStyleFillItsParametersInOrder()
+        public void SourcesDroppedOnADestinationStyleFillItsParametersInOrderAndAStyleChangeKeepsThem()
         {
             Sessions.Open(ui, Sessions.Data("styles.tc2"));
             ui.Run(() =>
@@ -52,6 +52,14 @@ namespace TallyConsole.Tests
                 // Sources are tallied through the inputs of the session's DA device.
                 Assert.Equal("on(*_DA::CAM1)|on(*_DA::CAM2)", dest.RawExpression);
                 Assert.Equal("Two sources", dest.ControlDescription);
+
+                // A style with one parameter keeps the first object, in the new text.
+                StyledDestination(out grid, "OC_ONE");
+                Assert.Equal("on(*_DA::CAM1)", dest.RawExpression);
+                Assert.Equal("One source", dest.ControlDescription);
+                // Back to two parameters: the object kept stays first, the second is open.
+                StyledDestination(out grid, "OC_TWO");
+                Assert.Equal("on(*_DA::CAM1)|on()", dest.RawExpression);
             });
         }
 
@@ -71,28 +79,6 @@ namespace TallyConsole.Tests
                 Assert.Equal("UMD_SRC", umd.ControlStyleName);
                 Assert.Equal("ac(1)Camera 2", umd.RawExpression);
                 Assert.Equal("Name of *_DA::CAM2", umd.ControlDescription);
-            });
-        }
-
-        [Fact]
-        public void AStyleChangeKeepsTheObjectsAlreadyBound()
-        {
-            Sessions.Open(ui, Sessions.Data("styles.tc2"));
-            ui.Run(() =>
-            {
-                DynamicTableGridView grid;
-                Destination dest = StyledDestination(out grid, "OC_TWO");
-                int row = Tables.destList.IndexOf(dest), column = grid.Columns["DestStyleDescColumn"].Index;
-                Drag.DropOnCell(grid, column, row, SourceNode("CAM1"));
-                Drag.DropOnCell(grid, column, row, SourceNode("CAM2"));
-
-                // A style with one parameter keeps the first object, in the new text.
-                StyledDestination(out grid, "OC_ONE");
-                Assert.Equal("on(*_DA::CAM1)", dest.RawExpression);
-                Assert.Equal("One source", dest.ControlDescription);
-                // Back to two parameters: the object kept stays first, the second is open.
-                StyledDestination(out grid, "OC_TWO");
-                Assert.Equal("on(*_DA::CAM1)|on()", dest.RawExpression);
             });
         }
 

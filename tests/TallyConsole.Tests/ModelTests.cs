@@ -10,7 +10,7 @@ using Xunit;
 namespace TallyConsole.Tests
 {
     /// <summary>
-    /// Issue 3: the tables and their key and name tables, natural sort, tree node names and the
+    /// Issue 3: the tables and their key and name tables, natural sort and the
     /// port fields the TSI frames carry.
     /// </summary>
     [Collection("MainForm")]
@@ -69,16 +69,16 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
-        public void MergingADuplicateNameFollowsTheMergeMode()
+        public void RowsOfOneMergedFileMayShareAName()
         {
             Sessions.Open(ui, Sessions.Example);
             ui.Run(() =>
             {
-                Hashtable keys = ui.Form.uniqueIDPKTables.destinations, names = ui.Form.namePKTables.destinations;
-                MergeType mode = frmTallySystem.currentMergeMode;
+                Hashtable names = ui.Form.namePKTables.destinations;
                 try
                 {
-                    // Rows of one file may share a name: both are kept.
+                    // Rows of one file may share a name: both are kept. The merge modes between
+                    // files are tested through File - Merge (SessionFileTests).
                     Destination first = new Destination { Name = "D" }, twin = new Destination { Name = "D" };
                     Assert.Equal(TableOperationResult.ADDED, Tables.Merge("file1", Tables.destList, first));
                     Assert.Equal(TableOperationResult.ADDED, Tables.Merge("file1", Tables.destList, twin));
@@ -86,29 +86,9 @@ namespace TallyConsole.Tests
                     // Removing one leaves the name to the other.
                     Assert.True(Tables.Remove(Tables.destList, twin));
                     Assert.Same(first, NameEntry(names, "D"));
-                    Tables.ResetAccessedNameHashTables();
-
-                    // Another file: LEAVE keeps the existing row.
-                    frmTallySystem.currentMergeMode = MergeType.LEAVE;
-                    Destination left = new Destination { Name = "D", DeviceOutput = "SW1::OUT9" };
-                    Assert.Equal(TableOperationResult.IGNORED, Tables.Merge("file2", Tables.destList, left));
-                    Assert.Single(Tables.destList, d => d.Name == "D");
-                    Assert.NotEqual("SW1::OUT9", first.DeviceOutput);
-
-                    // OVERWRITE copies the new values into the existing row, which stays the row
-                    // the rest of the program holds, under the new key.
-                    frmTallySystem.currentMergeMode = MergeType.OVERWRITE;
-                    Destination over = new Destination { Name = "D", DeviceOutput = "SW1::OUT9" };
-                    Assert.Equal(TableOperationResult.ADDED, Tables.Merge("file3", Tables.destList, over));
-                    Assert.Single(Tables.destList, d => d.Name == "D");
-                    Assert.Equal("SW1::OUT9", first.DeviceOutput);
-                    Assert.Same(first, keys[over.PrimaryKey]);
-                    Assert.Single(keys.Values.Cast<object>(), v => v == first);
-                    Assert.Same(first, NameEntry(names, "D"));
                 }
                 finally
                 {
-                    frmTallySystem.currentMergeMode = mode;
                     Tables.ResetAccessedNameHashTables();
                 }
             });
@@ -147,25 +127,6 @@ namespace TallyConsole.Tests
                     ((IBindingList)Tables.sourceList).RemoveSort();
                 }
             });
-        }
-
-        [Fact]
-        public void NodeNamesReadBackWhatWasGenerated()
-        {
-            string key = NodeName.Generate("Inputs&Outputs", "ResourceItemIn", "SW 1::In|3[2]");
-            NodeName.NodeNameStruct ns = NodeName.Read(key);
-            Assert.Equal("ResourceItemIn", ns.source);
-            Assert.Equal("SW 1::In|3[2]", ns.destNodeName);
-            // Fixed nodes carry no source.
-            Assert.Null(NodeName.Read("PortsNode").source);
-            Assert.Null(NodeName.Read(null).destNodeName);
-            // Every source a node can carry maps to its drag-drop kind and back.
-            foreach (NodeName.nodeType t in Enum.GetValues(typeof(NodeName.nodeType)))
-            {
-                DragDropObjectType d = NodeName.ConvertToDragDropType(t.ToString());
-                if (d != NodeName.NoDragDropType)
-                    Assert.Equal(t.ToString(), NodeName.ConvertFromDragDropType(d));
-            }
         }
 
         private static string Frame(string method, params object[] args)

@@ -51,26 +51,6 @@ namespace TallyConsole.Tests
             return t.ToArray();
         }
 
-        [Fact]
-        public void TheExampleLoadsSavesAndLoadsAgainWithTheSameTables()
-        {
-            Sessions.Open(ui, Sessions.Example);
-            string[] loaded = Tables_();
-            Assert.Contains("TSI|TSI_1|127.0.0.1|1|True", loaded);
-            Assert.Contains("SOURCE|CAM1|CAM1|Camera 1|1|SW1=IN1", loaded);
-            Assert.Contains("DEST|PST_OUT|SW1::PST|", loaded);
-            Assert.Contains("AREA|STUDIO_A|PGM|PGM_OUT", loaded);
-            Assert.Equal(2, loaded.Count(l => l.StartsWith("UMD|")));
-            Assert.Equal(4, loaded.Count(l => l.StartsWith("PORT|")));
-
-            // File - Save As, as the program saves.
-            string file = Sessions.Temp("example-saved.tc2");
-            ui.Run(() => ui.Form.TallySystemSessionSave(file));
-            Assert.Equal(file, TallyConsoleApplication.Session.Filename);
-            Sessions.Open(ui, file);
-            Assert.Equal(loaded, Tables_());
-        }
-
         private void Merge(string file, MergeType mode)
         {
             List<MergeSessionInfo> files = new List<MergeSessionInfo> { new MergeSessionInfo(file, false, mode) };
@@ -114,10 +94,17 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
-        public void SectionsWithCommentsInsideLoad()
+        public void TheExampleAndACopyWithCommentsInsideItsSectionsLoadTheSameTables()
         {
             Sessions.Open(ui, Sessions.Example);
             string[] example = Tables_();
+            Assert.Contains("TSI|TSI_1|127.0.0.1|1|True", example);
+            Assert.Contains("SOURCE|CAM1|CAM1|Camera 1|1|SW1=IN1", example);
+            Assert.Contains("DEST|PST_OUT|SW1::PST|", example);
+            Assert.Contains("AREA|STUDIO_A|PGM|PGM_OUT", example);
+            Assert.Equal(2, example.Count(l => l.StartsWith("UMD|")));
+            Assert.Equal(4, example.Count(l => l.StartsWith("PORT|")));
+            // File - Save As and reopening are tested through the File menu (FileMenuTests).
             Sessions.Open(ui, Sessions.Data("comment.tc2"));
             Assert.Equal(example, Tables_());
         }

@@ -57,7 +57,7 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
-        public void ChoosingAPortTypeOpensTheColumnsOfThatType()
+        public void ANewPortKeepsItsTypeOpenUntilChosenAndTheTypeOpensItsColumns()
         {
             Sessions.Open(ui, Sessions.Example);
             ui.Run(() =>
@@ -69,6 +69,10 @@ namespace TallyConsole.Tests
                 Private.Click(ui.Form, "rowsToolStripMenuItem");
                 PortDevice port = PortDeviceList.gpiPortDeviceList.Single(p => !before.Contains(p));
                 int row = PortDeviceList.gpiPortDeviceList.IndexOf(port);
+                // The user names the new port first: its type stays open until a kind is chosen.
+                ports.CurrentCell = ports[ports.PrimaryColumnIndex, row];
+                ports[ports.PrimaryColumnIndex, row].Value = "RCP_PORT2";
+                Assert.True(Editable(ports, "PortTypeColumn", row));
 
                 int type = ports.Columns["PortTypeColumn"].Index;
                 ports.CurrentCell = ports[type, row];
@@ -86,25 +90,6 @@ namespace TallyConsole.Tests
                 ui.Form.NavigateToTable(TableType.UMD_PORTS, null, true);
                 Assert.True(Editable(ports, "UMDGroupNameColumn", 0));
                 Assert.False(Editable(ports, "RouterLevelColumn", 0));
-            });
-        }
-
-        [Fact]
-        public void ANewGPIPortRowKeepsItsTypeOpenUntilAKindIsChosen()
-        {
-            Sessions.Open(ui, Sessions.Example);
-            ui.Run(() =>
-            {
-                ui.Form.NavigateToTable(TableType.PARALLEL_INTERFACE_PORTS, null, true);
-                DynamicTableGridView ports = frmTallySystem.GetGridView(GridType.PORT_DEVICE);
-                var before = PortDeviceList.gpiPortDeviceList.ToList();
-                ports.CurrentCell = ports[ports.PrimaryColumnIndex, 0];
-                Private.Click(ui.Form, "rowsToolStripMenuItem");
-                int row = PortDeviceList.gpiPortDeviceList.IndexOf(PortDeviceList.gpiPortDeviceList.Single(p => !before.Contains(p)));
-                // The user names the new port first.
-                ports.CurrentCell = ports[ports.PrimaryColumnIndex, row];
-                ports[ports.PrimaryColumnIndex, row].Value = "RCP_PORT2";
-                Assert.True(Editable(ports, "PortTypeColumn", row));
             });
         }
 
