@@ -741,7 +741,9 @@ namespace TallyConsoleApplication
 			if(e.KeyCode == Keys.Delete)
 			{
 				// Delete asks for confirmation only when something is selected, and answering No
-				// consumes the key so the base handler never removes anything.
+				// consumes the key so the base handler never removes anything. LayoutSource is
+				// null on the designer page before any layout is shown (Ctrl+Tab reaches it);
+				// Delete there threw.
 				if(LayoutSource != null && LayoutSource.SelectedCount > 0)
 				{
 					DialogResult dr = System.Windows.Forms.MessageBox.Show(

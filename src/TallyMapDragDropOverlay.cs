@@ -265,7 +265,8 @@ namespace TallyConsoleApplication
 
             dragBrush.Dispose();
 
-            // The canvas paints in virtual coordinates, so the text is placed like the box.
+            // The map control paints in virtual coordinates, so the text is placed like the box:
+            // adding AutoScrollPosition moved the text out of its box when the map scrolled.
             Font textFont = new Font("Arial", 9);
 
             // Display the message vertically for the Output Overlay.

@@ -60,9 +60,11 @@ namespace TallyConsoleApplication
         object ICloneable.Clone() { return this.Clone(); }
         public virtual UMDDevice Clone()
         {
-            // The port, the raw expression, the raw control text, the style control and the
-            // tally area get their own copies, so a clone taken for another section takes a
-            // style and a raw control of its own.
+            // MemberwiseClone alone shared monitorControl, originalStyleControl and
+            // userRawControlRTF with the source: a style dropped on the second section of a
+            // monitor-wall display, or a raw control typed in that section's row, showed on the
+            // first section too. So those get their own copies, as do the port, the raw
+            // expression and the tally area.
             UMDDevice device = (UMDDevice) this.MemberwiseClone();
             device.userRawControlRTF = new RichEdit50 { Font = userRawControlRTF.Font, Multiline = false, Rtf = userRawControlRTF.Rtf };
             device._port = _port.Clone();

@@ -895,8 +895,8 @@ namespace TallyConsoleApplication
 
             FormWidth = (FormSize)new_width;
 
-            // The stored width is the advanced one; with none stored, advanced mode opens at
-            // ADVANCED_WIDTH.
+            // A stored width of zero falls back to ADVANCED_WIDTH: with BASIC_WIDTH the advanced
+            // button left the dialog at its basic width until it was resized by hand.
             if (new_width == 0)
                 FormWidth = FormSize.ADVANCED_WIDTH;
 

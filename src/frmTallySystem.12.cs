@@ -351,7 +351,7 @@ namespace TallyConsoleApplication
                                     panelObject.GetRCPButtonOverlay(virtualMouseLocation);
 
                                 // A double-click that misses every button on the panel does
-                                // nothing.
+                                // nothing (there is no overlay there; it threw before).
                                 if (buttonOverlay != null && buttonOverlay.RCPButton != null)
                                 {
                                     frmRCPButtonProperties buttonPropertiesForm =
@@ -435,6 +435,7 @@ namespace TallyConsoleApplication
                                             }
                                         }
                                     }
+                                    // A drop on the panel off its buttons has no overlay; it threw.
                                     else if ((buttonOverlay != null) && (buttonOverlay.RCPButton != null) &&
                                              (buttonOverlay.RCPButton.Group != null))
                                     {

@@ -322,8 +322,8 @@ namespace TallyConsoleApplication
 					TSIBackupComsLabel.Text = "";
 				}
 			} else {
-				// BeginInvoke, as the comms code does: a backup task ending (or a query thread)
-				// must not wait for a UI thread that may itself wait for it (StopBackupProcess).
+				// BeginInvoke: with Invoke, a backup that failed while File > New waited for it
+				// (DisconnectSession, StopBackupProcess) hung the program for good.
 				this.BeginInvoke(new MethodInvoker(this.UpdateConnectedTSIBackupStateToolbar));
 			}
 		}
