@@ -81,7 +81,7 @@ namespace TallyConsoleApplication
 								if (tallyMapNode.Nodes.ContainsKey(strTallyMapInputNode) == false)
 								{
 									// Insert node in order of the map grid
-									TreeNode nodeTallyMapInput = tallyMapNode.Nodes.Insert(i, strTallyMapInputNode, tempTallyMapInput.Name);
+									TreeNode nodeTallyMapInput = tallyMapNode.Nodes.Insert(Math.Min(i, tallyMapNode.Nodes.Count), strTallyMapInputNode, tempTallyMapInput.Name);
 								}
 							}
 						}
@@ -213,7 +213,7 @@ namespace TallyConsoleApplication
 								if (sourceGridView.ParentTreeListNode.Nodes.ContainsKey(strSourceNode) == false)
 								{
 									// Insert node in order of the map grid
-									TreeNode nodeSourceList = sourceGridView.ParentTreeListNode.Nodes.Insert(i, strSourceNode, Tables.sourceList[i].Name);
+									TreeNode nodeSourceList = sourceGridView.ParentTreeListNode.Nodes.Insert(Math.Min(i, sourceGridView.ParentTreeListNode.Nodes.Count), strSourceNode, Tables.sourceList[i].Name);
 								}
 							}
 						}
@@ -350,7 +350,7 @@ namespace TallyConsoleApplication
 							if (UMDExpressionNode.Nodes.ContainsKey(strUMDControlExpressionNode) == false)
 							{
 								// Insert node in order of the map grid
-								TreeNode nodeUMDControlExpression = UMDExpressionNode.Nodes.Insert(k, strUMDControlExpressionNode, Tables.umdControlExpList[k].Name);
+								TreeNode nodeUMDControlExpression = UMDExpressionNode.Nodes.Insert(Math.Min(k, UMDExpressionNode.Nodes.Count), strUMDControlExpressionNode, Tables.umdControlExpList[k].Name);
 							}
 						}
 					}
@@ -409,7 +409,7 @@ namespace TallyConsoleApplication
 							if (GPIExpressionNode.Nodes.ContainsKey(strGPIControlExpressionNode) == false)
 							{
 								// Insert node in order of the map grid
-								TreeNode nodeGPIControlExpression = GPIExpressionNode.Nodes.Insert(k, strGPIControlExpressionNode, Tables.gpiControlExpList[k].Name);
+								TreeNode nodeGPIControlExpression = GPIExpressionNode.Nodes.Insert(Math.Min(k, GPIExpressionNode.Nodes.Count), strGPIControlExpressionNode, Tables.gpiControlExpList[k].Name);
 							}
 						}
 					}
@@ -468,7 +468,7 @@ namespace TallyConsoleApplication
 							if (LEDExpressionNode.Nodes.ContainsKey(strLEDControlExpressionNode) == false)
 							{
 								// Insert node in order of the map grid
-								TreeNode nodeLEDControlExpression = LEDExpressionNode.Nodes.Insert(k, strLEDControlExpressionNode, Tables.LEDControlExpList[k].Name);
+								TreeNode nodeLEDControlExpression = LEDExpressionNode.Nodes.Insert(Math.Min(k, LEDExpressionNode.Nodes.Count), strLEDControlExpressionNode, Tables.LEDControlExpList[k].Name);
 							}
 						}
 					}
@@ -527,7 +527,7 @@ namespace TallyConsoleApplication
 							if (outCtrlExpressionNode.Nodes.ContainsKey(strOutputControlExpressionNode) == false)
 							{
 								// Insert node in order of the map grid
-								TreeNode nodeOutputControlExpression = outCtrlExpressionNode.Nodes.Insert(k, strOutputControlExpressionNode, Tables.outputControlExpList[k].Name);
+								TreeNode nodeOutputControlExpression = outCtrlExpressionNode.Nodes.Insert(Math.Min(k, outCtrlExpressionNode.Nodes.Count), strOutputControlExpressionNode, Tables.outputControlExpList[k].Name);
 							}
 						}
 					}
@@ -610,7 +610,7 @@ namespace TallyConsoleApplication
 						TreeNode[] keys = GPIInNode.Nodes.Find(myKey, false);
 						if (keys.Length == 0)
 						{
-							tempNode = GPIInNode.Nodes.Insert(i + Tables.interfaceDevice4211List.Count, myKey, Tables.interfaceDevice4212List[i].Name);
+							tempNode = GPIInNode.Nodes.Insert(Math.Min(i + Tables.interfaceDevice4211List.Count, GPIInNode.Nodes.Count), myKey, Tables.interfaceDevice4212List[i].Name);
 							tempNode.Tag = Tables.interfaceDevice4212List[i];
 							GPIInputTree.AddHeaderNode(tempNode);
 						}
@@ -626,7 +626,7 @@ namespace TallyConsoleApplication
 						TreeNode[] keys = GPIInNode.Nodes.Find(myKey, false);
 						if (keys.Length == 0)
 						{
-							tempNode = GPIInNode.Nodes.Insert(i + Tables.interfaceDevice4211List.Count + Tables.interfaceDevice4212List.Count, myKey, Tables.interfaceDeviceRCPList[i].Name);
+							tempNode = GPIInNode.Nodes.Insert(Math.Min(i + Tables.interfaceDevice4211List.Count + Tables.interfaceDevice4212List.Count, GPIInNode.Nodes.Count), myKey, Tables.interfaceDeviceRCPList[i].Name);
 							tempNode.Tag = Tables.interfaceDeviceRCPList[i];
 							GPIInputTree.AddHeaderNode(tempNode);
 						}
@@ -649,7 +649,7 @@ namespace TallyConsoleApplication
 								// New virtual port nodes always go straight after the three
 								// hardware blocks. Several new ones added together end up in
 								// reverse order.
-								tempNode = GPIInNode.Nodes.Insert(Tables.interfaceDevice4211List.Count + Tables.interfaceDevice4212List.Count + Tables.interfaceDeviceRCPList.Count, myKey, port.Name);
+								tempNode = GPIInNode.Nodes.Insert(Math.Min(Tables.interfaceDevice4211List.Count + Tables.interfaceDevice4212List.Count + Tables.interfaceDeviceRCPList.Count, GPIInNode.Nodes.Count), myKey, port.Name);
 								GPIOutputUnit tempGPIOut = Tables.GetGPIOutputUnit(port.Name);
 								// The Tag is set only when an output unit with the port's name
 								// already exists. Otherwise the node stays untagged, and the next
@@ -850,7 +850,7 @@ namespace TallyConsoleApplication
 					{
 						// Control panel nodes follow the GPI output block, offset by the output
 						// table count.
-						tempNode = GPIOutNode.Nodes.Insert(i + Tables.gpiOutList.Count, myKey, Tables.controlPanelList[i].Name);
+						tempNode = GPIOutNode.Nodes.Insert(Math.Min(i + Tables.gpiOutList.Count, GPIOutNode.Nodes.Count), myKey, Tables.controlPanelList[i].Name);
 						tempNode.Tag = Tables.controlPanelList[i].ControlPanel;
 						GPIInputTree.AddHeaderNode(tempNode);
 					}

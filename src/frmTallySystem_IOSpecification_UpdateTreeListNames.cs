@@ -389,7 +389,7 @@ namespace TallyConsoleApplication
                                 // reflected. Tables with an empty name are skipped.
                                 if (!expressionTree.Nodes.ContainsKey(name))
                                 {
-                                    TreeNode table = expressionTree.Nodes.Insert(startIndex + loop, "globalControlNode:" + item.Name, Tables.extendedGlobalExpList[loop].Name);
+                                    TreeNode table = expressionTree.Nodes.Insert(Math.Min(startIndex + loop, expressionTree.Nodes.Count), "globalControlNode:" + item.Name, Tables.extendedGlobalExpList[loop].Name);
                                     expressionTree.AddHeaderNode(table);
                                 }
                             }
@@ -470,7 +470,7 @@ namespace TallyConsoleApplication
                                     {
                                         string nodeName = NodeName.Generate("Expressions", "GlobalExpression", item.Name);
                                         if (!tmpNode.Nodes.ContainsKey(nodeName))
-                                            tmpNode.Nodes.Insert(loop2, nodeName, item.Name);
+                                            tmpNode.Nodes.Insert(Math.Min(loop2, tmpNode.Nodes.Count), nodeName, item.Name);
 
                                     }
                                 }
