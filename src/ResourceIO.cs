@@ -195,7 +195,8 @@ namespace TallyConsoleApplication
                 }
             }
 
-			if (isNumericInput)
+			// A number matches only a range; a first entry without one ("PGM") has no pattern.
+			if (isNumericInput && prefix.Length > 1)
 			{
                 // A first entry written as "Out[-]" accepts any number after the prefix.
                 if (prefix[1] == "-")			// any-number-match input symbology
