@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
 
 namespace TallyConsoleApplication {
 	public class GPIOutputUnit : TableEntry, ITableEntry
@@ -23,8 +24,17 @@ namespace TallyConsoleApplication {
 			_gpiOutputTable.AllowEdit = true;
 			_gpiOutputTable.AllowNew = true;
 			_gpiOutputTable.AllowRemove = true;
+			_gpiOutputTable.AddingNew += new AddingNewEventHandler(_gpiOutputTable_AddingNew);
 			this.InterfaceUnit = unit;
 
+		}
+
+		/// <summary>
+		/// A row added in the grid is an output of this unit.
+		/// </summary>
+		private void _gpiOutputTable_AddingNew(object sender, AddingNewEventArgs e)
+		{
+			e.NewObject = new GPIOutput(this);
 		}
 
 		/// <summary>
