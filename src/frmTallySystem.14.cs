@@ -984,9 +984,10 @@ namespace TallyConsoleApplication
                         currentGridView = tableGridView;
                     }
                     
-                    // Dynamic columns are rebuilt for the chosen area; this call also runs when no
-                    // area was found and tallyArea is null.
-                    UpdateTallyAreaDynamicColumns(tableGridView, tallyArea);
+                    // Dynamic columns are rebuilt for the chosen area only; with no area found the
+                    // grid stays empty.
+                    if (tallyArea != null)
+                        UpdateTallyAreaDynamicColumns(tableGridView, tallyArea);
 
                     if (tallyArea != null)
                     {

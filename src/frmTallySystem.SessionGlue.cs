@@ -43,6 +43,9 @@ namespace TallyConsoleApplication
             namePKTables.globalControlExp.Clear();
 
             Session.Reset();
+            // The function key assignments belong to the session.
+            FuncKeyLookup.Clear();
+            RefreshFunctionKeyButtons();
 
             if (predefinedTallyTypes != null)
             {
