@@ -369,6 +369,19 @@ namespace TallyConsoleApplication
 		}
 
 		/// <summary>
+		/// Brings the Named Inputs or Named Outputs nodes in line with the name table shown.
+		/// </summary>
+		public void UpdateTreeListNamedIONames()
+		{
+			BindingList<ResourceItemIO> resourceItemList = resIOGridView.DataSource as BindingList<ResourceItemIO>;
+			if (resourceItemList != null)
+			{
+				RemoveNamedIOTreeItemsNotInResourceIOTable(resourceItemList);
+				AddNamedIONotInIOTree(resourceItemList);
+			}
+		}
+
+		/// <summary>
 		/// For each device, the fixed inputs and outputs are rebuilt first, then any named items
 		/// still missing are added. Reversing this order would let the rebuild wipe out the named
 		/// additions.

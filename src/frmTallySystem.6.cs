@@ -345,6 +345,7 @@ namespace TallyConsoleApplication
 			deviceExpGridView.SetUpdatetreeListCallback(new DynamicTableGridView.UpdateTreeListDelegate[] { UpdateTreeListStatusDeviceExpressions });
 			outCtrlGridView.SetUpdatetreeListCallback(new DynamicTableGridView.UpdateTreeListDelegate[] { UpdateTreeListOutputControlExpressions });
 			globExpGridView.SetUpdatetreeListCallback(new DynamicTableGridView.UpdateTreeListDelegate[] { UpdateTreeListExtendedGlobalExpressions });
+			resIOGridView.SetUpdatetreeListCallback(new DynamicTableGridView.UpdateTreeListDelegate[] { UpdateTreeListNamedIONames });
 			RCPButtonGroupsGridView.SetUpdatetreeListCallback(new DynamicTableGridView.UpdateTreeListDelegate[] { UpdateTreeListRCPButtonGroups, UpdateTreeListRCPButtonGroupProperties, UpdateTreeListRCPMacroDefinitionNames});
 
 			// Tables passed a null second callback get validation only, with no cell-change logic.
