@@ -51,6 +51,25 @@ namespace TallyConsole.Tests
             });
         }
 
+        [Fact]
+        public void ANumberAsTheOutputOfASwitcherWithNamedOutputsIsAnInvalidOutput()
+        {
+            Sessions.Open(ui, Sessions.Example);
+            ui.Run(() =>
+            {
+                // PGM_OUT's device is SW1, whose outputs are PGM, PST, AUX1-4.
+                ui.Form.NavigateToTable(TableType.DESTINATIONS, null, true);
+                DynamicTableGridView dests = frmTallySystem.GetGridView(GridType.DESTINATION);
+                int io = dests.Columns["DestDeviceOutputIOColumn"].Index;
+                dests.CurrentCell = dests[io, 0];
+                dests[io, 0].Value = "2";
+                // Opening the table again checks its rows again.
+                ui.Form.NavigateToTable(TableType.DESTINATIONS, null, true);
+                Assert.Equal("2", Tables.destList[0].AvailableDeviceIO);
+                Assert.Equal(new[] { "DestDeviceOutputIOColumn: Invalid output IO entered for this device.  Format not recognized" }, Errors(dests, 0));
+            });
+        }
+
         private static bool Editable(DataGridView grid, string column, int row)
         {
             return !grid[grid.Columns[column].Index, row].ReadOnly;
