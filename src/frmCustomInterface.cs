@@ -139,11 +139,6 @@ namespace TallyConsoleApplication
 		/// Path of the last file saved or opened successfully. An empty string means none.
 		/// </summary>
 		string file = "";
-		/// <summary>
-		/// The file last saved or opened here, which the main window applies when the dialog
-		/// closes; null when there was none. New and OK clear file but not this.
-		/// </summary>
-		public string InterfaceFile { get; private set; }
 
         private System.ComponentModel.IContainer components = null;
 
@@ -1025,7 +1020,6 @@ namespace TallyConsoleApplication
                     // written.
                     this._modified = false;
                     this.file = sfd.FileName;
-                    InterfaceFile = this.file;
                     this.UpdateFileName();
                     useCustomInterfaceButton.Enabled = true;
                     return true;
@@ -1070,7 +1064,6 @@ namespace TallyConsoleApplication
                         }
                         fileIn.Close();
                         this.file = ofd.FileName;
-                        InterfaceFile = this.file;
                         this.UpdateFileName();
                         useCustomInterfaceButton.Enabled = true;
                     }
@@ -1407,17 +1400,13 @@ namespace TallyConsoleApplication
             // The Use button is enabled only after a successful save or open, so file is non-empty
             // here.
             if (res == DialogResult.Yes)
-            {
                 Config.CustomInterfaceFile = this.file;
-                Config.SaveConfigRegistrySettings();
-            }
             UpdateFileName();
         }
 
         private void clearCustomInterfaceButton_Click(object sender, System.EventArgs e)
         {
             Config.CustomInterfaceFile = "";
-            Config.SaveConfigRegistrySettings();
             UpdateFileName();
         }
         

@@ -469,13 +469,6 @@ namespace TallyConsoleApplication
         {
             frmCustomInterface frmConfigure = new frmCustomInterface();
             frmConfigure.ShowDialog();
-            // The file saved or opened in the dialog is applied at once; the title names it.
-            if (!String.IsNullOrEmpty(frmConfigure.InterfaceFile))
-            {
-                customInterfaceFile = frmConfigure.InterfaceFile;
-                LoadCustomInterfaceFile(customInterfaceFile);
-                SetModifiedSession(Session.Modified);
-            }
         }
 
         private void copyToolStripMenuItem_Click(object sender, EventArgs e)
