@@ -25,6 +25,7 @@ namespace TallyConsoleApplication
 
                 string fullPath = sessions[sessionIdx].Filename;
                 currentMergeMode = sessions[sessionIdx].MergeType;
+                SessionMetadataEntry mergeFileEntry = null;
 
                 if (!sessions[sessionIdx].IsSupportFile)
                 {
@@ -93,8 +94,12 @@ namespace TallyConsoleApplication
                                     MergeSessionInfo.ToMetadataStringExpression(sessions[sessionIdx]));
                             // Only a read-only merge is kept as a merge_file reference: its rows are
                             // not saved, while the rows of a plain merge are saved with the session.
+                            // A load that fails or is cancelled takes the reference out again.
                             if (sessions[sessionIdx].ReadOnly)
+                            {
+                                mergeFileEntry = mentry;
                                 Session.metadataEntries.Add(mentry);
+                            }
                             foreach (TSIActiveMergeEntry tsiAMEntry in header.tsiActiveAfterMerge)
                             {
                                 Session.tsiActiveEntryAfterMerge.Add(tsiAMEntry);
@@ -129,6 +134,7 @@ namespace TallyConsoleApplication
                 }
                 else
                 {
+                    Session.metadataEntries.Remove(mergeFileEntry);
                     // reset editors
                     mainFormControl.UpdateUIAfterSessionLoad();
 
