@@ -32,7 +32,11 @@ namespace TallyConsoleApplication
             // The path is swapped for the value UpdatePhysicalSessionFile returns. Every later
             // step, including the reader, the progress form and the finished event, uses that
             // returned path rather than the caller's.
+            string requestedFile = s;
             s = PhysicalSessionFile.UpdatePhysicalSessionFile(s, false);
+            // It is empty for a missing file, which keeps the caller's path to be reported below.
+            if (s == "")
+                s = requestedFile;
 
             ReadStatus rs;
             XmlTextReader reader = null;

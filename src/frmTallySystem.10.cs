@@ -374,7 +374,9 @@ namespace TallyConsoleApplication
                 if (!remote)
                 {
                     Utils.WriteDebugOutput02(string.Format("call AddMRUItem {0} {1} {2} ", folder + file, Utils.__FUNCTION__(), Utils.__LINE__()));
-                    Config.AddMRUItem(folder + file);
+                    // A file that does not exist is not added: its load reports it missing.
+                    if (PhysicalSessionFile.ValidLocalFile(folder + file) || PhysicalSessionFile.ValidIPv4String(System.IO.Path.GetFileName(folder + file)))
+                        Config.AddMRUItem(folder + file);
                     RefreshMRUItemsInMenu();
                 }
                 else
