@@ -590,8 +590,8 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Any status other than FINISHED closes the progress form. Only FAILED also shows the
-        /// exception.
+        /// Any status other than FINISHED closes the progress form. FAILED and EXCEPTION (the
+        /// reader's status for an exception, such as a missing file) also show the exception.
         /// </summary>
         private static void session_FinishedLoad(object sender, SessionEventArgs e)
         {
@@ -602,7 +602,7 @@ namespace TallyConsoleApplication
             {
                 if (mainFormControl.sessionLoadForm != null && mainFormControl.sessionLoadForm.IsFormOpen()) 
                     mainFormControl.sessionLoadForm.CrossThreadSafeClose();
-                if (e.Status == ReadStatus.FAILED)
+                if (e.Status == ReadStatus.FAILED || e.Status == ReadStatus.EXCEPTION)
                     mainFormControl.DisplayExceptionError(e.Exception);
             }
         }
@@ -616,7 +616,7 @@ namespace TallyConsoleApplication
             {
                 if (mainFormControl.sessionLoadForm != null && mainFormControl.sessionLoadForm.IsFormOpen()) 
                     mainFormControl.sessionLoadForm.CrossThreadSafeClose();
-                if (e.Status == ReadStatus.FAILED)
+                if (e.Status == ReadStatus.FAILED || e.Status == ReadStatus.EXCEPTION)
                     mainFormControl.DisplayExceptionError(e.Exception);
             }
         }

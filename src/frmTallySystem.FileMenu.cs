@@ -159,7 +159,7 @@ namespace TallyConsoleApplication
         /// <summary>
         /// After the crash dialog's Abort, offers Save As. Otherwise a modified session is saved as
         /// the configuration asks (prompt, or automatic); Cancel keeps the window open. Then the
-        /// TSIs are disconnected and the application settings saved.
+        /// TSIs are disconnected and the configuration and application settings saved.
         /// </summary>
         private void frmTallySystem_FormClosing(object sender, FormClosingEventArgs e)
         {
@@ -182,6 +182,7 @@ namespace TallyConsoleApplication
             DisconnectSession();
             if (cfgFormUDPShutdownTask != null)
                 cfgFormUDPShutdownTask.Wait();
+            Config.SaveConfigRegistrySettings();
             Config.SaveAppRegistrySettings();
         }
     }
