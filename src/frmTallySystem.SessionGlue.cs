@@ -27,6 +27,13 @@ namespace TallyConsoleApplication
             RemoveDataSources();
             NavigateToTable(TableType.NONE, null, false);
 
+            // The TSIs go with the table: their backup queries stop as on a disconnect.
+            foreach (TSISystem tsi in TSISystemList.tsiSystemList)
+            {
+                tsi.StopTSIDiscoveryProcess();
+                tsi.StopTcpBackupQueryProcess();
+            }
+
             object[] tables = {
                 TSISystemList.tsiSystemList, PortDeviceList.allPortDeviceList, PortDeviceList.swrPortDeviceList,
                 PortDeviceList.rtrPortDeviceList, PortDeviceList.umdPortDeviceList, PortDeviceList.gpiPortDeviceList,
@@ -43,6 +50,8 @@ namespace TallyConsoleApplication
             namePKTables.globalControlExp.Clear();
 
             Session.Reset();
+            // The query types are the session's; the next session's own are read after its TSIs.
+            Config.autoBackupQuery = Config.UDPBackupQuery = Config.TCPBackupQuery = false;
 
             if (predefinedTallyTypes != null)
             {
