@@ -1,9 +1,9 @@
 //------------------------------------------------------------------------------
 // <summary>
 //     Strongly-typed access to the images the forms use. There is no Resources.resx: every image
-//     is a blank (fully transparent) placeholder built in code at the size its callers draw, so
-//     nothing depends on binary-serialized resources. Like ResourceManager.GetObject, each read
-//     returns a new Bitmap.
+//     is built in code at the size its callers draw, so nothing depends on binary-serialized
+//     resources: the GPI lamps are filled circles of their colour, the others blank (fully
+//     transparent) placeholders. Like ResourceManager.GetObject, each read returns a new Bitmap.
 // </summary>
 //------------------------------------------------------------------------------
 
@@ -78,7 +78,7 @@ namespace TallyConsoleApplication.Properties {
         /// </summary>
         internal static global::System.Drawing.Bitmap small_red_circle {
             get {
-                return Blank(12, 12);
+                return Circle(global::System.Drawing.Color.Red);
             }
         }
         
@@ -87,7 +87,7 @@ namespace TallyConsoleApplication.Properties {
         /// </summary>
         internal static global::System.Drawing.Bitmap small_grey_circle {
             get {
-                return Blank(12, 12);
+                return Circle(global::System.Drawing.Color.Gray);
             }
         }
         
@@ -96,7 +96,7 @@ namespace TallyConsoleApplication.Properties {
         /// </summary>
         internal static global::System.Drawing.Bitmap small_green_circle {
             get {
-                return Blank(12, 12);
+                return Circle(global::System.Drawing.Color.LimeGreen);
             }
         }
         
@@ -105,7 +105,7 @@ namespace TallyConsoleApplication.Properties {
         /// </summary>
         internal static global::System.Drawing.Bitmap small_amber_circle {
             get {
-                return Blank(12, 12);
+                return Circle(global::System.Drawing.Color.Orange);
             }
         }
         
@@ -141,6 +141,17 @@ namespace TallyConsoleApplication.Properties {
         /// </summary>
         private static global::System.Drawing.Bitmap Blank(int width, int height) {
             return new global::System.Drawing.Bitmap(width, height);
+        }
+        
+        /// <summary>
+        ///   A 12x12 bitmap of a filled circle of the given colour on a transparent ground.
+        /// </summary>
+        private static global::System.Drawing.Bitmap Circle(global::System.Drawing.Color color) {
+            global::System.Drawing.Bitmap bitmap = Blank(12, 12);
+            using (global::System.Drawing.Graphics g = global::System.Drawing.Graphics.FromImage(bitmap))
+            using (global::System.Drawing.SolidBrush brush = new global::System.Drawing.SolidBrush(color))
+                g.FillEllipse(brush, 0, 0, 11, 11);
+            return bitmap;
         }
     }
 }
