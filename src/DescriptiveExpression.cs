@@ -56,8 +56,14 @@ namespace TallyConsoleApplication
         /// </summary>
         public void SetExpression(string expression)
         {
-            _expression = expression;
             _originalExpression = expression;
+            Parse(expression);
+            ApplyInputParameters();
+        }
+
+        private void Parse(string expression)
+        {
+            _expression = expression;
             _parameterList = new List<ParameterStructure>();
             if (expression != null)
             {
@@ -68,7 +74,29 @@ namespace TallyConsoleApplication
                     _parameterList.Add(ps);
                 }
             }
-            ApplyInputParameters();
+        }
+
+        /// <summary>
+        /// The text of the original with one input ID, for several tally-map inputs on one output:
+        /// the original once per input bound to a tally-map input, in ID order, with that input's
+        /// ID in place of its own ("tm($1)" with two gives "tm($1)tm($2)"). Otherwise the original.
+        /// </summary>
+        private string TallyMapExpression()
+        {
+            List<string> inputs = OriginalInputs();
+            List<string> ids = _parameters.Keys.Cast<object>().Select(k => k.ToString())
+                .Where(k => _parameters[k] is InputParameter && ((InputParameter)_parameters[k]).objectReference is TallyMapInputParameterObject)
+                .OrderBy(k => k.Length).ThenBy(k => k, StringComparer.Ordinal).ToList();
+            if (inputs.Count != 1 || ids.Count == 0)
+                return _originalExpression;
+            return string.Concat(ids.Select(id => tokenPattern.Replace(_originalExpression,
+                m => m.Groups[1].Value == inputs[0] ? id + m.Groups[2].Value : m.Value)));
+        }
+
+        private List<string> OriginalInputs()
+        {
+            return _originalExpression == null ? new List<string>()
+                : Regex.Matches(_originalExpression, @"\$\d+").Cast<Match>().Select(m => m.Value).Distinct().ToList();
         }
 
         /// <summary>
@@ -105,7 +133,8 @@ namespace TallyConsoleApplication
 
         /// <summary>
         /// Binds a dropped object to the first input parameter, in text order, that has no object
-        /// yet. Returns false when every input parameter is bound.
+        /// yet. With every input bound, a tally-map input on a text of one input takes a new ID (see
+        /// TallyMapExpression). Returns false when the object found no input.
         /// </summary>
         public bool AddParameter(TargetReferenceObject targetObject, string objectType)
         {
@@ -122,7 +151,16 @@ namespace TallyConsoleApplication
                     return true;
                 }
             }
-            return false;
+            if (!(targetObject.reference is TallyMapInputParameterObject) || OriginalInputs().Count != 1)
+                return false;
+            int n = 1;
+            while (_parameters["$" + n] is InputParameter && ((InputParameter)_parameters["$" + n]).objectReference != null)
+                n++;
+            InputParameter added = new InputParameter(targetObject.reference, objectType);
+            added.objectDestination = targetObject.target;
+            _parameters["$" + n] = added;
+            ApplyInputParameters();
+            return true;
         }
 
         /// <summary>
@@ -141,13 +179,8 @@ namespace TallyConsoleApplication
         /// </summary>
         public void RemoveParameter(string parameterName)
         {
-            string id = GetParameterID(parameterName);
-            _parameters.Remove(id);
-            foreach (ParameterStructure ps in _parameterList)
-            {
-                if (GetParameterID(ps.ParameterName) == id)
-                    ps.ClearAssignedInputParameter();
-            }
+            _parameters.Remove(GetParameterID(parameterName));
+            ApplyInputParameters();
         }
 
         /// <summary>
@@ -164,10 +197,14 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// Links every parameter of the text to the bound object of its ID, or to none.
+        /// Links every parameter of the text to the bound object of its ID, or to none; the text
+        /// first follows the tally-map inputs bound (see TallyMapExpression).
         /// </summary>
         public void ApplyInputParameters()
         {
+            string expression = TallyMapExpression();
+            if (expression != _expression)
+                Parse(expression);
             foreach (ParameterStructure ps in _parameterList)
             {
                 InputParameter p = _parameters[GetParameterID(ps.ParameterName)] as InputParameter;

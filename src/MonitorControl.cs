@@ -419,9 +419,9 @@ namespace TallyConsoleApplication
          * AddParameter
          * Adds an input parameter to the expression.
          * **/
-        public void AddParameterToTallyMapOutput(TargetReferenceObject targetObject, string objectType)
+        public bool AddParameterToTallyMapOutput(TargetReferenceObject targetObject, string objectType)
         {
-            _expressionObject.AddParameter(targetObject, objectType);
+            return _expressionObject.AddParameter(targetObject, objectType);
         }
 
         public void AddParameter(TargetReferenceObject targetObject, string objectType)

@@ -391,7 +391,15 @@ namespace TallyConsoleApplication
               }
             }
 
-            parameters.AddParameterToTallyMapOutput(reference, "TallyMapInputs");
+            // A style whose inputs are all taken gets no crosspoint: the output is put back.
+            if (!parameters.AddParameterToTallyMapOutput(reference, "TallyMapInputs"))
+            {
+              frmTallySystem.mainFormControl.ShowMessageBox("The style " + parameters.ControlStyleName + " has no free input for the tally map input.",
+                "Crosspoint Assignment Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+              if (count == 0)
+                ((IMonitorControl)outputDevice).RestoreStyleParameters();
+              return;
+            }
           }
           else // If not the first tally map input being assigned to this output,
           {

@@ -71,6 +71,25 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
+        public void TwoInputsOnOneOutputBothShowAndRemovingBothRestoresItsStyle()
+        {
+            Sessions.Open(ui, Sessions.Data("styles.tc2"));
+            ui.Run(() =>
+            {
+                TallyMapControl map = ShowMap();
+                Drag.Drop(map, new Point(300, 40), Drag.Node(ui.Find<MultiselectTreeView>("displaysTree"), "UMD", Tables.umdDeviceList[0].UniqueID));
+                TallyMapGridOverlay grid = map.GetGridOverlay();
+                grid.SelectCrossPoint(0, 0);   // IN_A to MON1
+                grid.SelectCrossPoint(1, 0);   // IN_B to MON1
+                Assert.Equal("inputs VERTICAL IN_A,IN_B; outputs HORIZONTAL MON1; crosspoints 0,0 1,0; MON1=tm(map())tm(ac(1)) MON2=", Describe(map));
+                grid.SelectCrossPoint(0, 0);
+                grid.SelectCrossPoint(1, 0);
+                Assert.Equal("inputs VERTICAL IN_A,IN_B; outputs HORIZONTAL MON1; crosspoints; MON1= MON2=", Describe(map));
+                Assert.Null(Tables.umdDeviceList[0].ControlStyleName);
+            });
+        }
+
+        [Fact]
         public void AnInputsRawExpressionFollowsItsStyleAndTheObjectsDroppedOnIt()
         {
             Sessions.Open(ui, Sessions.Data("styles.tc2"));
