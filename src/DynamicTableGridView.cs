@@ -1040,7 +1040,7 @@ namespace TallyConsoleApplication
         /// from inside that addition (which would add a second item); the inner call only marks
         /// the new row as being edited. The item is committed at once, so that adding the next
         /// one does not cancel it after the user filled it in; when the user leaves it untouched
-        /// it is taken out again (OnCellEnter, DropUntouchedRow).
+        /// it is taken out again (OnCellEnter, SetCurrentCellAddressCore).
         /// </summary>
         protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
         {
@@ -1082,30 +1082,37 @@ namespace TallyConsoleApplication
         }
 
         /// <summary>
-        /// A new row given up on (Esc, or the grid left for another control) is taken out too.
-        /// The current cell leaves it first; Mono then cancels the row and starts a new one in its
-        /// place, which (as the inner call of OnUserAddedRow) only marks the new row. A cell whose
-        /// edit is refused keeps the current cell, and the row stays.
+        /// A new row left untouched with the current cell set to null (as File > Save does) is
+        /// taken out too. Mono cancels the row and starts a new one in its place, which (as the
+        /// inner call of OnUserAddedRow) only marks the new row. A cell whose edit is refused
+        /// keeps the current cell, and the row stays.
         /// </summary>
-        private void DropUntouchedRow()
+        protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
         {
             object item = _untouchedUserRow;
-            if (item == null || _addingUserRow) return;
-            if (CurrentRow != null && CurrentRow.DataBoundItem == item)
+            if (item == null || _addingUserRow || rowIndex >= 0 || CurrentRow == null || CurrentRow.DataBoundItem != item)
+                return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+            _addingUserRow = true;
+            try
             {
-                _addingUserRow = true;
-                try { CurrentCell = null; }
-                finally { _addingUserRow = false; }
-                if (CurrentRow != null && CurrentRow.DataBoundItem == item) return;
+                if (!base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick))
+                    return false;
+            }
+            finally
+            {
+                _addingUserRow = false;
             }
             _untouchedUserRow = null;
             RemoveUntouchedRow(item);
+            return true;
         }
 
+        /// <summary>The grid left for another control (a tree node) leaves the new row too.</summary>
         protected override void OnLeave(EventArgs e)
         {
             base.OnLeave(e);
-            DropUntouchedRow();
+            if (_untouchedUserRow != null && CurrentRow != null && CurrentRow.DataBoundItem == _untouchedUserRow)
+                CurrentCell = null;
         }
 
         private void RemoveUntouchedRow(object item)
@@ -1188,24 +1195,12 @@ namespace TallyConsoleApplication
             frmTallySystem.SetModifiedSession(true);
         }
 
-        /// <summary>Esc on a new row the user has not filled in takes it out (in and out of edit mode).</summary>
-        protected override bool ProcessDataGridViewKey(KeyEventArgs e)
-        {
-            if (e.KeyCode == Keys.Escape && _untouchedUserRow != null)
-            {
-                DropUntouchedRow();
-                return true;
-            }
-            return base.ProcessDataGridViewKey(e);
-        }
-
         protected override void OnKeyDown(KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Delete && e.Modifiers == Keys.None && !IsCurrentCellInEditMode && AllowUserToDeleteRows && !ReadOnly
-                && (SelectedRows.Count > 0 || CurrentCell != null && CurrentCell.ColumnIndex == DeleteColumnIndex))
+                && SelectedRows.Count == 0 && CurrentCell != null && CurrentCell.ColumnIndex == DeleteColumnIndex)
             {
-                // Mono removes selected rows without OnUserDeletingRow: they take the Remove Row path too.
-                DeleteSelectedRows(SelectedRows.Count > 0 ? -1 : DeleteColumnIndex);
+                DeleteSelectedRows(DeleteColumnIndex);
                 e.Handled = true;
                 return;
             }

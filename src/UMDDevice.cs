@@ -60,11 +60,10 @@ namespace TallyConsoleApplication
         object ICloneable.Clone() { return this.Clone(); }
         public virtual UMDDevice Clone()
         {
-            // The port, the raw expression, the raw control text, the style control and the
-            // tally area get their own copies, so a clone taken for another section takes a
-            // style and a raw control of its own.
+            // MemberwiseClone shares userRawControlRTF with the source; the port, the raw
+            // expression, the style control and the tally area get their own copies, so a clone
+            // taken for another section takes a style of its own.
             UMDDevice device = (UMDDevice) this.MemberwiseClone();
-            device.userRawControlRTF = new RichEdit50 { Font = userRawControlRTF.Font, Multiline = false, Rtf = userRawControlRTF.Rtf };
             device._port = _port.Clone();
             device._rawExpression = _rawExpression.Clone();
             device.monitorControl = monitorControl.Clone();
