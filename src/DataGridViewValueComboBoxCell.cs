@@ -5,9 +5,9 @@ using System.Windows.Forms;
 namespace TallyConsoleApplication
 {
     /// <summary>
-    /// A combo box cell whose DisplayMember differs from its ValueMember. Mono's cell shows the
-    /// value and commits the text chosen; this one shows the item's display text and commits its
-    /// value, as the column's members say.
+    /// A combo box cell whose DisplayMember differs from its ValueMember (none: the item itself).
+    /// Mono's cell shows the value and commits the text chosen; this one shows the item's display
+    /// text and commits its value, as the column's members say.
     /// </summary>
     public class DataGridViewValueComboBoxCell : DataGridViewComboBoxCell
     {
@@ -39,15 +39,23 @@ namespace TallyConsoleApplication
         private object Lookup(object key, string from, string to)
         {
             IList items = DataSource as IList;
-            if (key == null || items == null || string.IsNullOrEmpty(from) || string.IsNullOrEmpty(to))
+            if (key == null || items == null || from == to)
                 return null;
             foreach (object item in items)
             {
-                PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(item);
-                if (properties[from] != null && properties[to] != null && Equals(properties[from].GetValue(item), key))
-                    return properties[to].GetValue(item);
+                if (Equals(Member(item, from), key))
+                    return Member(item, to);
             }
             return null;
+        }
+
+        /// <summary>The named member of the item; the item itself for no name.</summary>
+        private static object Member(object item, string name)
+        {
+            if (string.IsNullOrEmpty(name))
+                return item;
+            PropertyDescriptor property = TypeDescriptor.GetProperties(item)[name];
+            return (property != null) ? property.GetValue(item) : null;
         }
     }
 }

@@ -713,6 +713,7 @@ namespace TallyConsoleApplication
             {
                 // The tally area columns pick a destination; the cell value is the Destination.
                 DataGridViewComboBoxColumn combo = new DataGridViewComboBoxColumn();
+                combo.CellTemplate = new DataGridViewValueComboBoxCell();
                 combo.DataSource = Tables.destList;
                 combo.DisplayMember = "Name";
                 column = combo;

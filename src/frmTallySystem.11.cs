@@ -544,6 +544,24 @@ namespace TallyConsoleApplication
                 tallyAreaGridView.SelectedRows[0].Selected = false;
         }
 
+        // A destination picked or dropped in a tally type's row becomes the entry's destination list.
+        private void tallyAreaGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e) {
+            IList entries = tallyAreaGridView.DataSource as IList;
+            if (e.RowIndex < 0 || entries == null || e.RowIndex >= entries.Count || e.ColumnIndex < tallyAreaGridView.DynamicColumnIndex)
+                return;
+            TallyAreaEntry entry = (TallyAreaEntry)entries[e.RowIndex];
+            entry._destinationList = new List<Destination>();
+            foreach (DynamicColumnInfo info in tallyAreaGridView.dynamicColumnList) {
+                Destination dest = tallyAreaGridView[info.ColumnIndex, e.RowIndex].Value as Destination;
+                if (dest != null)
+                    entry._destinationList.Add(dest);
+            }
+            if (allowTallyAreaUpdateOfRawExpressions) {
+                UpdateAllGridViewRawExpressions();
+                UpdateTallyAreaTree();
+            }
+        }
+
         private void sourceGridView_ColumnHeaderMouseClick(object sender, DataGridViewCellMouseEventArgs e) {
             sourceGridView.Refresh();
             if (sourceGridView.SelectedRows.Count > 0)

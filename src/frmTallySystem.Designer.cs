@@ -1397,6 +1397,7 @@ namespace TallyConsoleApplication
             this.tallyAreaGridView.Dock = System.Windows.Forms.DockStyle.Fill;
             this.tallyAreaGridView.Name = "tallyAreaGridView";
             this.tallyAreaGridView.ColumnHeaderMouseClick += new System.Windows.Forms.DataGridViewCellMouseEventHandler(this.tallyAreaGridView_ColumnHeaderMouseClick);
+            this.tallyAreaGridView.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.tallyAreaGridView_CellValueChanged);
             this.tallyAreaGridView.DragDrop += new System.Windows.Forms.DragEventHandler(this.tallyAreaGridView_DragDrop);
             this.tallyAreaGridView.DragOver += new System.Windows.Forms.DragEventHandler(this.tallyAreaGridView_DragOver);
             // SourceUniqueIDColumn
