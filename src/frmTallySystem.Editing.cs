@@ -240,6 +240,7 @@ namespace TallyConsoleApplication
                 return;
             DynamicTableGridView gv = currentGridView;
             int source = row - 1;
+            string key = ((ITableEntry)((IList)gv.DataSource)[source]).PrimaryKey;
             string name = Convert.ToString(gv[gv.PrimaryColumnIndex, source].Value);
             for (int n = 0; n < count; n++)
             {
@@ -249,9 +250,12 @@ namespace TallyConsoleApplication
                 gv.CurrentCell = gv[gv.PrimaryColumnIndex, copy];
                 foreach (DataGridViewColumn column in gv.Columns)
                 {
+                    // A dynamic cell holds its stored value only once the grid has painted it, so
+                    // the stored value is copied.
+                    DynamicColumnInfo info = gv.FindDynamicColumnName(column.Name);
                     if (column.Index != gv.PrimaryColumnIndex && !column.ReadOnly && !gv[column.Index, copy].ReadOnly
-                        && (!string.IsNullOrEmpty(column.DataPropertyName) || gv.FindDynamicColumnName(column.Name) != null))
-                        gv[column.Index, copy].Value = gv[column.Index, source].Value;
+                        && (!string.IsNullOrEmpty(column.DataPropertyName) || info != null))
+                        gv[column.Index, copy].Value = (info != null) ? gv.GetValue(key, info.Name) : gv[column.Index, source].Value;
                 }
                 if (name != "")
                     gv[gv.PrimaryColumnIndex, copy].Value = name = NextRowName(gv, name);
