@@ -483,6 +483,9 @@ namespace TallyConsoleApplication
 					else
 						match = Tables.GetUMDControlExpressionFromFilteredTable(UMDGridView[UMDControlStyleColumn.Index, hit.RowIndex].Value.ToString());
 
+					// The double click has put the cell in edit mode: it is left, or its end would
+					// write the shown text into the style's description.
+					UMDGridView.CancelEdit();
 					frmDEParameterMgr dlg = new frmDEParameterMgr(((UMDDevice)((IList)UMDGridView.DataSource)[hit.RowIndex]).ReadOnly);
 					dlg.SetDescriptiveExpression(match, des);
 					DialogResult result = dlg.ShowDialog();

@@ -581,6 +581,9 @@ namespace TallyConsoleApplication
             else
                 match = Tables.GetAnyControlExpressionsForTallyMapInputs(monitor.ControlStyleName);
 
+            // The double click has put the cell in edit mode: it is left, or its end would write
+            // the shown (evaluated) text into the style's description.
+            gv.CancelEdit();
             frmDEParameterMgr dlg = new frmDEParameterMgr(((ITableEntry)entry).ReadOnly);
             dlg.SetDescriptiveExpression(match, monitor.GetExpressionLevelParameters());
             if (dlg.ShowDialog(this) == DialogResult.Yes)
