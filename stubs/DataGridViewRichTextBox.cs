@@ -172,6 +172,17 @@ namespace DataGridViewRichTextBox
             return runs;
         }
 
+        /// <summary>
+        /// The error icon sits at the right of the cell, as in a text box cell; Mono's base cell
+        /// gives it no bounds, so the error of the passive check would not show.
+        /// </summary>
+        protected override Rectangle GetErrorIconBounds(Graphics graphics, DataGridViewCellStyle cellStyle, int rowIndex)
+        {
+            if (DataGridView == null || string.IsNullOrEmpty(ErrorText))
+                return Rectangle.Empty;
+            return new Rectangle(Size.Width - 12 - 5, (Size.Height - 11) / 2, 12, 11);
+        }
+
         protected override void Paint(Graphics graphics, Rectangle clipBounds, Rectangle cellBounds, int rowIndex,
             DataGridViewElementStates cellState, object value, object formattedValue, string errorText,
             DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
