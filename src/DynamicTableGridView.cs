@@ -1086,7 +1086,7 @@ namespace TallyConsoleApplication
         /// A new row left untouched with the current cell set to null (as File > Save does) is
         /// taken out too. Mono cancels the row and starts a new one in its place, which (as the
         /// inner call of OnUserAddedRow) only marks the new row. A cell whose edit is refused
-        /// keeps the current cell, and the row stays.
+        /// keeps the current cell, and the row stays; one whose edit ends now fills the row in.
         /// </summary>
         protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
         {
@@ -1103,8 +1103,13 @@ namespace TallyConsoleApplication
             {
                 _addingUserRow = false;
             }
-            _untouchedUserRow = null;
-            RemoveUntouchedRow(item);
+            if (_untouchedUserRow == item)
+            {
+                _untouchedUserRow = null;
+                RemoveUntouchedRow(item);
+            }
+            else
+                PrepareNewRow();
             return true;
         }
 
@@ -1124,7 +1129,12 @@ namespace TallyConsoleApplication
             list.Remove(item);
             RemoveKeys((ITableEntry)item);
             UpdateTreeList();
-            // Mono still takes the removed row for the new row: it is prepared again.
+            PrepareNewRow();
+        }
+
+        /// <summary>Mono still takes the removed (or left) row for the new row: it is prepared again.</summary>
+        private void PrepareNewRow()
+        {
             if (MonoNewRowEditing != null && MonoPrepareEditingRow != null && (bool)MonoNewRowEditing.GetValue(this))
             {
                 MonoNewRowEditing.SetValue(this, false);
