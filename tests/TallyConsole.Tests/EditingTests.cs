@@ -258,6 +258,28 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
+        public void ADestinationPickedInATallyAreaIsKeptThroughSaveAndReopening()
+        {
+            Sessions.Open(ui, Sessions.Example);
+            string file = Sessions.Temp("area.tc2");
+            ui.Run(() =>
+            {
+                ui.Form.NavigateToTable(TableType.MULTI_TALLY_AREAS, "STUDIO_A", true);
+                DynamicTableGridView grid = Private.Get<DynamicTableGridView>(ui.Form, "tallyAreaGridView");
+                // The user picks PST_OUT in the Destinations cell of the PGM row.
+                grid.CurrentCell = grid[grid.dynamicColumnList[0].ColumnIndex, 0];
+                grid.BeginEdit(true);
+                ComboBox pick = (ComboBox)grid.EditingControl;
+                pick.SelectedIndex = pick.FindStringExact("PST_OUT");
+                grid.EndEdit();
+            });
+            Sessions.Save(ui, file);
+            Sessions.Open(ui, file);
+            ui.Run(() => Assert.Equal(new[] { "PST_OUT" },
+                Tables.GetMultiCRTallyArea("STUDIO_A").GetTallyType("PGM")._destinationList.Select(d => d.Name)));
+        }
+
+        [Fact]
         public void ValidateConfigurationListsATypedDuplicateAndAClickOnItShowsItsCell()
         {
             Sessions.Open(ui, Sessions.Example);

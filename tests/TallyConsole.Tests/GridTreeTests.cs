@@ -91,6 +91,24 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
+        public void AnUntouchedNewRowLeftByFileSaveIsNotSaved()
+        {
+            Sessions.Open(ui, Sessions.Example);
+            string file = Sessions.Temp("untouched.tc2");
+            ui.Run(() =>
+            {
+                // The cursor put in the empty new row adds its item at once.
+                DynamicTableGridView grid = ShowSources();
+                grid.CurrentCell = grid[grid.PrimaryColumnIndex, grid.NewRowIndex];
+                Assert.Equal(3, Tables.sourceList.Count);
+            });
+            // File - Save sets the current cell of every grid to null, then writes.
+            Sessions.Save(ui, file);
+            Sessions.Open(ui, file);
+            ui.Run(() => Assert.Equal(new[] { "CAM1", "CAM2" }, Tables.sourceList.Select(s => s.Name)));
+        }
+
+        [Fact]
         public void MoreColumnsShowsEachPageOfColumnsInTurn()
         {
             Sessions.Open(ui, Sessions.Example);
