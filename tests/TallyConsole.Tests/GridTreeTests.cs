@@ -109,6 +109,28 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
+        public void ASourceNameTypedTwiceInTheGridGetsOneNodeAndTheRowsAfterItTheirs()
+        {
+            Sessions.Open(ui, Sessions.Example);
+            ui.Run(() =>
+            {
+                DynamicTableGridView grid = ShowSources();
+                // Each typed into the new row and committed with Enter, which enters the next new row.
+                foreach (string name in new[] { "CAM3", "CAM1" })
+                {
+                    grid.CurrentCell = grid[grid.PrimaryColumnIndex, grid.NewRowIndex];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = name;
+                    User.Key(grid, Keys.Enter);
+                }
+                Assert.Equal(2, Tables.sourceList.Count(s => s.Name == "CAM1"));
+                // One node per name, in the order of the rows.
+                TreeNode sources = ui.Find<MultiselectTreeView>("sourceSignalTree").Nodes["SourcesNode"];
+                Assert.Equal(Tables.sourceList.Select(s => s.Name).Distinct(), sources.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            });
+        }
+
+        [Fact]
         public void MoreColumnsShowsEachPageOfColumnsInTurn()
         {
             Sessions.Open(ui, Sessions.Example);
