@@ -1,4 +1,5 @@
 using System.Collections;
+using System.ComponentModel;
 
 namespace TallyConsoleApplication
 {
@@ -26,7 +27,16 @@ namespace TallyConsoleApplication
             _panelLEDs.AllowEdit = true;
             _panelLEDs.AllowNew = true;
             _panelLEDs.AllowRemove = true;
+            _panelLEDs.AddingNew += new AddingNewEventHandler(_panelLEDs_AddingNew);
             _controlPanel = rcp;
+        }
+
+        /// <summary>
+        /// A row added in the grid is an LED of this panel.
+        /// </summary>
+        private void _panelLEDs_AddingNew(object sender, AddingNewEventArgs e)
+        {
+            e.NewObject = new CPanelLED(this);
         }
 
         /// <summary>

@@ -746,6 +746,9 @@ namespace TallyConsoleApplication
             _resourceItemOutList.AllowEdit = true;
             _resourceItemOutList.AllowNew = true;
             _resourceItemOutList.AllowRemove = true;
+            // A row added in the grid is an item of this device level, of its list's direction.
+            _resourceItemInList.AddingNew += delegate (object sender, AddingNewEventArgs e) { e.NewObject = new ResourceItemIO(this) { IOType = ResourceItemType.INPUT }; };
+            _resourceItemOutList.AddingNew += delegate (object sender, AddingNewEventArgs e) { e.NewObject = new ResourceItemIO(this) { IOType = ResourceItemType.OUTPUT }; };
         }
 
         public String Level

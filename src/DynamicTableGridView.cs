@@ -66,6 +66,7 @@ namespace TallyConsoleApplication
         private Point _dropCell = NoCell;
         private bool _addingUserRow;
         private object _untouchedUserRow;
+        private int _userRowColumn = -1;
         // Mono's grid adds the item of a new row as soon as the new row is entered; these let the
         // row it adds be kept apart (see OnUserAddedRow). Both are null elsewhere.
         private static readonly FieldInfo MonoNewRowEditing = typeof(DataGridView).GetField("new_row_editing", BindingFlags.Instance | BindingFlags.NonPublic);
@@ -449,6 +450,10 @@ namespace TallyConsoleApplication
             if (info.Name == _sortedDynamicColumnName)
                 _sortedDynamicColumnName = null;
             dynamicColumnList.Remove(info);
+            // Mono moves the current cell off a removed column with a scroll that counts the
+            // hidden columns' widths, which takes the first columns out of view.
+            if (CurrentCell != null && CurrentCell.ColumnIndex == columnIndex)
+                CurrentCell = null;
             Columns.Remove(info.Column);
 
             // Ascending, so each new name is free by the time it is taken.
@@ -1041,7 +1046,9 @@ namespace TallyConsoleApplication
         /// from inside that addition (which would add a second item); the inner call only marks
         /// the new row as being edited. The item is committed at once, so that adding the next
         /// one does not cancel it after the user filled it in; when the user leaves it untouched
-        /// it is taken out again (OnCellEnter, SetCurrentCellAddressCore).
+        /// it is taken out again (OnCellEnter, SetCurrentCellAddressCore). The column entered is
+        /// kept: in an empty list Mono takes the only row away first and then puts the current
+        /// cell in the first visible column.
         /// </summary>
         protected override void OnUserAddedRow(DataGridViewRowEventArgs e)
         {
@@ -1052,7 +1059,12 @@ namespace TallyConsoleApplication
                 return;
             }
             IList list = DataSource as IList;
+            // The first item the program adds to an empty list moves the current cell into the
+            // new row before the grid has a row for the item: no row the user adds.
+            if (list != null && list.Count >= RowCount)
+                return;
             int count = (list != null) ? list.Count : 0;
+            _userRowColumn = CurrentCellAddress.X;
             _addingUserRow = true;
             try
             {
@@ -1061,6 +1073,7 @@ namespace TallyConsoleApplication
             finally
             {
                 _addingUserRow = false;
+                _userRowColumn = -1;
             }
             if (list != null && list.Count > count)
             {
@@ -1090,6 +1103,8 @@ namespace TallyConsoleApplication
         /// </summary>
         protected override bool SetCurrentCellAddressCore(int columnIndex, int rowIndex, bool setAnchorCellAddress, bool validateCurrentCell, bool throughMouseClick)
         {
+            if (_addingUserRow && rowIndex >= 0 && CurrentCellAddress.X < 0 && _userRowColumn >= 0 && Columns[_userRowColumn].Visible)
+                columnIndex = _userRowColumn;
             object item = _untouchedUserRow;
             if (item == null || _addingUserRow || rowIndex >= 0 || CurrentRow == null || CurrentRow.DataBoundItem != item)
                 return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
@@ -1209,9 +1224,10 @@ namespace TallyConsoleApplication
         protected override void OnKeyDown(KeyEventArgs e)
         {
             if (e.KeyCode == Keys.Delete && e.Modifiers == Keys.None && !IsCurrentCellInEditMode && AllowUserToDeleteRows && !ReadOnly
-                && SelectedRows.Count == 0 && CurrentCell != null && CurrentCell.ColumnIndex == DeleteColumnIndex)
+                && (SelectedRows.Count > 0 || CurrentCell != null && CurrentCell.ColumnIndex == DeleteColumnIndex))
             {
-                DeleteSelectedRows(DeleteColumnIndex);
+                // Mono removes selected rows without OnUserDeletingRow: they take the Remove Row path too.
+                DeleteSelectedRows(SelectedRows.Count > 0 ? -1 : DeleteColumnIndex);
                 e.Handled = true;
                 return;
             }

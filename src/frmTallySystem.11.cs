@@ -714,5 +714,16 @@ namespace TallyConsoleApplication
         private void resIOGridView_CellValidating(object sender, DataGridViewCellValidatingEventArgs e) {
             ResourceIOGridView_PassiveValidation(sender, e.RowIndex);
         }
+
+        /// <summary>A named item's node follows its names, a named input's icon its input type.</summary>
+        private void resIOGridView_CellValueChanged(object sender, DataGridViewCellEventArgs e) {
+            IList rows = resIOGridView.DataSource as IList;
+            if (rows == null || e.RowIndex < 0 || e.RowIndex >= rows.Count)
+                return;
+            if (e.ColumnIndex == ResourceIOReentryColumn.Index)
+                UpdateTreeListResourceInputIcon((ResourceItemIO)rows[e.RowIndex]);
+            else if (e.ColumnIndex <= ResourceIOLongNameColumn.Index)
+                UpdateTreeListResourceItemDisplayedText((ResourceItemIO)rows[e.RowIndex]);
+        }
     }
 }

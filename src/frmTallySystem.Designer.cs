@@ -1770,6 +1770,7 @@ namespace TallyConsoleApplication
             this.resIOGridView.Dock = System.Windows.Forms.DockStyle.Fill;
             this.resIOGridView.Name = "resIOGridView";
             this.resIOGridView.CellValidating += new System.Windows.Forms.DataGridViewCellValidatingEventHandler(this.resIOGridView_CellValidating);
+            this.resIOGridView.CellValueChanged += new System.Windows.Forms.DataGridViewCellEventHandler(this.resIOGridView_CellValueChanged);
             this.resIOGridView.DragDrop += new System.Windows.Forms.DragEventHandler(this.resIOGridView_DragDrop);
             this.resIOGridView.DragOver += new System.Windows.Forms.DragEventHandler(this.resIOGridView_DragOver);
             // RCPMacroNameColumn

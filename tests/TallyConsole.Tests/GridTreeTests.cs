@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.ComponentModel;
+using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using TallyConsoleApplication;
@@ -91,6 +92,79 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
+        public void ASelectedRowDeletedWithTheDeleteKeyTakesItsNodeOutOfTheTree()
+        {
+            Sessions.Open(ui, Sessions.Example);
+            ui.Run(() =>
+            {
+                // The row header clicked selects the row; Mono's own Delete would skip the delete path.
+                DynamicTableGridView grid = ShowSources();
+                grid.CurrentCell = grid[grid.PrimaryColumnIndex, Row("CAM2")];
+                grid.Rows[Row("CAM2")].Selected = true;
+                User.Key(grid, Keys.Delete);
+
+                Assert.Equal(new[] { "CAM1" }, Tables.sourceList.Select(s => s.Name));
+                TreeNode sources = ui.Find<MultiselectTreeView>("sourceSignalTree").Nodes["SourcesNode"];
+                Assert.Equal(new[] { "CAM1" }, sources.Nodes.Cast<TreeNode>().Select(n => n.Text));
+            });
+        }
+
+        /// <summary>Types each value into the current cell and goes on with Tab, as the user does.</summary>
+        private static void Type(DynamicTableGridView grid, params string[] values)
+        {
+            foreach (string value in values)
+            {
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = value;
+                User.Key(grid, Keys.Tab);
+            }
+        }
+
+        [Fact]
+        public void TheFirstRowTypedIntoAnEmptyOutputTableKeepsEachValueInItsCell()
+        {
+            Sessions.Open(ui, Sessions.Data("editing.tc2"));
+            DynamicTableGridView grid = frmTallySystem.GetGridView(GridType.GPI_OUTPUT);
+            // A 4211 unit's outputs: the send virtual column comes before the name.
+            ui.Run(() =>
+            {
+                ui.Form.NavigateToTable(TableType.GPI_OUTPUTS, "GPI_4211", true);
+                grid.CurrentCell = grid[grid.PrimaryColumnIndex, grid.NewRowIndex];
+                Type(grid, "GOUT1", "1", "1");
+            });
+            // A control panel's LEDs: a new LED belongs to its panel, which its address is checked against.
+            ui.Run(() =>
+            {
+                GPIOutput output = Tables.GetGPIOutputUnit("GPI_4211").GPIOutput[0];
+                Assert.Equal(new[] { "GOUT1", "1", "1" }, new[] { output.Name, output.Address, output.Size });
+                grid.CurrentCell = null;
+                ui.Form.NavigateToTable(TableType.LED_OUTPUTS, "RCP1", true);
+                grid.CurrentCell = grid[grid.PrimaryColumnIndex, grid.NewRowIndex];
+                Type(grid, "RLED1", "3", "1");
+            });
+            ui.Run(() =>
+            {
+                CPanel panel = Tables.GetControlPanel("RCP1");
+                CPanelLED led = panel.PanelLEDs[0];
+                Assert.Same(panel, led.ControlPanel);
+                Assert.Equal(new[] { "RLED1", "3", "1" }, new[] { led.Name, led.Address, led.Size });
+            });
+        }
+
+        [Fact]
+        public void InsertRowOnTheNewRowOfAnEmptyTableAddsOneRow()
+        {
+            Sessions.New(ui);
+            ui.Run(() =>
+            {
+                DynamicTableGridView grid = ShowSources();
+                grid.CurrentCell = grid[grid.PrimaryColumnIndex, grid.NewRowIndex];
+                Private.Click(ui.Form, "rowsToolStripMenuItem");
+                Assert.Equal(new[] { "SOURCE_1" }, Tables.sourceList.Select(s => s.Name));
+            });
+        }
+
+        [Fact]
         public void AnUntouchedNewRowLeftByFileSaveIsNotSaved()
         {
             Sessions.Open(ui, Sessions.Example);
@@ -153,6 +227,67 @@ namespace TallyConsole.Tests
                     Assert.True(dynamic.Visible);
                     Private.Call(more, "OnClick", EventArgs.Empty);
                 }
+            });
+        }
+
+        private static void ClickCell(DataGridView grid, int column, int row)
+        {
+            Rectangle r = grid.GetCellDisplayRectangle(column, row, false);
+            User.Click(grid, new Point(r.X + r.Width / 2, r.Y + r.Height / 2));
+        }
+
+        [Fact]
+        public void RemoveColumnAfterThePageButtonLeavesTheFirstColumnsInView()
+        {
+            Sessions.Open(ui, Sessions.Example);
+            ui.Run(() =>
+            {
+                // A window narrower than the columns of page 2, each page painted as it is shown.
+                DynamicTableGridView grid = ShowSources();
+                Size size = ui.Form.Size;
+                ui.Form.Size = new Size(900, 700);
+                try
+                {
+                    Button more = ui.Find<Button>("moreColumnsButton");
+                    for (int page = 0; page < 2; page++)
+                    {
+                        Private.Call(more, "OnClick", EventArgs.Empty);
+                        grid.Refresh();
+                    }
+                    // The cells are clicked: setting the current cell in code scrolls the same way.
+                    ClickCell(grid, grid.dynamicColumnList.Single().ColumnIndex, 0);
+                    Private.Click(ui.Form, "columnsToolStripMenuItem");
+                    ClickCell(grid, grid.dynamicColumnList[1].ColumnIndex, 0);
+                    Private.Click(ui.Form, "removeColumnToolStripMenuItem");
+
+                    Assert.Single(grid.dynamicColumnList);
+                    Assert.Equal(grid.Columns[grid.PrimaryColumnIndex].Width, grid.GetColumnDisplayRectangle(grid.PrimaryColumnIndex, true).Width);
+                }
+                finally { ui.Form.Size = size; }
+            });
+        }
+
+        [Fact]
+        public void ANamedInputsNodeFollowsItsLongNameAndInputType()
+        {
+            Sessions.Open(ui, Sessions.Example);
+            ui.Run(() =>
+            {
+                MultiselectTreeView tree = ui.Find<MultiselectTreeView>("sourceSignalTree");
+                TreeNode device = tree.Nodes.Cast<TreeNode>().Single(n => n.Text == "SW1 - Input Names");
+                ui.Form.NavigateToTable(TableType.RESOURCE_INPUT_ITEMS, device.Name, true);
+                DynamicTableGridView grid = frmTallySystem.GetGridView(GridType.RESOURCE_IO_ITEMS);
+                int row = grid.NewRowIndex;
+                grid.CurrentCell = grid[grid.PrimaryColumnIndex, row];
+                Type(grid, "IN6");
+                TreeNode named = device.Nodes["Named Inputs Node"];
+                TreeNode in6 = named.Nodes.Cast<TreeNode>().Single(n => n.Text == "IN6");
+
+                grid.CurrentCell = grid[grid.Columns["ResourceIOLongNameColumn"].Index, row];
+                Type(grid, "Graphics");
+                Assert.Equal("Graphics", in6.Text);
+                grid[grid.Columns["ResourceIOReentryColumn"].Index, row].Value = "Re-entry";
+                Assert.Equal(2, in6.ImageIndex);
             });
         }
 
