@@ -58,6 +58,10 @@ namespace TallyConsoleApplication
 			// from a normal close while it shuts down.
 			frmTallySystem.mainFormControl.isAppError = true;
 			Application.Exit();
+			// Called from a dialog's modal loop, Mono's Exit ends that loop only and the main
+			// loop goes on without a window: once the main window has closed, the program ends.
+			if (frmTallySystem.mainFormControl.IsDisposed)
+				Environment.Exit(0);
 		}
 
 		private static DialogResult ShowThreadExceptionDialog(string title, Exception e)

@@ -333,6 +333,9 @@ namespace TallyConsoleApplication
               ((IMonitorControl)outputDevice).BackupStyleParameters();
             }
 
+            // The output as it is, to be put back when the crosspoint is refused.
+            MonitorControl before = parameters.Clone();
+
             // Check for default output tally map styles first.
             //
             ControlExpression defaultStyle = null;
@@ -391,13 +394,14 @@ namespace TallyConsoleApplication
               }
             }
 
-            // A style whose inputs are all taken gets no crosspoint: the output is put back.
+            // A style whose inputs are all taken gets no crosspoint: the output is put back as it
+            // was before the click (its style and inputs, so its description and raw expression).
             if (!parameters.AddParameterToTallyMapOutput(reference, "TallyMapInputs"))
             {
-              frmTallySystem.mainFormControl.ShowMessageBox("The style " + parameters.ControlStyleName + " has no free input for the tally map input.",
-                "Crosspoint Assignment Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
-              if (count == 0)
-                ((IMonitorControl)outputDevice).RestoreStyleParameters();
+              string refusal = "The style " + parameters.ControlStyleName + " has no free input for the tally map input.";
+              parameters.AssignStyleNameAndParameters(before.ControlStyleName, before.GetExpressionLevelParameters().GetParameterList(),
+                before.GetExpressionLevelParameters().GetParameterHashTable());
+              frmTallySystem.mainFormControl.ShowMessageBox(refusal, "Crosspoint Assignment Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
               return;
             }
           }

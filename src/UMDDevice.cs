@@ -409,6 +409,14 @@ namespace TallyConsoleApplication
         {
             return monitorControl.GetTallyMapInputLabelParameters();
         }
+        public override string ToString()
+        {
+            if (Name != null)
+                return Name;
+            else
+                return "";
+        }
+
         /// <summary>
         /// This binds the built-in input parameters %TA, %DT, %DS, %ID and %THIS to this display's
         /// current values, so descriptions and expressions can substitute them. A parameter that

@@ -985,14 +985,14 @@ namespace TallyConsoleApplication
                         }
                         else
                         {
-                            lastSlash = Session.Filename.LastIndexOf(Path.DirectorySeparatorChar);
+                            lastSlash = Session.Filename.LastIndexOfAny(new char[] { '\\', '/' });
                             title += (lastSlash < 0) ? Session.Filename : Session.Filename.Substring(lastSlash + 1);
                         }
                     }
 
                     if(!String.IsNullOrEmpty(mainFormControl.customInterfaceFile))
                     {
-                        lastSlash = mainFormControl.customInterfaceFile.LastIndexOf(Path.DirectorySeparatorChar);
+                        lastSlash = mainFormControl.customInterfaceFile.LastIndexOfAny(new char[] { '\\', '/' });
                         string customInterfaceFilename = (lastSlash < 0) ? mainFormControl.customInterfaceFile : mainFormControl.customInterfaceFile.Substring(lastSlash + 1);
                         title += "     [" + customInterfaceFilename + "]";
                     }

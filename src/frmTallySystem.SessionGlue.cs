@@ -55,6 +55,8 @@ namespace TallyConsoleApplication
             RefreshFunctionKeyButtons();
             // The query types are the session's; the next session's own are read after its TSIs.
             Config.autoBackupQuery = Config.UDPBackupQuery = Config.TCPBackupQuery = false;
+            // The status strip shows the backup state of the TSIs there are now.
+            UpdateConnectedTSIBackupStateToolbar();
 
             if (predefinedTallyTypes != null)
             {

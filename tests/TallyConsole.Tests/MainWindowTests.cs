@@ -41,5 +41,39 @@ namespace TallyConsole.Tests
                 Assert.Equal("SourcesNode", ui.Find<MultiselectTreeView>("sourceSignalTree").Nodes[1].Name);
             });
         }
+
+        [Fact]
+        public void FileNewLeavesNoBackupStateOnTheStatusStrip()
+        {
+            Sessions.Open(ui, Sessions.Example);
+            ToolStripStatusLabel state = null;
+            ui.Run(() =>
+            {
+                // Backup Config ticked on the session's TSI puts its backup state on the strip.
+                TSISystemList.tsiSystemList[0].Backup = true;
+                state = Private.Get<ToolStripStatusLabel>(ui.Form, "TSIBackupStatusLabel");
+                Assert.NotEqual("", state.Text);
+            });
+            Sessions.New(ui);
+            ui.Run(() => Assert.Equal("", state.Text));
+        }
+
+        [Fact]
+        public void TheTitleOfASessionFetchedFromATsiShowsItsFileName()
+        {
+            Sessions.New(ui);
+            ui.Run(() =>
+            {
+                // A fetched session lies in the remote temporary folder, whose path ends in a backslash.
+                Session.Filename = Private.Config("RemoteTempFolder") + "REMOTE_E.tc2";
+                Session.RemoteSessionTSIName = "LOOP_OK";
+                try
+                {
+                    frmTallySystem.SetModifiedSession(false);
+                    Assert.EndsWith(" - LOOP_OK: REMOTE_E.tc2", ui.Form.Text);
+                }
+                finally { Session.RemoteSessionTSIName = ""; }
+            });
+        }
     }
 }

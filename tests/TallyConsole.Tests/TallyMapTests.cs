@@ -90,6 +90,36 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
+        public void ACrosspointTheDefaultStyleHasNoInputForLeavesTheOutputAsItWas()
+        {
+            // editing.tc2 has a third input, IN_C, and UMD_TM2 ("tm($1)/tm($2)").
+            Sessions.Open(ui, Sessions.Data("editing.tc2"));
+            ui.Run(() =>
+            {
+                TallyMapControl map = ShowMap();
+                UMDDevice mon1 = Tables.umdDeviceList[0];
+                Drag.Drop(map, new Point(300, 40), Drag.Node(ui.Find<MultiselectTreeView>("displaysTree"), "UMD", mon1.UniqueID));
+                TallyMapGridOverlay grid = map.GetGridOverlay();
+                for (int input = 0; input < 3; input++)
+                    grid.SelectCrossPoint(input, 0);
+                Tables.GetTallyMap("TM1").DefaultUMDTallyMapStyle = Tables.GetUMDControlExpressionFromFilteredTable("UMD_TM2");
+                grid.SelectCrossPoint(2, 0);
+                string before = mon1.ControlStyleName + " " + mon1.ControlDescription + " " + mon1.RawExpression;
+
+                // The refusal's message box is closed as it shows.
+                ui.Form.BeginInvoke((MethodInvoker)delegate
+                {
+                    foreach (Form f in new ArrayList(Application.OpenForms))
+                        if (f != ui.Form) f.Close();
+                });
+                grid.SelectCrossPoint(2, 0);
+                Assert.False(grid.CrosspointSelected(2, 0));
+                Assert.Equal("UMD_TM Tally map tm(map())tm(ac(1))", before);
+                Assert.Equal(before, mon1.ControlStyleName + " " + mon1.ControlDescription + " " + mon1.RawExpression);
+            });
+        }
+
+        [Fact]
         public void AnInputsRawExpressionFollowsItsStyleAndTheObjectsDroppedOnIt()
         {
             Sessions.Open(ui, Sessions.Data("styles.tc2"));
