@@ -409,6 +409,10 @@ namespace TallyConsoleApplication
         {
             return monitorControl.GetTallyMapInputLabelParameters();
         }
+
+        /// <summary>
+        /// The display's name, as the parameter manager lists the objects of a row.
+        /// </summary>
         public override string ToString()
         {
             if (Name != null)
