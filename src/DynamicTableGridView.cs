@@ -974,6 +974,8 @@ namespace TallyConsoleApplication
             if (rows.Count == 0 && CurrentRow != null)
                 rows.Add(CurrentRow);
             rows.Sort((a, b) => b.Index.CompareTo(a.Index));
+            // Mono loses track of an untouched new row once another row goes: it goes first.
+            LeaveUntouchedRow();
 
             // The current cell is moved to a row that stays (the one above, else below), so the
             // grid does not start a new row in place of the deleted one.
@@ -1132,6 +1134,12 @@ namespace TallyConsoleApplication
         protected override void OnLeave(EventArgs e)
         {
             base.OnLeave(e);
+            LeaveUntouchedRow();
+        }
+
+        /// <summary>An untouched new row the current cell is on is left, which takes it out.</summary>
+        private void LeaveUntouchedRow()
+        {
             if (_untouchedUserRow != null && CurrentRow != null && CurrentRow.DataBoundItem == _untouchedUserRow)
                 CurrentCell = null;
         }
@@ -1171,7 +1179,8 @@ namespace TallyConsoleApplication
         protected override void OnCellValueChanged(DataGridViewCellEventArgs e)
         {
             ITableEntry item = (e.RowIndex >= 0 && e.ColumnIndex >= 0 && !_refreshingDynamicValues) ? RowItem(e.RowIndex) : null;
-            if (item == _untouchedUserRow)
+            // The new row shows its cells empty: an edit that leaves one empty is no change.
+            if (item != null && item == _untouchedUserRow && !string.IsNullOrEmpty(Convert.ToString(this[e.ColumnIndex, e.RowIndex].Value)))
                 _untouchedUserRow = null;
             if (item != null)
             {
@@ -1337,6 +1346,10 @@ namespace TallyConsoleApplication
         {
             UpdateCellValuesForDynamicColumns();
             base.OnPaint(e);
+            // Mono keeps the range of a horizontal scroll bar it hides (after a wider page of
+            // columns) and scrolls the current cell within it: a hidden bar gets none.
+            if (!HorizontalScrollBar.Visible)
+                HorizontalScrollBar.Maximum = 0;
             if (DropCellValid)
             {
                 Rectangle r = GetCellDisplayRectangle(_dropCell.X, _dropCell.Y, false);

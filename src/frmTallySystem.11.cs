@@ -720,10 +720,15 @@ namespace TallyConsoleApplication
             IList rows = resIOGridView.DataSource as IList;
             if (rows == null || e.RowIndex < 0 || e.RowIndex >= rows.Count)
                 return;
+            // A row under a name another row holds (a duplicate) has no node of its own.
+            ResourceItemIO item = (ResourceItemIO)rows[e.RowIndex];
+            Tables.NameKey key = (resIOGridView.nameKeyHashTable != null) ? resIOGridView.nameKeyHashTable[item.PrimaryName ?? ""] as Tables.NameKey : null;
+            if (key == null || key.Entry != item)
+                return;
             if (e.ColumnIndex == ResourceIOReentryColumn.Index)
-                UpdateTreeListResourceInputIcon((ResourceItemIO)rows[e.RowIndex]);
+                UpdateTreeListResourceInputIcon(item);
             else if (e.ColumnIndex <= ResourceIOLongNameColumn.Index)
-                UpdateTreeListResourceItemDisplayedText((ResourceItemIO)rows[e.RowIndex]);
+                UpdateTreeListResourceItemDisplayedText(item);
         }
     }
 }

@@ -183,6 +183,33 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
+        public void AnUntouchedNewRowGoesWhenAnotherRowIsDeletedOrAnEmptyEditOnItEnds()
+        {
+            Sessions.Open(ui, Sessions.Example);
+            DynamicTableGridView grid = null;
+            ui.Run(() =>
+            {
+                // Enter commits the name and enters the next new row; the row's header is then clicked.
+                grid = ShowSources();
+                grid.CurrentCell = grid[grid.PrimaryColumnIndex, grid.NewRowIndex];
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "CAM3";
+                User.Key(grid, Keys.Enter);
+                ClickCell(grid, -1, Row("CAM3"));
+                User.Key(grid, Keys.Delete);
+            });
+            ui.Run(() =>
+            {
+                Assert.Equal(new[] { "CAM1", "CAM2" }, Tables.sourceList.Select(s => s.Name));
+                // The new row's cell clicked again starts an edit, which Insert > Row ends empty.
+                grid.CurrentCell = grid[grid.PrimaryColumnIndex, grid.NewRowIndex];
+                grid.BeginEdit(true);
+                Private.Click(ui.Form, "rowsToolStripMenuItem");
+            });
+            ui.Run(() => Assert.DoesNotContain(Tables.sourceList, s => s.Name == ""));
+        }
+
+        [Fact]
         public void ASourceNameTypedTwiceInTheGridGetsOneNodeAndTheRowsAfterItTheirs()
         {
             Sessions.Open(ui, Sessions.Example);
@@ -268,6 +295,31 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
+        public void AValueEnteredInANewColumnAfterThePageButtonLeavesNameInView()
+        {
+            Sessions.Open(ui, Sessions.Example);
+            ui.Run(() =>
+            {
+                // Every column fits in the window, on either page.
+                DynamicTableGridView grid = ShowSources();
+                Button more = ui.Find<Button>("moreColumnsButton");
+                for (int page = 0; page < 2; page++)
+                {
+                    Private.Call(more, "OnClick", EventArgs.Empty);
+                    grid.Refresh();
+                }
+                ClickCell(grid, grid.dynamicColumnList.Single().ColumnIndex, 0);
+                Private.Click(ui.Form, "columnsToolStripMenuItem");
+                grid.Refresh();
+                ClickCell(grid, grid.dynamicColumnList[1].ColumnIndex, 1);
+                grid.BeginEdit(true);
+                grid.EditingControl.Text = "IN6";
+                User.Key(grid, Keys.Enter);
+                Assert.Equal(0, grid.HorizontalScrollingOffset);
+            });
+        }
+
+        [Fact]
         public void ANamedInputsNodeFollowsItsLongNameAndInputType()
         {
             Sessions.Open(ui, Sessions.Example);
@@ -285,6 +337,10 @@ namespace TallyConsole.Tests
 
                 grid.CurrentCell = grid[grid.Columns["ResourceIOLongNameColumn"].Index, row];
                 Type(grid, "Graphics");
+                Assert.Equal("Graphics", in6.Text);
+                // A second row under the name (a duplicate) leaves the node as it is.
+                grid.CurrentCell = grid[grid.PrimaryColumnIndex, grid.NewRowIndex];
+                Type(grid, "IN6", "DUP");
                 Assert.Equal("Graphics", in6.Text);
                 grid[grid.Columns["ResourceIOReentryColumn"].Index, row].Value = "Re-entry";
                 Assert.Equal(2, in6.ImageIndex);
