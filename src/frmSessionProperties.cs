@@ -20,6 +20,9 @@ namespace TallyConsoleApplication
         public frmSessionProperties()
         {
             InitializeComponent();
+            // Mono makes the form's binding context when the Property combo is first edited, and
+            // the grid, rebound then, moves that edit to the first row: the form has one from now.
+            BindingContext = new BindingContext();
             foreach (SessionMetadataEntry entry in Session.metadataEntries)
                 propertiesGridView.Rows.Add(entry.FieldName, entry.Value);
         }

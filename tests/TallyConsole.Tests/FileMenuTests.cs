@@ -217,11 +217,18 @@ namespace TallyConsole.Tests
             string file = Sessions.Temp("properties.tc2");
             ui.Run(() =>
             {
-                // File - Properties: a row typed in, then OK.
+                // File - Properties: a property picked in the new row (under DA_device_name), its value typed, then OK.
                 using (frmSessionProperties properties = new frmSessionProperties())
                 {
+                    properties.Show(ui.Form);
                     DataGridView grid = Private.Get<DataGridView>(properties, "propertiesGridView");
-                    grid.Rows.Add("lib_notes", "Studio A, spring");
+                    int row = grid.NewRowIndex;
+                    grid.CurrentCell = grid[0, row];
+                    grid.BeginEdit(true);
+                    ((ComboBox)grid.EditingControl).SelectedItem = "lib_notes";
+                    grid.CurrentCell = grid[1, row];
+                    grid.BeginEdit(true);
+                    grid.EditingControl.Text = "Studio A, spring";
                     Private.Call(properties, "okButton_Click", null, EventArgs.Empty);
                 }
                 ui.Form.TallySystemSessionSave(file);
@@ -229,7 +236,8 @@ namespace TallyConsole.Tests
             Sessions.Open(ui, file);
             ui.Run(() =>
             {
-                Assert.Contains(TallyConsoleApplication.Session.metadataEntries, m => m.FieldName == "lib_notes" && m.Value == "Studio A, spring");
+                Assert.Equal(new[] { "DA_device_name *_DA", "lib_notes Studio A, spring" },
+                    TallyConsoleApplication.Session.metadataEntries.Select(m => m.FieldName + " " + m.Value));
             });
         }
     }

@@ -1,5 +1,8 @@
 using System;
+using System.Drawing;
 using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
 using TallyConsoleApplication;
 using Xunit;
 
@@ -71,6 +74,18 @@ namespace TallyConsole.Tests
                     });
                     Assert.True(Poll.Until(() => ConfigFrames(tsi).Skip(Array.IndexOf(ConfigFrames(tsi), "ZCFG:END")).Any(f => f.StartsWith("SD0031") && f.EndsWith("MON1\\0"))),
                         "the edited UMD was not sent");
+
+                    // A display deleted (its header clicked, the cursor on the new row) is taken off the unit at once: width 00.
+                    ui.Run(() =>
+                    {
+                        DynamicTableGridView grid = frmTallySystem.GetGridView(GridType.UMD_DEVICE);
+                        grid.CurrentCell = grid[grid.PrimaryColumnIndex, grid.NewRowIndex];
+                        Rectangle header = grid.GetCellDisplayRectangle(-1, Tables.umdDeviceList.IndexOf(Tables.GetUMDDevice("MON2")), false);
+                        User.Click(grid, new Point(header.X + header.Width / 2, header.Y + header.Height / 2));
+                        User.Key(grid, Keys.Delete);
+                    });
+                    Assert.True(Poll.Until(() => ConfigFrames(tsi).Any(f => f.StartsWith("SD") && Regex.IsMatch(f, @"\\0.0000") && f.EndsWith("MON2\\0"))),
+                        "the deleted UMD was not taken off the unit");
                 }
                 finally
                 {
