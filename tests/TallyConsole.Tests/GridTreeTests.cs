@@ -263,27 +263,36 @@ namespace TallyConsole.Tests
             User.Click(grid, new Point(r.X + r.Width / 2, r.Y + r.Height / 2));
         }
 
+        /// <summary>
+        /// The page button clicked twice (each page painted as it is shown), then Insert > Column
+        /// on a cell of the dynamic column. The cells are clicked: setting the current cell in
+        /// code scrolls the same way.
+        /// </summary>
+        private void PageTwiceThenInsertColumn(DynamicTableGridView grid)
+        {
+            Button more = ui.Find<Button>("moreColumnsButton");
+            for (int page = 0; page < 2; page++)
+            {
+                Private.Call(more, "OnClick", EventArgs.Empty);
+                grid.Refresh();
+            }
+            ClickCell(grid, grid.dynamicColumnList.Single().ColumnIndex, 0);
+            Private.Click(ui.Form, "columnsToolStripMenuItem");
+        }
+
         [Fact]
         public void RemoveColumnAfterThePageButtonLeavesTheFirstColumnsInView()
         {
             Sessions.Open(ui, Sessions.Example);
             ui.Run(() =>
             {
-                // A window narrower than the columns of page 2, each page painted as it is shown.
+                // A window narrower than the columns of page 2.
                 DynamicTableGridView grid = ShowSources();
                 Size size = ui.Form.Size;
                 ui.Form.Size = new Size(900, 700);
                 try
                 {
-                    Button more = ui.Find<Button>("moreColumnsButton");
-                    for (int page = 0; page < 2; page++)
-                    {
-                        Private.Call(more, "OnClick", EventArgs.Empty);
-                        grid.Refresh();
-                    }
-                    // The cells are clicked: setting the current cell in code scrolls the same way.
-                    ClickCell(grid, grid.dynamicColumnList.Single().ColumnIndex, 0);
-                    Private.Click(ui.Form, "columnsToolStripMenuItem");
+                    PageTwiceThenInsertColumn(grid);
                     ClickCell(grid, grid.dynamicColumnList[1].ColumnIndex, 0);
                     Private.Click(ui.Form, "removeColumnToolStripMenuItem");
 
@@ -302,14 +311,7 @@ namespace TallyConsole.Tests
             {
                 // Every column fits in the window, on either page.
                 DynamicTableGridView grid = ShowSources();
-                Button more = ui.Find<Button>("moreColumnsButton");
-                for (int page = 0; page < 2; page++)
-                {
-                    Private.Call(more, "OnClick", EventArgs.Empty);
-                    grid.Refresh();
-                }
-                ClickCell(grid, grid.dynamicColumnList.Single().ColumnIndex, 0);
-                Private.Click(ui.Form, "columnsToolStripMenuItem");
+                PageTwiceThenInsertColumn(grid);
                 grid.Refresh();
                 ClickCell(grid, grid.dynamicColumnList[1].ColumnIndex, 1);
                 grid.BeginEdit(true);
