@@ -68,9 +68,10 @@ namespace TallyConsoleApplication
         private object _untouchedUserRow;
         private int _userRowColumn = -1;
         // Mono's grid adds the item of a new row as soon as the new row is entered; these let the
-        // row it adds be kept apart (see OnUserAddedRow). Both are null elsewhere.
+        // row it adds be kept apart (see OnUserAddedRow). They are null elsewhere.
         private static readonly FieldInfo MonoNewRowEditing = typeof(DataGridView).GetField("new_row_editing", BindingFlags.Instance | BindingFlags.NonPublic);
         private static readonly MethodInfo MonoPrepareEditingRow = typeof(DataGridView).GetMethod("PrepareEditingRow", BindingFlags.Instance | BindingFlags.NonPublic);
+        private static readonly MethodInfo MonoRemoveEditingRow = typeof(DataGridView).GetMethod("RemoveEditingRow", BindingFlags.Instance | BindingFlags.NonPublic);
 
         public DynamicTableGridView()
         {
@@ -1108,7 +1109,17 @@ namespace TallyConsoleApplication
             if (_addingUserRow && rowIndex >= 0 && CurrentCellAddress.X < 0 && _userRowColumn >= 0 && Columns[_userRowColumn].Visible)
                 columnIndex = _userRowColumn;
             object item = _untouchedUserRow;
-            if (item == null || _addingUserRow || rowIndex >= 0 || CurrentRow == null || CurrentRow.DataBoundItem != item)
+            if (item == null || _addingUserRow || CurrentRow == null || CurrentRow.DataBoundItem != item)
+                return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
+            // Mono ends or cancels an untouched new row (Enter, Tab, a click away) by starting another
+            // under it and moving there: the one started goes, and the untouched row stays the new row.
+            if (rowIndex >= 0 && rowIndex == NewRowIndex && rowIndex != CurrentRow.Index && MonoRemoveEditingRow != null)
+            {
+                MonoRemoveEditingRow.Invoke(this, null);
+                MonoNewRowEditing.SetValue(this, true);
+                return false;
+            }
+            if (rowIndex >= 0)
                 return base.SetCurrentCellAddressCore(columnIndex, rowIndex, setAnchorCellAddress, validateCurrentCell, throughMouseClick);
             _addingUserRow = true;
             try
@@ -1179,8 +1190,9 @@ namespace TallyConsoleApplication
         protected override void OnCellValueChanged(DataGridViewCellEventArgs e)
         {
             ITableEntry item = (e.RowIndex >= 0 && e.ColumnIndex >= 0 && !_refreshingDynamicValues) ? RowItem(e.RowIndex) : null;
-            // The new row shows its cells empty: an edit that leaves one empty is no change.
-            if (item != null && item == _untouchedUserRow && !string.IsNullOrEmpty(Convert.ToString(this[e.ColumnIndex, e.RowIndex].Value)))
+            // The new row's cells read empty (Value too): only the user's edit that leaves a value is a change.
+            if (item != null && item == _untouchedUserRow && IsCurrentCellInEditMode && CurrentCellAddress == new Point(e.ColumnIndex, e.RowIndex)
+                && !string.IsNullOrEmpty(Convert.ToString(CurrentCell.EditedFormattedValue)))
                 _untouchedUserRow = null;
             if (item != null)
             {

@@ -201,6 +201,18 @@ namespace TallyConsole.Tests
             ui.Run(() =>
             {
                 Assert.Equal(new[] { "CAM1", "CAM2" }, Tables.sourceList.Select(s => s.Name));
+                // Empty edits on the new row ended by Enter, then by Tab, then a click on CAM1, each
+                // after the grid's posted work has run.
+                grid.CurrentCell = grid[grid.PrimaryColumnIndex, grid.NewRowIndex];
+            });
+            foreach (Keys key in new[] { Keys.Enter, Keys.Tab })
+                ui.Run(() => { grid.BeginEdit(true); User.Key(grid, key); });
+            ui.Run(() => ClickCell(grid, grid.PrimaryColumnIndex, Row("CAM1")));
+            ui.Run(() =>
+            {
+                Assert.Equal(new[] { "CAM1", "CAM2" }, Tables.sourceList.Select(s => s.Name));
+                TreeNode sources = ui.Find<MultiselectTreeView>("sourceSignalTree").Nodes["SourcesNode"];
+                Assert.Equal(new[] { "CAM1", "CAM2" }, sources.Nodes.Cast<TreeNode>().Select(n => n.Text));
                 // The new row's cell clicked again starts an edit, which Insert > Row ends empty.
                 grid.CurrentCell = grid[grid.PrimaryColumnIndex, grid.NewRowIndex];
                 grid.BeginEdit(true);
