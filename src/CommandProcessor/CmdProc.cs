@@ -56,7 +56,10 @@ namespace TallyConsoleApplication.CommandProcessor
             // Numeric ranges are quite simple to verify either ascending or descending order
             // 8 - 12 OR 12 - 8 are both valid
             if (rtype == RangeType.NUMERIC)
-                return true;
+            {
+                int n;
+                return int.TryParse(minRange, out n) && int.TryParse(maxRange, out n);
+            }
 
             // Alpha bounds must be single letters. Mixed case compares the lower-case side shifted
             // by 32, so "a-F" passes because 'A' <= 'F', and "f-A" fails.
