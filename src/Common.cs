@@ -1196,14 +1196,19 @@ namespace TallyConsoleApplication
                                         Trace.Write("Device type " + rdi.Type.ToString() + " not a switcher or router.  Assume type router.");
                                     }
                                     // add to hash table for quick lookup by device ID
-                                    _resourceDevicesTable[rdi.DeviceID] = rdi;
-                                    Trace.Write("ResourceDevice: Added device ID: " + rdi.DeviceID.ToString() + "  Protocol: " + rdi.ProtocolName + "  Uses TCP/IP? " + rdi.Port.UseTCPIP.ToString());
+                                    if (rdi.DeviceID != null)
+                                        _resourceDevicesTable[rdi.DeviceID] = rdi;
+                                    Trace.Write("ResourceDevice: Added device ID: " + rdi.DeviceID + "  Protocol: " + rdi.ProtocolName + "  Uses TCP/IP? " + rdi.Port.UseTCPIP.ToString());
 
                                     numResourceDevices++;
                                     reader.ReadEndElement();
                                     break;
                                 }
+                                else
+                                    reader.Read();
                             }
+                            else
+                                reader.Read();
                         } while (!reader.EOF);
                     }
                     reader.Close();
