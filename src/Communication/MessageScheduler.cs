@@ -1479,11 +1479,12 @@ namespace TallyConsoleApplication.Communication {
 
                                 vInitObject.messageScheduler._tsi.WaitForDisconnect();
 
-                                // Unlike DISCONNECT, both connections are dereferenced without
-                                // null checks here, so a null TSCNetConnection throws and ends the
-                                // scheduler loop.
-                                vInitObject.messageScheduler.TSINetConnection.loggedIn = false;
-                                vInitObject.messageScheduler.TSCNetConnection.loggedIn = false;
+                                // As in DISCONNECT, each connection is marked logged out only if
+                                // it exists.
+                                if (vInitObject.messageScheduler.TSINetConnection != null)
+                                    vInitObject.messageScheduler.TSINetConnection.loggedIn = false;
+                                if (vInitObject.messageScheduler.TSCNetConnection != null)
+                                    vInitObject.messageScheduler.TSCNetConnection.loggedIn = false;
                                 vInitObject.messageSender.FlushMessageSendQueue();
                                 vInitObject.messageSender.progressPercent = 0;
                                 vInitObject.messageSender.progressState = ProgressState.NONE;
