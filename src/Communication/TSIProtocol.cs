@@ -548,7 +548,7 @@ namespace TallyConsoleApplication.Communication
 					    // The first frame keeps the plain signal name. Later frames are suffixed
 					    // with the count of frames already built, so the second frame of "SIG" is
 					    // named "SIG_1".
-					    if (valueColIdx == 0)
+					    if (s.Count == 0)
 					        signalName = signal.Name;
 					    else
 					        signalName = signal.Name + "_" + s.Count;
@@ -1480,9 +1480,12 @@ namespace TallyConsoleApplication.Communication
 
 						ArrayOps.ByteAppendSZ(ref s, string.Format("{0}000{1}", (int)usageType, signalSpec.ResourceDevice));
 						ArrayOps.ByteAppendSZ(ref s, formattedAttributes);
-						// If a read-only destination is skipped, s keeps "DS" and the name but
-						// gets no ETX.
+						// A skipped read-only destination yields an empty array.
 						AddETX(ref s);
+					}
+					else
+					{
+						s = new byte[0];
 					}
 				}
 				else
