@@ -29,7 +29,7 @@ namespace TallyConsoleApplication
             {
                 if (idx >= 0 && idx < _gpiList.Count)
                 {
-                    return new DEgpinumber(_gpiList[idx]);
+                    return new DEgpiname(_gpiList[idx]);
                 }
                 else
                     return null;
