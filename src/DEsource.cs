@@ -113,7 +113,7 @@ namespace TallyConsoleApplication
             get
             {
                 // STYLE_B defers to StyleB, which can defer back to StyleA; if both point at each
-                // other the two getters recurse without end.
+                // other the result is null.
                 ResourceItemStyle styA = ResourceItem.GetItemStyle(ri.StyleA);
                 if (styA == ResourceItemStyle.LONG_NAME)
                     return Long;
@@ -122,7 +122,7 @@ namespace TallyConsoleApplication
                 else if (styA == ResourceItemStyle.IO_NAME || styA == ResourceItemStyle.SECONDARY)
                     return IOName;
                 else if (styA == ResourceItemStyle.STYLE_B)
-                    return StyleB;
+                    return ResourceItem.GetItemStyle(ri.StyleB) == ResourceItemStyle.STYLE_A ? null : StyleB;
                 else
                     return null;
             }
@@ -143,7 +143,7 @@ namespace TallyConsoleApplication
                 else if (styB == ResourceItemStyle.IO_NAME || styB == ResourceItemStyle.SECONDARY)
                     return IOName;
                 else if (styB == ResourceItemStyle.STYLE_A)
-                    return StyleA;
+                    return ResourceItem.GetItemStyle(ri.StyleA) == ResourceItemStyle.STYLE_B ? null : StyleA;
                 else
                     return null;
             }
