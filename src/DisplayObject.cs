@@ -321,8 +321,7 @@ namespace TallyConsoleApplication
                 {
                     // A UT_D3CH device fills only section 1 itself. Other device types are matched
                     // by port and serial, with one table entry for each section.
-                    StatusDeviceTypes deviceType = (StatusDeviceTypes)umdRef.Port.GetStatusDeviceInfo().LegacyDeviceIndex;
-                    if (deviceType == StatusDeviceTypes.UT_D3CH)
+                    if (umdRef.Port != null && (StatusDeviceTypes)umdRef.Port.GetStatusDeviceInfo().LegacyDeviceIndex == StatusDeviceTypes.UT_D3CH)
                     {
                         SectionReference[0] = umdRef;
 					}
@@ -391,6 +390,7 @@ namespace TallyConsoleApplication
                         UMDDevice newUMD = umdTemp.Clone();
                         newUMD.ControlStyleName = ((StatusDeviceControlExpression)ddObject.Reference[0].reference).Name;
                         newUMD.Section = section;
+                        newUMD.UpdateRawExpression();
                         Tables.Add(Tables.umdDeviceList, newUMD);
                         SectionReference[(section - 1)] = newUMD;
                         updateObject = newUMD;
