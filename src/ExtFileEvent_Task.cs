@@ -71,12 +71,13 @@ namespace TallyConsoleApplication
 
                         if (PhysicalSessionFile.ValidIPv4String(Redis_Machine_IPAddress))
                         {
-                            // The client is disposed when this block exits, right after the task
-                            // starts, while the task still uses it.
-                            using (var redis = new RedisClient(Redis_Machine_IPAddress, 6379))
+                            // The listener task owns the client and disposes it when the task ends.
+                            var redis = new RedisClient(Redis_Machine_IPAddress, 6379);
                             {
                                 Task redisEventListeningLoop = new Task(() => {
-                                    Thread.CurrentThread.Name = "RedisPubSubListener";
+                                    if (Thread.CurrentThread.Name == null)
+                                        Thread.CurrentThread.Name = "RedisPubSubListener";
+                                    using (redis)
                                     using (var subscription = redis.CreateSubscription())
                                     {
                                         if(subscription != null)
