@@ -9,6 +9,7 @@ namespace TallyConsoleApplication
         private int _physicalAddress;
         private int _logicalAddress;
         private int _offsetFromPort;
+        private bool _explicitAddress;
         private PortDevice _gpiPortDevice;
 
         /// <summary>
@@ -23,8 +24,8 @@ namespace TallyConsoleApplication
 
         /// <summary>
         /// Recomputes the address from the port's current parallel address block on every read and
-        /// updates the validity flag. As a result, an explicit logical address given in the
-        /// three-part form is overwritten by physical + 1. Example: block 16, offset 3 gives
+        /// updates the validity flag. Explicit addresses given in the three-part form are kept
+        /// as given. Example: block 16, offset 3 gives
         /// physical 19 and logical 20.
         /// </summary>
         public int LogicalInput
@@ -69,6 +70,8 @@ namespace TallyConsoleApplication
         /// </summary>
         private void CalculateCurrentAddress()
         {
+            if (_explicitAddress)
+                return;
             try
             {
                 if (_gpiPortDevice != null)
@@ -102,6 +105,7 @@ namespace TallyConsoleApplication
                         // below, so the spec is reported invalid.
                         _physicalAddress = Convert.ToInt32(gpiNumbers.Substring(0, n2));
                         _logicalAddress = Convert.ToInt32(gpiNumbers.Substring(n2 + 1));
+                        _explicitAddress = true;
                         _gpiPortDevice = PortDeviceList.GetPortDevice(gpispec.Substring(0, n));
                         if ((_gpiPortDevice != null) && (_physicalAddress != -1) && (_logicalAddress != -1))
                             rv = true;
