@@ -117,7 +117,7 @@ namespace TallyConsoleApplication
       {
         TsiSSH.TsiInfo tmpTSI;
         TsiSSH ssh1 = new TsiSSH();
-        tmpTSI.ip = filePath;                                                // IP address is expected to be in the tcff name
+        tmpTSI.ip = Path.GetFileName(filePath);                              // IP address is expected to be in the tcff name
         tmpTSI.hostname = TsiSSH.default_user.ToString();
         tmpTSI.remotePath = TsiSSH.default_tc2_directory.ToString();
         tmpTSI.password = TsiSSH.default_pw.ToString();
