@@ -10,12 +10,13 @@ namespace TallyConsoleApplication
     {
         /// <summary>
         /// An entry missing under oldKey is stored under newKey as null. If newKey equals oldKey,
-        /// the entry is removed.
+        /// the entry is kept.
         /// </summary>
         public void Rename(Hashtable hash, object oldKey, object newKey) 
         {
-            hash[newKey] = hash[oldKey];
+            object value = hash[oldKey];
             hash.Remove(oldKey);
+            hash[newKey] = value;
         }
 
         /// <summary>
