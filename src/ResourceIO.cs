@@ -317,9 +317,8 @@ namespace TallyConsoleApplication
 					//open the file
 					reader = new XmlTextReader(resourceFile);
 					reader.XmlResolver = null;
-					// Whitespace must be suppressed because the device loop below advances only on
-					// element and end-element nodes; any other node kind there would never be read
-					// past.
+					// Whitespace is suppressed so the device loop below sees element and
+					// end-element nodes directly.
 					reader.WhitespaceHandling = WhitespaceHandling.None;
 
 					// skip XML decl.node
@@ -461,6 +460,8 @@ namespace TallyConsoleApplication
 									break;
 								}
 							}
+							else
+								reader.Read();
 						} while (!reader.EOF);
 					}
 					reader.Close();
