@@ -112,7 +112,7 @@ namespace TallyConsoleApplication.SSH_handler
                         {
                             try
                             {
-                                long filesize = GetFileSize(ip, remotePath, remoteFile, ts);
+                                long filesize = client.GetAttributes(remotePath + remoteFile).Size;
                                 if (filesize > 0)
                                 {
                                     frmSSHProgressBar progBar = new frmSSHProgressBar(filesize);
@@ -172,6 +172,8 @@ namespace TallyConsoleApplication.SSH_handler
                             System.Windows.Forms.MessageBox.Show(string.Format("{0}: Destination file {1}{2}", ex.Message, remotePath, remoteFile2), "File Rename Error", System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Hand);
                         }
 
+                        client.Disconnect(); // gracefully disconnect
+                        return false;
                     }
 
                     client.Disconnect(); // gracefully disconnect
@@ -201,6 +203,11 @@ namespace TallyConsoleApplication.SSH_handler
                         {
                             frmSSHProgressBar progBar = new frmSSHProgressBar(filesize);
                             client.DownloadFile(remotePath + remoteFile1, fileStream, new Action<ulong>(progBar.UpdateProgresBar));
+                        }
+                        else
+                        {
+                            client.Disconnect(); // gracefully disconnect
+                            return false;
                         }
                     }
                     using (var fileStream = System.IO.File.OpenRead(localPath + remoteFile1))
@@ -347,14 +354,15 @@ namespace TallyConsoleApplication.SSH_handler
             {
                 if (client.IsConnected)// if connect is good - we went someplace
                 {
-                    var files = client.ListDirectory(remoteDirectory);
+                    var files = Directory.GetFiles(localDirectory);
                     foreach (var file in files)
                     {
-                        var filename = Path.GetFileName(file.FullName);
+                        var filename = Path.GetFileName(file);
                         if (filename == ".") continue;
                         if (filename == "..") continue;
-                        TsiSSHupload(ip, remoteDirectory, file.FullName, localDirectory, file.FullName, ts);
-                        Console.WriteLine(file.FullName);
+                        if (Utils.StringNotEqual(Path.GetExtension(filename), ".tc2")) continue;
+                        TsiSSHupload(ip, remoteDirectory, filename, localDirectory, filename, ts);
+                        Console.WriteLine(file);
                     }
 
                     client.Disconnect(); // gracefully disconnect
