@@ -761,8 +761,8 @@ namespace TallyConsoleApplication
 
         /// <summary>
         /// Reads one &lt;signal_input&gt; (or the element named by sectionName) against the dynamic
-        /// columns of the grid given by gridType. It sets dynamicColumn from the target_id element and
-        /// inputValue from the value element, which is "" when absent or empty. Returns true only
+        /// columns of the grid given by gridType. It sets dynamicColumn from the target_id element (or a
+        /// legacy column_name) and inputValue from the value element, which is "" when absent or empty. Returns true only
         /// after the closing tag. It returns false when not positioned on that element (after
         /// skipping it) or when reading throws.
         /// </summary>
@@ -808,6 +808,7 @@ namespace TallyConsoleApplication
                                         if (dynamicColumnInfo != null)
                                             columnName = dynamicColumnInfo.Name;
                                     }
+                                    dynamicColumn = gridSignals.FindDynamicColumnName(columnName);
 
                                     reader.ReadEndElement();
                                 }
@@ -959,7 +960,10 @@ namespace TallyConsoleApplication
 
                                             operationResult = InsertTableMethod(progID, Tables.interconnectList.GetUnfilteredList(), interconnectEntry);
                                             if (operationResult == TableOperationResult.CANCELLED)
+                                            {
+                                                Config.FilterDADevice = stateFilterDADevice;
                                                 return false;
+                                            }
 
                                             // signal_input objects if any within interconnect_entry element
                                             while (reader.Name == "signal_input")
