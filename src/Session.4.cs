@@ -1036,6 +1036,7 @@ namespace TallyConsoleApplication {
                                             if ((newLayoutObject != null) && (dimensionsSet == true)) {
                                                 rcpLayout.Layout.AddLayoutObject(newLayoutObject, null);
                                                 frmTallySystem.mainFormControl.rcpLayoutControl.LayoutSource = rcpLayout.Layout;
+                                                newLayoutObject = null;
                                                 dimensionsSet = false;
                                             }
                                             break;
