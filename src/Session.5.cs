@@ -588,10 +588,11 @@ namespace TallyConsoleApplication
                                                 case "group_name":
                                                     // The group name is stored only when the device
                                                     // already has a port; when the port is null the text
-                                                    // is still consumed by ReadEndElement but is not
+                                                    // is still read but is not
                                                     // kept.
+                                                    string groupName = reader.ReadString();
                                                     if(device.Port != null)
-                                                        device.Port.VIPGroupName = reader.ReadString();
+                                                        device.Port.VIPGroupName = groupName;
                                                     reader.ReadEndElement();
                                                     break;
                                                 case "control_style":
