@@ -871,6 +871,11 @@ namespace TallyConsoleApplication
                                 default:
                                     if (map == null)
                                         reader.Skip();
+                                    else
+                                    {
+                                        Trace.Write(new StackFrame(0, true).GetMethod().Name + ": Unrecognized element <" + reader.Name + ">.  Skipping...");
+                                        reader.Skip();
+                                    }
                                     break;
                             }
                         }
