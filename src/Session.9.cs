@@ -396,9 +396,9 @@ namespace TallyConsoleApplication
 						dataSource.DynamicColSortOrder = sortOrder;
 						dataSource.DynamicColSortPropIndex = sortColumn;
 					}
-					// An index past the current column count throws here, for example when the
-					// saved grid had more columns.
-					dataSource.SetPendingSortProperties(dgv.Columns[sortColumn].DataPropertyName, sortOrder);
+					// A dynamic column may not exist yet; its sort waits for the column.
+					if (sortColumn < dgv.DynamicColumnIndex)
+						dataSource.SetPendingSortProperties(dgv.Columns[sortColumn].DataPropertyName, sortOrder);
 
 				}
 				// Moves off the attributes to the next node, so the element content can be read.
