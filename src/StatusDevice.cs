@@ -288,11 +288,10 @@ namespace TallyConsoleApplication
                                         else
                                             sdDevice.TallyColourTable[(int)cst] = Color.Lime;
                                     }
-
-                                    // Moves past the colour element after its attributes are read.
-                                    // The step only runs when the element has attributes.
-                                    reader.Read();
                                 }
+
+                                // Moves past the colour element after its attributes are read.
+                                reader.Read();
                             }
                             else
                             {
