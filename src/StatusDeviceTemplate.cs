@@ -341,13 +341,15 @@ namespace TallyConsoleApplication
                                             else
                                                 newDevice.TallyColourTable[(int)tempCS] = Color.Lime;
                                         }
-                                        // Moves past the element after its attributes are read; an
-                                        // element with no attributes is not advanced here.
-                                        reader.Read();
                                     }
+                                    // Moves past the whole element, including any content, once
+                                    // its attributes are read.
+                                    reader.MoveToElement();
+                                    reader.Skip();
                                 }
                                 else
                                 {
+                                    bool emptyElement = reader.IsEmptyElement;
                                     // Enters the element so the case below reads its content; the
                                     // matching ReadEndElement follows the switch.
                                     reader.ReadStartElement(reader.Name);
@@ -535,7 +537,10 @@ namespace TallyConsoleApplication
                                         default:
                                             // Unknown elements are skipped along with their
                                             // children, so new tags in the file are ignored.
-                                            reader.Skip();
+                                            if (emptyElement)
+                                                continue;
+                                            while (!reader.EOF && reader.NodeType != XmlNodeType.EndElement)
+                                                reader.Skip();
                                             break;
                                     }
                                     reader.ReadEndElement();
@@ -567,7 +572,11 @@ namespace TallyConsoleApplication
                                     reader.ReadEndElement();
                                     break;
                                 }
+                                else
+                                    reader.Read();
                             }
+                            else
+                                reader.Read();
                         }
                         while (!reader.EOF);
                         #endregion
