@@ -98,8 +98,8 @@ namespace TallyConsoleApplication
 
         public int Frames
         {
-            // Round trip truncates both ways: at 30 fps frame 1 becomes 33 ms, and 33 ms maps back
-            // to frame 0 (33 / 33.33).
+            // Frames are rounded up to whole milliseconds and truncated back: at 30 fps frame 1
+            // becomes 34 ms, and 34 ms maps back to frame 1.
             get { return MillisecondsToFrames(_clock.Millisecond); }
         }
 
@@ -158,15 +158,14 @@ namespace TallyConsoleApplication
             // Integer multiply happens before the cast, so very large frame numbers overflow
             // before division; fps of zero yields infinity, cast to an undefined int.
             double result = (double)(frameNumber * 1000) / (double)_fps;
-            return (int)result;
+            return (int)Math.Ceiling(result);
         }
 
         //Helper Function 
         public int MillisecondsToFrames(int milliseconds)
         {
-            // fps of zero makes the divisor infinite and the result 0.
-            double millisecondsPerFrame = 1000.0 / _fps;
-            double result = milliseconds / (millisecondsPerFrame);
+            // fps of zero makes the result 0.
+            double result = (double)(milliseconds * _fps) / 1000.0;
             return (int)result;
         }
     }
