@@ -1326,10 +1326,9 @@ namespace TallyConsoleApplication
                                             break;
                                         }
                                     }
-                                    // A new default tally area is created only when the list is
-                                    // empty. Otherwise pTA is the entry the loop stopped on, which
-                                    // is the last one when no name matched.
-                                    if (pTA == null)
+                                    // A new default tally area is created when no entry carries
+                                    // the default name. Otherwise pTA is the matching entry.
+                                    if (n == Tables.legacyTallyAreaList.Count)
                                     {
                                         pTA = new TallyArea();
                                         pTA.Name = Config.DefaultTallyArea;
@@ -1490,7 +1489,7 @@ namespace TallyConsoleApplication
                                                         break;
                                                     }
                                                 }
-                                                if (pTA == null)
+                                                if (m == Tables.legacyTallyAreaList.Count)
                                                 {
                                                     pTA = new TallyArea();
                                                     pTA.Name = Config.DefaultTallyArea;
