@@ -141,9 +141,8 @@ namespace TallyConsoleApplication
                     // Temp file name is random so concurrent or repeated backups never collide;
                     // the files are not deleted here.
                     string tempTargetFile = System.IO.Path.GetTempPath() + Guid.NewGuid().ToString() + ".gz";
-                    // The key is registered before compression, so a file that failed to compress
-                    // still appears in the dictionary and is skipped later only if it does not
-                    // exist.
+                    // The key is registered before compression; a failed compression stops the
+                    // backup, so no partial file is uploaded.
                     compressFileDict.Add(sessionFileEntry.Key, tempTargetFile);
 
                     //Create a compressed temporary fie
@@ -168,6 +167,7 @@ namespace TallyConsoleApplication
                     catch (Exception ex)
                     {
                         Trace.Write("Backup Process. Compressing file " + tempTargetFile + "Error:" + ex.ToString());
+                        return BackupState.ERROR;
                     }
                     Trace.Write("Stored compressed file for backup: " + tempTargetFile);
                 }
