@@ -129,19 +129,20 @@ namespace TallyConsoleApplication
           if (!string.IsNullOrEmpty(TSIFile))
           {
             string tsiFile = TSIFile;
+            bool transferred = false;
             // On write, every valid address is uploaded, and TsiIpAddress ends up holding the last
-            // one used. Transfer results are not checked.
+            // one used. The write counts as done when at least one upload succeeds.
             if (write)
             {
               if (PhysicalSessionFile.ValidIPv4String(TSI.IPAddress1))
               {
                 TsiIpAddress = TSI.IPAddress1;                                              // Save the one that matters for later
-                fnc1(TSI.IPAddress1, TsiSSH.default_tc2_directory, tsiFile, Config.RemoteTempFolder, tsiFile, ts);       // Upload Sessionfile to TSI
+                transferred |= fnc1(TSI.IPAddress1, TsiSSH.default_tc2_directory, tsiFile, Config.RemoteTempFolder, tsiFile, ts);       // Upload Sessionfile to TSI
               }
               if (PhysicalSessionFile.ValidIPv4String(TSI.IPAddress2))
               {
                 TsiIpAddress = TSI.IPAddress2;                                              // Save the one that matters for later
-                fnc1(TSI.IPAddress2, TsiSSH.default_tc2_directory, tsiFile, Config.RemoteTempFolder, tsiFile, ts);       // Upload Sessionfile to TSI
+                transferred |= fnc1(TSI.IPAddress2, TsiSSH.default_tc2_directory, tsiFile, Config.RemoteTempFolder, tsiFile, ts);       // Upload Sessionfile to TSI
               }
               // Upload Support Files
               frmTSIOpen.UploadSupportFiles(TSI, Config.RemoteTempFolder + tsiFile);      // Upload the TRC file at least
@@ -156,18 +157,23 @@ namespace TallyConsoleApplication
               if (PhysicalSessionFile.ValidIPv4String(TSI.IPAddress1))
               {
                 TsiIpAddress = TSI.IPAddress1;                                              // Save the one that matters for later
-                fnc1(TSI.IPAddress1, TsiSSH.default_tc2_directory, tsiFile, Config.RemoteTempFolder, tsiFile, ts);       // Download Sessionfile From TSI
+                transferred = fnc1(TSI.IPAddress1, TsiSSH.default_tc2_directory, tsiFile, Config.RemoteTempFolder, tsiFile, ts);       // Download Sessionfile From TSI
               }
               else if (PhysicalSessionFile.ValidIPv4String(TSI.IPAddress2))
               {
                 TsiIpAddress = TSI.IPAddress2;                                              // Save the one that matters for later
-                fnc1(TSI.IPAddress2, TsiSSH.default_tc2_directory, tsiFile, Config.RemoteTempFolder, tsiFile, ts);       // Download Sessionfile From TSI
+                transferred = fnc1(TSI.IPAddress2, TsiSSH.default_tc2_directory, tsiFile, Config.RemoteTempFolder, tsiFile, ts);       // Download Sessionfile From TSI
               }
               // Download Support Files if available
               frmTSIOpen.DownloadSupportFiles(TSI, Config.RemoteTempFolder + tsiFile);
 
               // Download Extension File if available
               frmTSIOpen.DownloadExtensionFile(TSI, tsiFile, ts);
+            }
+
+            if (!transferred)
+            {
+              return false;
             }
 
             // These outputs are set only on the success path. Callers build the local name as
