@@ -538,12 +538,12 @@ namespace TallyConsoleApplication
         {
             get
             {
-                // This assumes the stored exception is a WebException whose Response is an
-                // FtpWebResponse. Otherwise the cast fails or fsp is null.
+                // This assumes the stored exception is a WebException. When its Response is not
+                // an FtpWebResponse, the exception message is returned.
                 WebException wex = (WebException)_ex;
-                FtpWebResponse fsp = (FtpWebResponse)wex.Response;
+                FtpWebResponse fsp = wex.Response as FtpWebResponse;
 
-                if (fsp.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)
+                if (fsp != null && fsp.StatusCode == FtpStatusCode.ActionNotTakenFileUnavailable)
                 {
                     // A missing file is given a friendlier text, chosen by which stage failed.
                     if (_restoreType == TSIRestore.RestoreType.METADATA)
