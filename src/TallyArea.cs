@@ -58,6 +58,7 @@ namespace TallyConsoleApplication
 			TallyAreaItem._associatedTallyTypes = new List<TallyType>();
 			TallyAreaItem._entryTable = new SortableBindingList<TallyAreaEntry>();
 			TallyAreaItem.pkTallyTypesHash = new Hashtable();
+			TallyAreaItem.nameTallyTypesHash = new Hashtable(nameTallyTypesHash);
 
 			foreach(TallyType obj in _associatedTallyTypes )
 				TallyAreaItem._associatedTallyTypes.Add(obj);
@@ -66,8 +67,8 @@ namespace TallyConsoleApplication
 			foreach(TallyAreaEntry obj in _entryTable )
 				TallyAreaItem._entryTable.Add(obj.Clone());
 			
-			// Only the key table is rebuilt; nameTallyTypesHash keeps the same instance that
-			// MemberwiseClone copied.
+			// The key table is rebuilt here; nameTallyTypesHash was copied into its own
+			// instance above.
 			IDictionaryEnumerator item = pkTallyTypesHash.GetEnumerator();
 			while(item.MoveNext())
 				TallyAreaItem.pkTallyTypesHash[item.Key] = item.Value;
