@@ -77,16 +77,20 @@ namespace TallyConsoleApplication
                         rectangle.Width = _initialDisplayArea.Width;
                         rectangle.Height = _initialDisplayArea.Height;
 
-                        gInfo.DrawString(umdDevice.Name + "\nSection #" + umdDevice.Section + "\nStyle: " + umdDevice.ControlStyleName + "\n" + umdDevice.ControlDescription, 
-                            new Font("Arial", 8), textBrush, rectangle);
+                        using (Font infoFont = new Font("Arial", 8))
+                            gInfo.DrawString(umdDevice.Name + "\nSection #" + umdDevice.Section + "\nStyle: " + umdDevice.ControlStyleName + "\n" + umdDevice.ControlDescription, 
+                                infoFont, textBrush, rectangle);
                     }
 
                     // The fixed-size bitmap is stretched to each area, so text scales with the
                     // area, e.g. a 160 by 90 box drawn into 320 by 180 appears doubled.
                     g.DrawImage(infoBitmap, displayArea.X, displayArea.Y, displayArea.Width, displayArea.Height);
+                    gInfo.Dispose();
                     infoBitmap.Dispose();
                 }
             }
+            transBrush.Dispose();
+            textBrush.Dispose();
         }
     }
 }
