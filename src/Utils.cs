@@ -380,7 +380,9 @@ namespace TallyConsoleApplication
                         continue;
                     break;
                 }
+                ixGraphics.Dispose();
             }
+            bitmap.Dispose();
 
             return iMeasuredWidth;
         }
