@@ -37,7 +37,8 @@ namespace TallyConsoleApplication
                     textRect.Y = 0;
                     textRect.Width = _initialDisplayArea.Width;
                     textRect.Height = _initialDisplayArea.Height;
-                    bg.DrawString(umd.Name + "\nSection #" + umd.Section + "\nStyle: " + umd.ControlStyleName + "\n" + umd.ControlDescription, new Font("Arial", 8), textBrush, textRect);
+                    using (Font font = new Font("Arial", 8))
+                        bg.DrawString(umd.Name + "\nSection #" + umd.Section + "\nStyle: " + umd.ControlStyleName + "\n" + umd.ControlDescription, font, textBrush, textRect);
                     break;
                 }
             }
@@ -45,7 +46,10 @@ namespace TallyConsoleApplication
             // Scaling the fixed-size bitmap lets the text shrink or grow with the tile instead of
             // reflowing.
             g.DrawImage(b, r.X, r.Y, r.Width, r.Height);
+            bg.Dispose();
             b.Dispose();
+            brush.Dispose();
+            textBrush.Dispose();
         }
     }
 
