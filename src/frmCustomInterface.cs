@@ -959,7 +959,7 @@ namespace TallyConsoleApplication
 						                }
 						            }
 						        }
-						        else if (parts[0] == "access_page")
+						        else if (parts[0] == "access_table" || parts[0] == "access_page")
 						        {
 						            if (!String.IsNullOrEmpty(parts[1]))
 						            {
