@@ -324,9 +324,10 @@ namespace TallyConsoleApplication
             this.expressionBox.Update();
 
             if (result != null)
+            {
                 SelectFunction(result);
-
-            SetBraceValidationStatus(result.FunctionClosed);
+                SetBraceValidationStatus(result.FunctionClosed);
+            }
         }
 
         private void frmFuncAssist_Shown(object sender, EventArgs e)
