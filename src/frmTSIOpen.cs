@@ -372,6 +372,7 @@ namespace TallyConsoleApplication
             if (frmTSIListView.SelectedNode == null) return;
             TSIOpenSettings TSI = SelectedTSI();
             if( TSI == null ) return;
+            if (frmTSIFileView.SelectedNode == null) return;
 
             string fromFilename = frmTSIFileView.SelectedNode.Text;
             string toFilename = frmTSIFileRename_TextBox.Text;
@@ -390,6 +391,7 @@ namespace TallyConsoleApplication
             if (frmTSIListView.SelectedNode == null) return;
             TSIOpenSettings TSI = SelectedTSI();
             if (TSI == null) return;
+            if (frmTSIFileView.SelectedNode == null) return;
 
             string fromFilename = frmTSIFileView.SelectedNode.Text;
             string toFilename = frmTSIFileRename_TextBox.Text;
@@ -759,7 +761,7 @@ namespace TallyConsoleApplication
             // For example, "C:\x\show.tc2" becomes "show.tc2" followed by the extension-file
             // extension.
             Filename = StemName + TsiSSH.default_extension_file_extension;
-            if( File.Exists( Filename ) )
+            if( File.Exists( Config.RemoteTempFolder + Filename ) )
             {
                 TsiSSH Sh = new TsiSSH();
                 Sh.TsiSSHupload( IPAddress, TsiSSH.default_tc2_directory, Filename, Config.RemoteTempFolder, Filename, ts );
