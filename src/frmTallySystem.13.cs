@@ -488,11 +488,11 @@ namespace TallyConsoleApplication
                                         if (umdDeviceType == StatusDeviceTypes.UT_DVXV4)
                                         {
                                             // VxV-4 units go into quad groups. The first VxV-4
-                                            // dropped starts a group holding every table entry of
-                                            // its serial device. Later ones join an existing group
-                                            // only when that group's first member has the same
-                                            // serial and the group doesn't already hold the unit.
-                                            if (list1.Count > 0)
+                                            // dropped from a serial device starts a group holding
+                                            // every table entry of that device. Later ones join an
+                                            // existing group only when that group's first member has
+                                            // the same serial and the group doesn't already hold the unit.
+                                            if (list1.Exists(g => g.Count > 0 && g[0].SerialID == umd.SerialID))
                                             {
                                                 for (int y = 0; y < list1.Count; y++)
                                                 {
@@ -518,6 +518,7 @@ namespace TallyConsoleApplication
                                             }
                                             else
                                             {
+                                                setupList = new List<UMDDevice>();
                                                 foreach (UMDDevice u in Tables.umdDeviceList)
                                                 {
                                                     // Only sections 1 to 4 of the serial device are
@@ -627,6 +628,7 @@ namespace TallyConsoleApplication
                                     UpdateTSIConfiguration(false,
                                         new TSIUpdate(new UpdateTSIFunctionDelegate(GetTSIStatusDeviceRequestMessage),
                                         umd));
+                                    if (displayObj == null) continue;
                                     UMDCountOnRow++;
                                     if (UMDCountOnRow >= MAX_DISPLAYS_PER_ROW)
                                     {
