@@ -1240,13 +1240,11 @@ namespace TallyConsoleApplication
                     {
                         currentGridView = deviceExpGridView;
                     }
-                    // The count is read through currentGridView, which is set to this grid in both
-                    // branches above only when access is granted or showTable is false; when
-                    // access is denied, currentGridView still holds whatever grid was current
-                    // before.
-                    for (int i = 0; i < ((IList)currentGridView.DataSource).Count; ++i)
+                    // The count is read from this grid directly, since currentGridView is set to
+                    // it only when access is granted or showTable is false.
+                    for (int i = 0; i < ((IList)deviceExpGridView.DataSource).Count; ++i)
                     {
-                        DeviceExpGridView_CellChangeLogic((StatusDeviceControlExpression)((IList)currentGridView.DataSource)[i], i);
+                        DeviceExpGridView_CellChangeLogic((StatusDeviceControlExpression)((IList)deviceExpGridView.DataSource)[i], i);
                         DeviceExpGridView_PassiveValidation(deviceExpGridView, i);
                     }
                     paintTree = true;
@@ -1281,9 +1279,9 @@ namespace TallyConsoleApplication
                     {
                         currentGridView = deviceExpGridView;
                     }
-                    for (int i = 0; i < ((IList)currentGridView.DataSource).Count; ++i)
+                    for (int i = 0; i < ((IList)deviceExpGridView.DataSource).Count; ++i)
                     {
-                        DeviceExpGridView_CellChangeLogic((StatusDeviceControlExpression)((IList)currentGridView.DataSource)[i], i);
+                        DeviceExpGridView_CellChangeLogic((StatusDeviceControlExpression)((IList)deviceExpGridView.DataSource)[i], i);
                         DeviceExpGridView_PassiveValidation(deviceExpGridView, i);
                     }
                     paintTree = true;
@@ -1318,9 +1316,9 @@ namespace TallyConsoleApplication
                     {
                         currentGridView = deviceExpGridView;
                     }
-                    for (int i = 0; i < ((IList)currentGridView.DataSource).Count; ++i)
+                    for (int i = 0; i < ((IList)deviceExpGridView.DataSource).Count; ++i)
                     {
-                        DeviceExpGridView_CellChangeLogic((StatusDeviceControlExpression)((IList)currentGridView.DataSource)[i], i);
+                        DeviceExpGridView_CellChangeLogic((StatusDeviceControlExpression)((IList)deviceExpGridView.DataSource)[i], i);
                         DeviceExpGridView_PassiveValidation(deviceExpGridView, i);
                     }
                     paintTree = true;
@@ -1352,9 +1350,9 @@ namespace TallyConsoleApplication
                     {
                         currentGridView = outCtrlGridView;
                     }
-                    for (int i = 0; i < ((IList)currentGridView.DataSource).Count; ++i)
+                    for (int i = 0; i < ((IList)outCtrlGridView.DataSource).Count; ++i)
                     {
-                        OutputCtrlGridView_CellChangeLogic((ControlExpression)((IList)currentGridView.DataSource)[i], i);
+                        OutputCtrlGridView_CellChangeLogic((ControlExpression)((IList)outCtrlGridView.DataSource)[i], i);
                         OutputCtrlExpGridView_PassiveValidation(outCtrlGridView, i);
                     }
                     paintTree = true;
@@ -1400,9 +1398,9 @@ namespace TallyConsoleApplication
                     {
                         currentGridView = globExpGridView;
                     }
-                    for (int i = 0; i < ((IList)currentGridView.DataSource).Count; ++i)
+                    for (int i = 0; globExpGridView.DataSource != null && i < ((IList)globExpGridView.DataSource).Count; ++i)
                     {
-                        GlobalExpGridView_CellChangeLogic((GlobalExpression)((IList)currentGridView.DataSource)[i], i);
+                        GlobalExpGridView_CellChangeLogic((GlobalExpression)((IList)globExpGridView.DataSource)[i], i);
                         GlobalExpGridView_PassiveValidation(globExpGridView, i);
                     }
                     paintTree = true;
