@@ -282,6 +282,8 @@ namespace TallyConsoleApplication
             		IList[] interfaceList = { Tables.interfaceDevice4211List, Tables.interfaceDevice4212List, Tables.interfaceDeviceRCPList };
             		foreach(var interfaceItemList in interfaceList)
                     {
+                        if (!result.IsValid)
+                            break;
                         foreach (object interfaceItem in interfaceItemList)
                         {
                             ParallelInterfaceDevice curDevice = (ParallelInterfaceDevice)interfaceItem;
