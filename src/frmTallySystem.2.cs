@@ -264,11 +264,11 @@ namespace TallyConsoleApplication
                     // If the port type is neither TCP/IP nor serial virtual GPI, maxSize stays 0,
                     // so every address is rejected.
                     int maxSize = 0;
-                    if (parentInterface.Port.Type == PortDeviceType.VIRTUAL_GPI_TCPIP)
+                    if (parentInterface.Port != null && parentInterface.Port.Type == PortDeviceType.VIRTUAL_GPI_TCPIP)
                     {
                         maxSize = parentInterface.Port.TSISystem.CalculateVGPISize();
                     }
-                    else if (parentInterface.Port.Type == PortDeviceType.VIRTUAL_GPI_SERIAL)
+                    else if (parentInterface.Port != null && parentInterface.Port.Type == PortDeviceType.VIRTUAL_GPI_SERIAL)
                     {
                         maxSize = parentInterface.Port.TSISystem.CalculateV4211Size(parentInterface.Port);
                     }
@@ -395,7 +395,7 @@ namespace TallyConsoleApplication
                                     // A name clash counts only when the other unit belongs to the
                                     // same TSISystem. Equal names on different tally systems are
                                     // allowed.
-                                    if (Tables.gpiOutList[k].pkGPIOutputHash.ContainsKey(name) && Tables.gpiOutList[k].InterfaceUnit.Port.TSISystem == parentInterface.Port.TSISystem)
+                                    if (Tables.gpiOutList[k].pkGPIOutputHash.ContainsKey(name) && Tables.gpiOutList[k].InterfaceUnit.Port != null && Tables.gpiOutList[k].InterfaceUnit.Port.TSISystem == parentInterface.Port.TSISystem)
                                     {
                                         // Only this row is marked, because the other entry lives
                                         // in a different grid.
@@ -414,7 +414,7 @@ namespace TallyConsoleApplication
                                     // the list being validated.
                                     if (Tables.controlPanelList[k].PanelLEDs != table && parentInterface.Port != null)
                                     {
-                                        if (Tables.controlPanelList[k].pkCPanelLEDHash.ContainsKey(name) && Tables.controlPanelList[k].ControlPanel.Port.TSISystem == parentInterface.Port.TSISystem)
+                                        if (Tables.controlPanelList[k].pkCPanelLEDHash.ContainsKey(name) && Tables.controlPanelList[k].ControlPanel.Port != null && Tables.controlPanelList[k].ControlPanel.Port.TSISystem == parentInterface.Port.TSISystem)
                                         {
                                             val_result.AddError(GPIOutGridView.GetExclusionPageWithColumn(GPIOutNameColumn.Index), GPIOutNameColumn.Index, i, GPIOutGridView._mappedColumn.DisplayedColumnIndex(GPIOutNameColumn.Index), duplicateErrMsg + " for row index " + i.ToString() + " found in RCP device " + Tables.controlPanelList[k].Name);
                                             break;
