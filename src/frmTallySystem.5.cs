@@ -282,6 +282,9 @@ namespace TallyConsoleApplication
                                     port = (StatusDeviceTemplate.StatusDeviceInfo)sd.GetStatusDeviceTable()[port.DynamicDisplayID];
                                 }
 
+                                if (port == null || port.Port == null)
+                                    continue;
+
                                 // Displays with no port or no device info are skipped, so nothing
                                 // is scheduled for them.
                                 Trace.Write("Schedule Update TSI DisplayUnit Status Device Message");
