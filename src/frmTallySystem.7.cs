@@ -145,8 +145,7 @@ namespace TallyConsoleApplication
                         continue;
                     }
 
-                    // treeItem is not reset here. Sections that assign only table, such as
-                    // "switcher/router devices", keep the tree node from the previous section.
+                    // treeItem is not reset here, so each section below assigns it itself.
                     table = null;
                     switch (section)
                     {
@@ -164,6 +163,7 @@ namespace TallyConsoleApplication
                                                         treeItem = hardwareTree.Nodes["TSISystemsNode"];
                                                         break;
                         case "switcher/router devices":
+                                                        treeItem = null;
                                                         break;
                         case "parallel devices":        table = ParallelDeviceGridView;
                                                         treeItem = GPIInputTree.Nodes["parallelDevices"];
