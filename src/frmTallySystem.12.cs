@@ -548,9 +548,9 @@ namespace TallyConsoleApplication
                     }
 
                     string[] s = e.Data.GetFormats();
-                    // DragOverButtons is set only when the dragged data has its first format
-                    // present, so a drag with no readable data leaves buttons unhighlighted.
-                    if (((e.Data.GetDataPresent(s[0], false) == true)))
+                    // DragOverButtons is set only when the dragged data is a tree-node list, so a
+                    // drag with no readable data leaves buttons unhighlighted.
+                    if (e.Data.GetData(s[0]) is List<TreeNode>)
                     {
                         List<TreeNode> sourceData = (List<TreeNode>)e.Data.GetData(s[0]);
                         DragDropObject dropData = BuildDragDropRequest(sourceData);

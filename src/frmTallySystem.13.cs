@@ -671,7 +671,7 @@ namespace TallyConsoleApplication
                     monitorWallControl.LayoutSource.UnselectAll();
                     // Grab the nodes for this expression
                     String[] format = e.Data.GetFormats();
-                    if (e.Data.GetDataPresent(format[0], false))
+                    if (e.Data.GetData(format[0]) is List<TreeNode>)
                     {
                         List<TreeNode> selectedNodes = (List<TreeNode>)e.Data.GetData(format[0]);
                         DragDropObject DDO = BuildDragDropRequest(selectedNodes);

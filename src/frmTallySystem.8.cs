@@ -383,7 +383,8 @@ namespace TallyConsoleApplication
 			if (e.Data.GetDataPresent(DataFormats.FileDrop, false)) {
 				e.Effect = DragDropEffects.All;
 			} else if (e.Data.GetDataPresent(s[0], false)) {
-				List<TreeNode> list = (List<TreeNode>) e.Data.GetData(s[0]);
+				List<TreeNode> list = e.Data.GetData(s[0]) as List<TreeNode>;
+				if (list == null) return;
 
                 // remove every drag node whose name does not parse (is devoid of 'source' field)
                 for (int i = 0; i < list.Count; i++) {
@@ -702,10 +703,9 @@ namespace TallyConsoleApplication
 						} else {
 							tgv[columnIndex, curDragDropRow].Value = ((InputDefinition)ddObject.Reference[i].reference).DeviceInput.ToString();
 						}
+                        // Like the IOSpec-to-name drop, only accepted objects move to the next row.
+                        curDragDropRow++;
 					}
-                    // Unlike the IOSpec-to-name drop, every dragged object moves to the next row,
-                    // including ones that were skipped.
-                    curDragDropRow++;
                 }
             }
         }
@@ -718,8 +718,8 @@ namespace TallyConsoleApplication
                 int curDragDropRow = rowIndex;
                 for (int i = 0; i < list.Count; i++) {
                     NodeName.NodeNameStruct data = NodeName.Read(list[i].Name);
-			        // Only outputs and destinations can set an origin; other nodes are skipped but
-			        // still move to the next row.
+			        // Only outputs and destinations can set an origin; other nodes are skipped and
+			        // do not use up a row.
 			        if ((data.source == "ResourceItemOut") || (data.source == "Destination")) {
 				        if (signalGridView.Rows[curDragDropRow].IsNewRow) {
 					        if (curDragDropRow > 0) {
@@ -742,8 +742,8 @@ namespace TallyConsoleApplication
 					        // An unknown destination name leaves the origin unchanged.
 					        if (dd != null) ic.OriginName = dd.DeviceOutput;
 				        }
+				        curDragDropRow++;
 			        }
-    				curDragDropRow++;
                 }
             }
 		}

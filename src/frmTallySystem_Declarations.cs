@@ -59,11 +59,10 @@ namespace TallyConsoleApplication
                         // order, so a grid row index is also a list index.
                         InputDefinition d = Tables.inputDefinitionList[row];
                         d.DeviceInput = ns.destNodeName;
+                        // Only accepted inputs move to the next row, so they land on consecutive
+                        // rows starting at the drop row.
+                        ++row;
                     }
-                    // The row moves forward for every dragged node, including ones skipped because
-                    // they are not inputs. Skipped nodes therefore leave their target rows
-                    // unchanged, and the nodes land on consecutive rows starting at the drop row.
-                    ++row;
                 }
             }
         }
@@ -105,10 +104,9 @@ namespace TallyConsoleApplication
                         // order.
                         Destination d = Tables.destList[row];
                         d.DeviceOutput = ns.destNodeName;
+                        // Only accepted outputs move to the next row; other nodes do not use up one.
+                        ++row;
                     }
-                    // The row moves forward even for nodes that are not outputs, so each dragged
-                    // node keeps its own row offset from the drop point.
-                    ++row;
                 }
             }
         }
