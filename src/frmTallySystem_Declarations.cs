@@ -170,7 +170,7 @@ namespace TallyConsoleApplication
                                 // name is written. Other objects leave the cell unchanged.
                                 if (switcherName == iospecReference.ResourceDevice)
                                 {
-                                    tgv[tgv.CurrentCell.ColumnIndex, row].Value = iospecReference.IO;
+                                    tgv[columnIndex, row].Value = iospecReference.IO;
                                 }
                             }
                         }
