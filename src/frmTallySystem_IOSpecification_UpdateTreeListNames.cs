@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Windows.Forms;
 using System.Diagnostics;
+using System.Linq;
 
 namespace TallyConsoleApplication
 {
@@ -208,9 +209,8 @@ namespace TallyConsoleApplication
                                 if (loop2 < headerNode.Nodes[loop].Nodes.Count)
                                 {
                                     // When the node at this position has a different text, a new
-                                    // node is inserted in front of it rather than renamed. The
-                                    // stale node moves down, and because every surviving node
-                                    // matches some output, it will line up further on.
+                                    // node is inserted in front of it rather than renamed. Stale
+                                    // nodes pushed past the last output are trimmed below.
                                     if (headerNode.Nodes[loop].Nodes[loop2].Text != item.GPIOutput[loop2].Name)
                                     {
                                         nodeName = NodeName.Generate("Hardware", "GPIOUT", item.Name + "::" + item.GPIOutput[loop2].Name);
@@ -225,6 +225,8 @@ namespace TallyConsoleApplication
                                     tmpNode.Tag = item.GPIOutput[loop2].Name;
                                 }
                             }
+                            while (headerNode.Nodes[loop].Nodes.Count > item.GPIOutput.Count)
+                                headerNode.Nodes[loop].Nodes.RemoveAt(item.GPIOutput.Count);
                         }
                         else if ((panel = Tables.GetControlPanel(headerNode.Nodes[loop].Text)) != null)
                         {
@@ -266,6 +268,8 @@ namespace TallyConsoleApplication
                                     tmpNode.Tag = panel.PanelLEDs[loop2].Name;
                                 }
                             }
+                            while (headerNode.Nodes[loop].Nodes.Count > panel.PanelLEDs.Count)
+                                headerNode.Nodes[loop].Nodes.RemoveAt(panel.PanelLEDs.Count);
                         }
                     }
                     this.paintTree = true;
@@ -319,6 +323,8 @@ namespace TallyConsoleApplication
                             inputDefnGridView.ParentTreeListNode.Nodes.Add(nodeName, Tables.inputDefinitionList[loop].Name);
 
                     }
+                    while (inputDefnGridView.ParentTreeListNode.Nodes.Count > Tables.inputDefinitionList.Count)
+                        inputDefnGridView.ParentTreeListNode.Nodes.RemoveAt(Tables.inputDefinitionList.Count);
                     this.paintTree = true;
                     var finishTime = DateTime.Now;
                     var currentMethod = new StackFrame(0, true);
@@ -550,9 +556,8 @@ namespace TallyConsoleApplication
                         for (int loop2 = 0; loop2 < parentTreeNode.Nodes.Count; loop2++)
                         {
                             tmpNode = parentTreeNode.Nodes[loop2];
-                            // Stale detection always checks the legacy area list, even when the
-                            // multi-CR parent is being synced.
-                            if (Tables.GetLegacyTallyArea(tmpNode.Text) == null)
+                            // Stale detection checks the area list being synced.
+                            if (!tallyAreaDataSource.Any(area => area.Name == tmpNode.Text))
                             {
                                 layoutTree.RemoveHeaderNode(tmpNode);
 
