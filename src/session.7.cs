@@ -417,11 +417,12 @@ public partial class Session {
 
 
                                                     // Rows that come before <name> in the same area,
-                                                    // rows with an empty value, and rows whose
-                                                    // destination is not found are all dropped.
+                                                    // rows with no tally type or an empty value, and
+                                                    // rows whose destination is not found are all
+                                                    // dropped.
                                                     if (!string.IsNullOrEmpty(newTArea.Name))
                                                     {
-                                                        if (!string.IsNullOrEmpty(dest))
+                                                        if (!string.IsNullOrEmpty(dest) && tallyType != null)
                                                         {
                                                             Destination loadedDest = Tables.GetDestinationEntry(dest);
                                                             if (loadedDest != null)
