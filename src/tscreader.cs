@@ -191,7 +191,7 @@ namespace TallyConsoleApplication
                 entry.Port.BaseAddress = Convert.ToInt32( splitpair[1] ); 
 
               // Process resource devices which have 2 COM ports possibilities
-              if ( template.Port.UseSecondaryComm )
+              if ( template.Port != null && template.Port.UseSecondaryComm )
               {
                 // A secondary COM value of 0 becomes -1. Any other value is taken as 1-based and
                 // reduced by one, so the file accepts values 1–12, which are stored as 0–11.
@@ -723,12 +723,13 @@ namespace TallyConsoleApplication
 						}
 					}
 				}
+				return ( !cancelFlag );
 			}
       catch ( Exception e )
       {
         HandleTSCReadingException( e );
       }
-			// This method always returns false once its loop ends or an error is reported.
+			// False is returned on cancel or once an error is reported.
 			return ( false );
 		}
 
@@ -883,6 +884,7 @@ namespace TallyConsoleApplication
         // Those readers report their own errors and then return false.
         Trace.WriteException( e );
         failedFlag = true;
+        keepReading = false;
         returnStatus = ReadStatus.FAILED;
       } finally {
         // Determine our return status code (to indicate how the process finished)
