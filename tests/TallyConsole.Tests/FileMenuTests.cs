@@ -164,9 +164,15 @@ namespace TallyConsole.Tests
         public void ImportingATscFileMapsItIntoTheTables()
         {
             Sessions.New(ui);
+            // The example with a GPI input section before its units, imported beside a tally area
+            // that is not the default one.
+            string tsc = Sessions.Temp("gpi-input.tsc");
+            File.WriteAllText(tsc, File.ReadAllText(Path.Combine(Path.GetDirectoryName(Sessions.Example), "example.tsc"))
+                .Replace("GPIOutputs=1", "GPIOutputs=1\nGPIInputs=1").Replace("[Unit1]", "[GPIInput1]\nBase1=9 9 0\n[Unit1]"));
+            ui.Run(() => Tables.Add(Tables.legacyTallyAreaList, new TallyArea { Name = "OTHER" }));
             // File - Import (after its dialog): the progress form, then the reading on a thread.
             ui.Run(() => frmTallySystem.progressForm.ShowProgressForm());
-            Answering("skipButton", () => Private.Call(ui.Form, "LoadTSCConfiguration", (object)Path.Combine(Path.GetDirectoryName(Sessions.Example), "example.tsc")));
+            Answering("skipButton", () => Private.Call(ui.Form, "LoadTSCConfiguration", (object)tsc));
             ui.Run(() =>
             {
                 List<string> t = new List<string>();
@@ -205,6 +211,8 @@ namespace TallyConsole.Tests
                     "SUB TSC_SUB",
                 }, t);
                 Assert.NotEmpty(Tables.multiCRTallyAreaList.Concat(Tables.legacyTallyAreaList));
+                Assert.Equal(new[] { "OTHER", "TALLY_AREA_1" }, Tables.legacyTallyAreaList.Select(a => a.Name));
+                Assert.Empty(Tables.legacyTallyAreaList[0]._entryTable);
                 Assert.True(TallyConsoleApplication.Session.Modified);
                 Assert.False(frmTallySystem.progressForm.Visible);
             });

@@ -48,6 +48,7 @@ namespace TallyConsole.Tests
             Assert.Contains("not closed", err);
             Assert.False(cp.ParseCommand("CAM[1]", ref names, ref err));
             Assert.False(cp.ParseCommand("F-A", ref names, ref err));
+            Assert.False(cp.ParseCommand("CAM99999999999-1", ref names, ref err));
         }
 
         [Fact]
