@@ -122,6 +122,26 @@ namespace TallyConsole.Tests
                 Assert.Equal(LoadDefinitionResult.FILE_MISSING, ui.Form.expressionDefinition.LoadDefinition(missing));
                 Assert.Equal(resource.Length, ui.Form.GetResourceDeviceLibrary().GetResourceDeviceTable().Count);
                 Assert.Equal(functions.Length, ui.Form.expressionDefinition.GetFunctionDefinitionList().Count);
+
+                // A note (an XML comment) written inside a device of an edited file is read past;
+                // the device read is taken out again afterwards. DeviceIOList's devices have no type
+                // and the file no version.
+                string noted = Path.Combine(dir, "noted.dev");
+                Func<string, string, Func<string, LoadDefinitionResult>, LoadDefinitionResult> loadNoted = (root, type, load) =>
+                {
+                    File.WriteAllText(noted, "<" + root + ">" + (type == "" ? "" : "<version>1</version>") + "<device><!-- edited --><device_id>NOTED</device_id><name>Noted</name>" + type + "</device></" + root + ">");
+                    var loading = System.Threading.Tasks.Task.Run(() => load(noted));
+                    Assert.True(loading.Wait(TimeSpan.FromSeconds(30)), root + " did not load");
+                    return loading.Result;
+                };
+                Assert.Equal(LoadDefinitionResult.OK, loadNoted("ResourceDevices", "<type>router</type>", ui.Form.GetResourceDeviceLibrary().LoadXMLDefinition));
+                ResourceDeviceTemplate.RDRouterList.RemoveAt(ResourceDeviceTemplate.RDRouterList.Count - 1);
+                ui.Form.GetResourceDeviceLibrary().GetResourceDeviceTable().Remove("NOTED");
+                Assert.Equal(LoadDefinitionResult.OK, loadNoted("StatusDevices", "<type>umd</type>", ui.Form.GetStatusDeviceLibrary().LoadXMLDefinition));
+                StatusDeviceTemplate.umdDeviceList.RemoveAt(StatusDeviceTemplate.umdDeviceList.Count - 1);
+                ui.Form.GetStatusDeviceLibrary().GetStatusDeviceTable().Remove("NOTED");
+                Assert.Equal(LoadDefinitionResult.OK, loadNoted("DeviceIOList", "", f => (LoadDefinitionResult)Private.Call(Private.Get<object>(ui.Form, "rIO"), "LoadXMLDefinition", f)));
+                Private.Get<Hashtable>(resourceIO, "RIOListLookup").Remove("NOTED");
             });
         }
     }
