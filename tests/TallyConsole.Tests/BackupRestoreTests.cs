@@ -63,7 +63,7 @@ namespace TallyConsole.Tests
     }
 
     /// <summary>
-    /// Issue 16: the backup of a session on a TSI (FTP) and its restore.
+    /// The backup of a session on a TSI (FTP) and its restore.
     /// </summary>
     [Collection("MainForm")]
     public class BackupRestoreTests

@@ -101,7 +101,7 @@ namespace TallyConsole.Tests
     }
 
     /// <summary>
-    /// Issue 9: the links to the TSI, the escaping of the frames sent on them and the discovery
+    /// The links to the TSI, the escaping of the frames sent on them and the discovery
     /// replies.
     /// </summary>
     [Collection("MainForm")]

@@ -9,7 +9,7 @@ using Xunit;
 namespace TallyConsole.Tests
 {
     /// <summary>
-    /// Issue 17: the configuration page, the help pages and wizards, the custom interface file
+    /// The configuration page, the help pages and wizards, the custom interface file
     /// and the About box.
     /// </summary>
     [Collection("MainForm")]

@@ -10,7 +10,7 @@ using Xunit;
 namespace TallyConsole.Tests
 {
     /// <summary>
-    /// Issue 14: the trees open the tables of their nodes, the Edit and Insert menus, the
+    /// The trees open the tables of their nodes, the Edit and Insert menus, the
     /// function keys, the search box, drops from the I/O-and-Signals tree onto the grids, and
     /// Validate Configuration.
     /// </summary>

@@ -10,7 +10,7 @@ using Xunit;
 namespace TallyConsole.Tests
 {
     /// <summary>
-    /// Issue 4: styles, the objects dropped on their parameters, the raw expressions sent to the
+    /// Styles, the objects dropped on their parameters, the raw expressions sent to the
     /// TSI, and the definition files.
     /// </summary>
     [Collection("MainForm")]

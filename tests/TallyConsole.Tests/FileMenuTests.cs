@@ -11,7 +11,7 @@ using Xunit;
 namespace TallyConsole.Tests
 {
     /// <summary>
-    /// Issue 13: the File menu's jobs after their file dialogs: open, save as, new, reopen from the
+    /// The File menu's jobs after their file dialogs: open, save as, new, reopen from the
     /// recent files, merge (with its duplicate question), merge as read-only, import of a .tsc
     /// file and the session's properties.
     /// </summary>

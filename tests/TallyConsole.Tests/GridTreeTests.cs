@@ -10,7 +10,7 @@ using Xunit;
 namespace TallyConsole.Tests
 {
     /// <summary>
-    /// Issue 5: the table grids (dynamic columns, row deletion, column pages) and the trees'
+    /// The table grids (dynamic columns, row deletion, column pages) and the trees'
     /// multi-selection, on the real window.
     /// </summary>
     [Collection("MainForm")]

@@ -10,7 +10,7 @@ using Xunit;
 namespace TallyConsole.Tests
 {
     /// <summary>
-    /// Issue 3: the tables and their key and name tables, natural sort and the
+    /// The tables and their key and name tables, natural sort and the
     /// port fields the TSI frames carry.
     /// </summary>
     [Collection("MainForm")]

@@ -8,7 +8,7 @@ using Xunit;
 namespace TallyConsole.Tests
 {
     /// <summary>
-    /// Issue 6: the monitor wall designer.
+    /// The monitor wall designer.
     /// </summary>
     [Collection("MainForm")]
     public class MonitorWallTests

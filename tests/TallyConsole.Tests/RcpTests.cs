@@ -8,7 +8,7 @@ using Xunit;
 namespace TallyConsole.Tests
 {
     /// <summary>
-    /// Issue 7: the RCP layout designer. styles.tc2 has the RCP device RCP1 (40 buttons, on a
+    /// The RCP layout designer. styles.tc2 has the RCP device RCP1 (40 buttons, on a
     /// port whose GPI block starts at 100), the LED style TALLY ("x%BT") and the empty layout
     /// RCP_LAYOUT.
     /// </summary>

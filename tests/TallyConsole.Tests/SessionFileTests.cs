@@ -9,7 +9,7 @@ using Xunit;
 namespace TallyConsole.Tests
 {
     /// <summary>
-    /// Issue 10: session files: open, save, merge, and hand-edited files.
+    /// Session files: open, save, merge, and hand-edited files.
     /// </summary>
     [Collection("MainForm")]
     public class SessionFileTests

@@ -9,7 +9,7 @@ using Xunit;
 namespace TallyConsole.Tests
 {
     /// <summary>
-    /// Issue 8: tally maps. styles.tc2 has TM1 with the inputs IN_A (style UMD_MAP, whose
+    /// Tally maps. styles.tc2 has TM1 with the inputs IN_A (style UMD_MAP, whose
     /// tally-map expression is "map($1)") and IN_B (UMD_SRC, "ac(1)$1.Long"), for displays, and
     /// UMD_TM ("tm($1)") as its default display style.
     /// </summary>

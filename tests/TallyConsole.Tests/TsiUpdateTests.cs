@@ -9,7 +9,7 @@ using Xunit;
 namespace TallyConsole.Tests
 {
     /// <summary>
-    /// Issue 15: the configuration sent to a TSI unit, and what the unit sends back.
+    /// The configuration sent to a TSI unit, and what the unit sends back.
     /// </summary>
     [Collection("MainForm")]
     public class TsiUpdateTests

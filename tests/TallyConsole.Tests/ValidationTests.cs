@@ -8,7 +8,7 @@ using Xunit;
 namespace TallyConsole.Tests
 {
     /// <summary>
-    /// Issue 11: the checks of the table rows, the cell logic of the port rows and the display
+    /// The checks of the table rows, the cell logic of the port rows and the display
     /// tree.
     /// </summary>
     [Collection("MainForm")]
