@@ -5,7 +5,6 @@ using System.Xml;
 using System.Windows.Forms;
 using System.Collections;
 using System.Diagnostics;
-using Tracer = TallyConsoleApplication.Trace;
 
 
 namespace TallyConsoleApplication
@@ -455,7 +454,7 @@ namespace TallyConsoleApplication
 									// rejects, so the load ends as PARSE_ERROR. A repeated ID
 									// replaces the earlier spec.
 									RIOListLookup[resourceSpec.DeviceID] = resourceSpec;
-									Tracer.Write("ResourceIO: Added IO specs for device index " + resourceSpec.DeviceIndex + "  name: " + resourceSpec.Name);
+									Trace.Write("ResourceIO: Added IO specs for device index " + resourceSpec.DeviceIndex + "  name: " + resourceSpec.Name);
 									reader.ReadEndElement();
 									break;
 								}
@@ -482,7 +481,7 @@ namespace TallyConsoleApplication
 								"Device definition XML parse error",
 								MessageBoxButtons.OK,
 								MessageBoxIcon.Error);
-                Tracer.WriteException(ex);
+                Trace.WriteException(ex);
 				// Devices stored before the failure stay in the table.
 				result = LoadDefinitionResult.PARSE_ERROR;
 			}

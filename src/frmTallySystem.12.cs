@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using System.Xml.Serialization;
 using Timer = System.Windows.Forms.Timer;
 using System.Linq.Expressions;
-using HSLColor = System.Drawing.Color;
 
 
 namespace TallyConsoleApplication

@@ -21,7 +21,6 @@ using System.Net.NetworkInformation;
 
 
 
-using TimeProvider = System.Func<System.DateTime>;
 
 
 namespace TallyConsoleApplication
