@@ -8,7 +8,7 @@ namespace TallyConsoleApplication
 {
     /// <summary>
     /// The port tables and the port configuration panel beside them. UpdateDeviceConfigurationPanel
-    /// (frmTallySystem.9.cs) clears and disables the panel, points bs at the selected port and
+    /// (frmTallySystem.GridEvents.cs) clears and disables the panel, points bs at the selected port and
     /// calls UpdateDevicePortBindings, which binds and enables the controls the port's device
     /// template uses. The portDeviceConfigPanel_*_CellChangeLogic methods colour a panel field
     /// green or pink by whether its value is usable, as the IP address boxes do.

@@ -5,9 +5,9 @@ using System.ComponentModel;
 namespace TallyConsoleApplication
 {
     /// <summary>
-    /// The table checks that frmTallySystem.2.cs does not hold. Each row check returns the errors of
-    /// one row; each unique check returns every duplicate in the table, flagged on both rows as the
-    /// source check does. StartSessionValidation runs them over the whole session and the
+    /// The table checks that frmTallySystem.TableValidation.cs does not hold. Each row check
+    /// returns the errors of one row; each unique check returns every duplicate in the table,
+    /// flagged on both rows as the source check does. StartSessionValidation runs them over the whole session and the
     /// *_PassiveValidation methods run them on the row being edited.
     /// </summary>
     partial class frmTallySystem
@@ -15,7 +15,8 @@ namespace TallyConsoleApplication
         #region Helpers
 
         /// <summary>
-        /// Adds an error on one cell of the grid, in the form the checks of frmTallySystem.2.cs use.
+        /// Adds an error on one cell of the grid, in the form the checks of
+        /// frmTallySystem.TableValidation.cs use.
         /// </summary>
         private static void AddCellError(ValidationResult result, DynamicTableGridView gv, int col, int row, string msg)
         {
