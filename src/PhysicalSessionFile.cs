@@ -118,7 +118,7 @@ namespace TallyConsoleApplication
         TsiSSH.TsiInfo tmpTSI;
         TsiSSH ssh1 = new TsiSSH();
         tmpTSI.ip = Path.GetFileName(filePath);                              // IP address is expected to be in the tcff name
-        tmpTSI.hostname = TsiSSH.default_user.ToString();
+        tmpTSI.user = TsiSSH.default_user.ToString();
         tmpTSI.remotePath = TsiSSH.default_tc2_directory.ToString();
         tmpTSI.password = TsiSSH.default_pw.ToString();
         tmpTSI.sshport = TsiSSH.default_sshport;
@@ -152,7 +152,7 @@ namespace TallyConsoleApplication
         TsiSSH.TsiInfo tmpTSI;
         TsiSSH ssh1 = new TsiSSH();
         tmpTSI.ip = filePath;                                                // IP address is expected to be in the tcff name
-        tmpTSI.hostname = TsiSSH.default_user.ToString();
+        tmpTSI.user = TsiSSH.default_user.ToString();
         tmpTSI.remotePath = TsiSSH.default_tc2_directory.ToString();
         tmpTSI.sshport = TsiSSH.default_sshport;
         tmpTSI.password = TsiSSH.default_pw.ToString();

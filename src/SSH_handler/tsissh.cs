@@ -24,7 +24,7 @@ namespace TallyConsoleApplication.SSH_handler
 
         public bool TsiSSHupload(TsiInfo tsi4000, frmTallySystem ts)
         {
-            return (TsiSSHupload(tsi4000.ip, tsi4000.remotePath, tsi4000.remoteFile, tsi4000.localPath, tsi4000.localFile, tsi4000.hostname, tsi4000.password, tsi4000.sshport, ts));
+            return (TsiSSHupload(tsi4000.ip, tsi4000.remotePath, tsi4000.remoteFile, tsi4000.localPath, tsi4000.localFile, tsi4000.user, tsi4000.password, tsi4000.sshport, ts));
         }//end TsiSSHupload
 
         public bool TsiSSHupload(string ip, string remotePath, string remoteFile, frmTallySystem ts)
@@ -37,7 +37,7 @@ namespace TallyConsoleApplication.SSH_handler
             return (TsiSSHupload(ip, remotePath, remoteFile, localPath, localFile, default_user, default_pw, default_sshport, ts));
         }//end TsiSSHupload
 
-        public bool TsiSSHupload(string ip, string remotePath, string remoteFile, string localPath, string localFile, string hostname, string password, int sshport, frmTallySystem ts)
+        public bool TsiSSHupload(string ip, string remotePath, string remoteFile, string localPath, string localFile, string user, string password, int sshport, frmTallySystem ts)
         {
             bool ret = false;
             if (!PhysicalSessionFile.ValidIPv4String(ip)) return ret;
@@ -45,7 +45,7 @@ namespace TallyConsoleApplication.SSH_handler
             if (localPath[localPath.Length - 1] != '\\' && localPath[localPath.Length - 1] != '/') return ret;
             if (remotePath[remotePath.Length - 1] != '\\' && remotePath[remotePath.Length - 1] != '/') return ret;
 
-            using (var client = connect(ip, sshport, hostname, password))
+            using (var client = connect(ip, sshport, user, password))
             {
                 // Connect to a TSI
                 if (client.IsConnected)// if connect is good - we went someplace
@@ -78,7 +78,7 @@ namespace TallyConsoleApplication.SSH_handler
 
         public bool TsiSSHdownload(TsiInfo tsi4000, frmTallySystem ts)
         {
-            return (TsiSSHdownload(tsi4000.ip, tsi4000.remotePath, tsi4000.remoteFile, tsi4000.localPath, tsi4000.localFile, tsi4000.hostname, tsi4000.password, tsi4000.sshport, ts));
+            return (TsiSSHdownload(tsi4000.ip, tsi4000.remotePath, tsi4000.remoteFile, tsi4000.localPath, tsi4000.localFile, tsi4000.user, tsi4000.password, tsi4000.sshport, ts));
         }//end TsiSSHdownload
 
         public bool TsiSSHdownload(string ip, string remotePath, string remoteFile, string localPath, string localFile, frmTallySystem ts)
@@ -91,7 +91,7 @@ namespace TallyConsoleApplication.SSH_handler
             return (TsiSSHdownload(ip, remotePath, remoteFile, Config.RemoteTempFolder, remoteFile, default_user, default_pw, default_sshport, ts));
         }//end TsiSSHdownload
 
-        public bool TsiSSHdownload(string ip, string remotePath, string remoteFile, string localPath, string localFile, string hostname, string password, int sshport, frmTallySystem ts)
+        public bool TsiSSHdownload(string ip, string remotePath, string remoteFile, string localPath, string localFile, string user, string password, int sshport, frmTallySystem ts)
         {
             bool ret = false;
 
@@ -99,7 +99,7 @@ namespace TallyConsoleApplication.SSH_handler
             if (localPath[localPath.Length - 1] != '\\' && localPath[localPath.Length - 1] != '/') return ret;
             if (remotePath[remotePath.Length - 1] != '\\' && remotePath[remotePath.Length - 1] != '/') return ret;
 
-            using (var client = connect(ip, sshport, hostname, password))
+            using (var client = connect(ip, sshport, user, password))
             {
                 // Connect to a TSI
                 if (client.IsConnected)// if connect is good - we went someplace
@@ -439,7 +439,7 @@ namespace TallyConsoleApplication.SSH_handler
         public struct TsiInfo //global across all forms in this project
         {
             public String ip;
-            public String hostname;
+            public String user;
             public int    sshport;
             public String localPath;
             public String remotePath;
