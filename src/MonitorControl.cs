@@ -254,17 +254,17 @@ namespace TallyConsoleApplication
                         {
                             if (!savedParameterStructure[i].ParameterName.StartsWith("%"))
                             {
-                                string ptest = DescriptiveExpression.GetParameterID(savedParameterStructure[i].ParameterName);
-                                if (savedHashTable.ContainsKey(ptest))
+                                string parameterID = DescriptiveExpression.GetParameterID(savedParameterStructure[i].ParameterName);
+                                if (savedHashTable.ContainsKey(parameterID))
                                 {
                                     TargetReferenceObject target = new TargetReferenceObject();
-                                    target.reference = ((InputParameter)savedHashTable[ptest]).objectReference;
-                                    target.target = ((InputParameter)savedHashTable[ptest]).objectDestination;
-                                    target.type = NodeName.ConvertToDragDropType(((InputParameter)savedHashTable[ptest]).objectType);
+                                    target.reference = ((InputParameter)savedHashTable[parameterID]).objectReference;
+                                    target.target = ((InputParameter)savedHashTable[parameterID]).objectDestination;
+                                    target.type = NodeName.ConvertToDragDropType(((InputParameter)savedHashTable[parameterID]).objectType);
 
                                     // This fixes a bug if a destination source's parameter disappears when the control type is changed
-                                    if (newCount < ccount && !_expressionObject.GetParameterHashTable().ContainsKey(ptest))
-                                        if (_expressionObject.AddParameter(target, ((InputParameter)savedHashTable[ptest]).objectType))
+                                    if (newCount < ccount && !_expressionObject.GetParameterHashTable().ContainsKey(parameterID))
+                                        if (_expressionObject.AddParameter(target, ((InputParameter)savedHashTable[parameterID]).objectType))
                                             newCount++;
                                 }
                             }

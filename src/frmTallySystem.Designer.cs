@@ -2568,7 +2568,7 @@ namespace TallyConsoleApplication
             this.MainMenuStrip = this.mainMenu;
             this.Name = "frmTallySystem";
             this.Text = Constants.APPLICATION_TITLE;
-            this.Load += new System.EventHandler(this.Form1_Load);
+            this.Load += new System.EventHandler(this.frmTallySystem_Load);
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.frmTallySystem_FormClosing);
             ((System.ComponentModel.ISupportInitialize)(this.signalGridView)).EndInit();
             ((System.ComponentModel.ISupportInitialize)(this.portDeviceGridView)).EndInit();
@@ -2699,7 +2699,7 @@ namespace TallyConsoleApplication
             };
 
             // initialize full TSI update to true
-            isFullTSIUpldate = true;
+            isFullTSIUpdate = true;
             // initialize GPI Input tree changed flag to false
             GPIInputTreePendingUpdate = false;
             // initialize tally type io changed flag to false

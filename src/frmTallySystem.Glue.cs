@@ -249,7 +249,7 @@ namespace TallyConsoleApplication
             SelectiveUpdateLookup = new Dictionary<MsgGroups, bool>();
             foreach (MsgGroups group in Enum.GetValues(typeof(MsgGroups)))
                 SelectiveUpdateLookup[group] = false;
-            isFullTSIUpldate = true;
+            isFullTSIUpdate = true;
         }
 
         #endregion

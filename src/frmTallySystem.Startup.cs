@@ -152,7 +152,7 @@ namespace TallyConsoleApplication
 			return gridViewList;
 		}
 
-		private void Form1_Load(object sender, EventArgs e)
+		private void frmTallySystem_Load(object sender, EventArgs e)
 		{
 			mainFormControl = this;
 			tscTables.SetMainForm(this);

@@ -29,8 +29,8 @@ namespace TallyConsoleApplication
         {
             if (new frmSelectiveTSIUpdate(SelectiveUpdateLookup).ShowDialog(this) == DialogResult.OK)
             {
-                isFullTSIUpldate = false;
-                UpdateTSIConfigurations(isFullTSIUpldate, new Dictionary<MsgGroups, bool>(SelectiveUpdateLookup));
+                isFullTSIUpdate = false;
+                UpdateTSIConfigurations(isFullTSIUpdate, new Dictionary<MsgGroups, bool>(SelectiveUpdateLookup));
             }
             ResetSelectiveTSIUpdateVars();
         }

@@ -243,7 +243,7 @@ namespace TallyConsoleApplication
         /// Kept next to SelectiveUpdateLookup; per the comment there, editing or resequencing the
         /// configuration requires all data to be sent and updated.
         /// </summary>
-        public bool isFullTSIUpldate;
+        public bool isFullTSIUpdate;
         #region Mainform control - menu strip, status strip, split container, etc
         private MenuStrip mainMenu;
         private ToolStripMenuItem fileToolStripMenuItem;
