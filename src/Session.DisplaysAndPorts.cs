@@ -467,7 +467,7 @@ namespace TallyConsoleApplication
                                     if(currentDevice != null)
                                     {
                                         DescriptiveExpression expCache = currentDevice.GetExpressionLevelParameters();
-                                        string blah = expCache.GetDescription();
+                                        expCache.GetDescription();
                                     }
                                 }
                                 // Every other end tag is consumed so the loop moves on.

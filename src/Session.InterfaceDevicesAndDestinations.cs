@@ -971,7 +971,7 @@ namespace TallyConsoleApplication
                                     if (dest != null)
                                     {
                                         DescriptiveExpression expresion = dest.GetExpressionLevelParameters();
-                                        String s3 = expresion.GetDescription();
+                                        expresion.GetDescription();
                                     }
                                 }
                                 reader.ReadEndElement();
