@@ -81,8 +81,8 @@ namespace TallyConsoleApplication
 					System.Drawing.Point freeSpot = rcpLayout.Layout.FindFreeVerticalSpot (comparablePanel) ;
 					// Grid cells are 15 pixels, so a free spot of (2, 4) places the panel at Left
 					// 30, Top 60.
-					comparablePanel.Left = freeSpot.X * 15 ;
-					comparablePanel.Top = freeSpot.Y * 15 ;
+					comparablePanel.Left = freeSpot.X * LayoutGrid.GRID_UNIT;
+					comparablePanel.Top = freeSpot.Y * LayoutGrid.GRID_UNIT;
 					rcpLayout.Layout.AddLayoutObject (comparablePanel, null) ;
 					rcpPanel = comparablePanel ;
 					// The tree must be refreshed after the panel is added, or the new panel will

@@ -32,8 +32,8 @@ namespace TallyConsoleApplication
             Height = lastHeight;
             Width = lastWidth;
             // Grid units are 15 pixels, so xUnits 4 gives Left 60.
-            Top = yUnits * 15;
-            Left = xUnits * 15;
+            Top = yUnits * LayoutGrid.GRID_UNIT;
+            Left = xUnits * LayoutGrid.GRID_UNIT;
             UpdatePosition();
             // InitializeLayers reads the size and position set above, so these assignments must
             // come first.

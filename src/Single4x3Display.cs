@@ -33,8 +33,8 @@ namespace TallyConsoleApplication
             Width = lastWidth;
             // Grid units are 15 pixels each, so an xUnits value of 2 and a yUnits value of 3 place
             // the display at Left 30, Top 45.
-            Top = yUnits * 15;
-            Left = xUnits * 15;
+            Top = yUnits * LayoutGrid.GRID_UNIT;
+            Left = xUnits * LayoutGrid.GRID_UNIT;
             // Position and size must be set before the layers are built, because InitializeLayers
             // copies Top, Left, Width and Height into the overlay boundaries.
             UpdatePosition();

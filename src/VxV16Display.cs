@@ -27,8 +27,8 @@ namespace TallyConsoleApplication
             Width = lastWidth;
             // Grid units are 15 pixels, so xUnits 4 and yUnits 2 place the tile at Left 60, Top
             // 30.
-            Top = yUnits * 15;
-            Left = xUnits * 15;
+            Top = yUnits * LayoutGrid.GRID_UNIT;
+            Left = xUnits * LayoutGrid.GRID_UNIT;
 
             // Position and size must be set before the layers are built, because the overlays copy
             // this boundary when they are created.

@@ -472,16 +472,16 @@ namespace TallyConsoleApplication
                                                         RCPLayoutWall.GetCurrentRCPLayout(),
                                                         (RCPDevice)targetReferenceObject.reference,
                                                         RCPLayout.GetLargestPanelID() + 1,
-                                                        virtualMouseLocation.X / MACRO_EDITOR_TAB,
-                                                        virtualMouseLocation.Y / MACRO_EDITOR_TAB);
+                                                        virtualMouseLocation.X / LayoutGrid.GRID_UNIT,
+                                                        virtualMouseLocation.Y / LayoutGrid.GRID_UNIT);
                                                 // FindFreeVerticalSpot gives a free position in grid
-                                                // cells, which is multiplied by MACRO_EDITOR_TAB to
+                                                // cells, which is multiplied by LayoutGrid.GRID_UNIT to
                                                 // get layout coordinates.
                                                 Point newLocation =
                                                     ((RCPLayoutControl)sender).LayoutSource
                                                     .FindFreeVerticalSpot(cameraButtonPanel);
-                                                cameraButtonPanel.Left = newLocation.X * MACRO_EDITOR_TAB;
-                                                cameraButtonPanel.Top = newLocation.Y * MACRO_EDITOR_TAB;
+                                                cameraButtonPanel.Left = newLocation.X * LayoutGrid.GRID_UNIT;
+                                                cameraButtonPanel.Top = newLocation.Y * LayoutGrid.GRID_UNIT;
 
                                                 ((RCPLayoutControl)sender).LayoutSource
                                                     .AddLayoutObject(cameraButtonPanel, null);
@@ -724,10 +724,9 @@ namespace TallyConsoleApplication
                         LayoutObject replacementObject;
                         if (layoutObjectType == LayoutObjectType.UMD_QUAD_16x9)
                         {
-                            // The position is divided by 15 here, while other positions are
-                            // converted with MACRO_EDITOR_TAB. The quad's first inner display
-                            // takes over the device reference and the section 1 text.
-                            Quad16x9Object quadObject = new Quad16x9Object(obj.Left / 15, obj.Top / 15);
+                            // The quad's first inner display takes over the device reference and
+                            // the section 1 text.
+                            Quad16x9Object quadObject = new Quad16x9Object(obj.Left / LayoutGrid.GRID_UNIT, obj.Top / LayoutGrid.GRID_UNIT);
                             quadObject.ParentGrid = grid;
 
                             ContainerItem contaninerItem = quadObject.GetContainerItem(0);
@@ -762,8 +761,8 @@ namespace TallyConsoleApplication
                         if (grid.IntersectsWith(replacementObject.Boundary, replacementObject))
                         {
                             Point newLocation = grid.FindFreeVerticalSpot(replacementObject);
-                            replacementObject.Left = newLocation.X * MACRO_EDITOR_TAB;
-                            replacementObject.Top = newLocation.Y * MACRO_EDITOR_TAB;
+                            replacementObject.Left = newLocation.X * LayoutGrid.GRID_UNIT;
+                            replacementObject.Top = newLocation.Y * LayoutGrid.GRID_UNIT;
                         }
 
                         monitorWallControl.Invalidate();
@@ -800,8 +799,8 @@ namespace TallyConsoleApplication
                                 if (grid.IntersectsWith(changedObject.Boundary, changedObject))
                                 {
                                     Point newLocation = grid.FindFreeVerticalSpot(changedObject);
-                                    changedObject.Left = newLocation.X * MACRO_EDITOR_TAB;
-                                    changedObject.Top = newLocation.Y * MACRO_EDITOR_TAB;
+                                    changedObject.Left = newLocation.X * LayoutGrid.GRID_UNIT;
+                                    changedObject.Top = newLocation.Y * LayoutGrid.GRID_UNIT;
                                 }
 
                                 monitorWallControl.Invalidate();

@@ -218,7 +218,7 @@ namespace TallyConsoleApplication
                 // The quad constructor takes grid cells, not pixels, so the mouse position is
                 // divided by the grid step and not multiplied back. With a step of 10, a mouse X
                 // of 137 gives cell 13.
-                LayoutObject lo = new Quad16x9Object(virtualMouseLocation.X / MACRO_EDITOR_TAB, virtualMouseLocation.Y / MACRO_EDITOR_TAB);
+                LayoutObject lo = new Quad16x9Object(virtualMouseLocation.X / LayoutGrid.GRID_UNIT, virtualMouseLocation.Y / LayoutGrid.GRID_UNIT);
                 lg.AddLayoutObject(lo, null);
                 SetModifiedSession(true);
                 monitorWallControl.Invalidate();
@@ -236,8 +236,8 @@ namespace TallyConsoleApplication
                 LayoutObject lo = lg.CreateDisplayLayoutObject(LayoutObjectType.UMD_VXV16_4x3, true, (DisplayObject.TallySize)Config.DefaultTallyTextSize, Config.CustomTallyFontSize);
                 // Integer division followed by multiplication snaps the pixel position down to the
                 // grid. With a step of 10, a mouse Y of 137 becomes 130.
-                lo.Top = virtualMouseLocation.Y / MACRO_EDITOR_TAB * MACRO_EDITOR_TAB;
-                lo.Left = virtualMouseLocation.X / MACRO_EDITOR_TAB * MACRO_EDITOR_TAB;
+                lo.Top = virtualMouseLocation.Y / LayoutGrid.GRID_UNIT * LayoutGrid.GRID_UNIT;
+                lo.Left = virtualMouseLocation.X / LayoutGrid.GRID_UNIT * LayoutGrid.GRID_UNIT;
                 lg.AddLayoutObject(lo, null);
                 SetModifiedSession(true);
                 monitorWallControl.Invalidate();
@@ -253,8 +253,8 @@ namespace TallyConsoleApplication
             {
                 LayoutGrid lg = monitorWallControl.LayoutSource;
                 LayoutObject lo = lg.CreateDisplayLayoutObject(LayoutObjectType.UMD_SINGLE_16x9, true, (DisplayObject.TallySize)Config.DefaultTallyTextSize, Config.CustomTallyFontSize);
-                lo.Top = virtualMouseLocation.Y / MACRO_EDITOR_TAB * MACRO_EDITOR_TAB;
-                lo.Left = virtualMouseLocation.X / MACRO_EDITOR_TAB * MACRO_EDITOR_TAB;
+                lo.Top = virtualMouseLocation.Y / LayoutGrid.GRID_UNIT * LayoutGrid.GRID_UNIT;
+                lo.Left = virtualMouseLocation.X / LayoutGrid.GRID_UNIT * LayoutGrid.GRID_UNIT;
                 lg.AddLayoutObject(lo, null);
                 SetModifiedSession(true);
                 monitorWallControl.Invalidate();
@@ -270,8 +270,8 @@ namespace TallyConsoleApplication
             {
                 LayoutGrid lg = monitorWallControl.LayoutSource;
                 LayoutObject lo = lg.CreateDisplayLayoutObject(LayoutObjectType.UMD_SINGLE_4x3, true, (DisplayObject.TallySize)Config.DefaultTallyTextSize, Config.CustomTallyFontSize);
-                lo.Top = virtualMouseLocation.Y / MACRO_EDITOR_TAB * MACRO_EDITOR_TAB;
-                lo.Left = virtualMouseLocation.X / MACRO_EDITOR_TAB * MACRO_EDITOR_TAB;
+                lo.Top = virtualMouseLocation.Y / LayoutGrid.GRID_UNIT * LayoutGrid.GRID_UNIT;
+                lo.Left = virtualMouseLocation.X / LayoutGrid.GRID_UNIT * LayoutGrid.GRID_UNIT;
                 lg.AddLayoutObject(lo, null);
                 SetModifiedSession(true);
                 monitorWallControl.Invalidate();
@@ -287,8 +287,8 @@ namespace TallyConsoleApplication
             {
                 LayoutGrid lg = monitorWallControl.LayoutSource;
                 LayoutObject lo = lg.CreateDisplayLayoutObject(LayoutObjectType.UMD_DUAL_4x3, true, (DisplayObject.TallySize)Config.DefaultTallyTextSize, Config.CustomTallyFontSize);
-                lo.Top = virtualMouseLocation.Y / MACRO_EDITOR_TAB * MACRO_EDITOR_TAB;
-                lo.Left = virtualMouseLocation.X / MACRO_EDITOR_TAB * MACRO_EDITOR_TAB;
+                lo.Top = virtualMouseLocation.Y / LayoutGrid.GRID_UNIT * LayoutGrid.GRID_UNIT;
+                lo.Left = virtualMouseLocation.X / LayoutGrid.GRID_UNIT * LayoutGrid.GRID_UNIT;
                 lg.AddLayoutObject(lo, null);
                 SetModifiedSession(true);
                 monitorWallControl.Invalidate();
@@ -304,8 +304,8 @@ namespace TallyConsoleApplication
             {
                 LayoutGrid lg = monitorWallControl.LayoutSource;
                 LayoutObject lo = lg.CreateDisplayLayoutObject(LayoutObjectType.UMD_TRIPLE_4x3, true, (DisplayObject.TallySize)Config.DefaultTallyTextSize, Config.CustomTallyFontSize);
-                lo.Top = virtualMouseLocation.Y / MACRO_EDITOR_TAB * MACRO_EDITOR_TAB;
-                lo.Left = virtualMouseLocation.X / MACRO_EDITOR_TAB * MACRO_EDITOR_TAB;
+                lo.Top = virtualMouseLocation.Y / LayoutGrid.GRID_UNIT * LayoutGrid.GRID_UNIT;
+                lo.Left = virtualMouseLocation.X / LayoutGrid.GRID_UNIT * LayoutGrid.GRID_UNIT;
                 lg.AddLayoutObject(lo, null);
                 SetModifiedSession(true);
                 monitorWallControl.Invalidate();
@@ -324,8 +324,8 @@ namespace TallyConsoleApplication
                 // A monitor with no display always starts with the entire display tally size, not
                 // the configured default.
                 LayoutObject lo = lg.CreateDisplayLayoutObject(LayoutObjectType.UMD_NONE, true, DisplayObject.TallySize.ENTIRE_DISPLAY, Config.CustomTallyFontSize);
-                lo.Top = virtualMouseLocation.Y / MACRO_EDITOR_TAB * MACRO_EDITOR_TAB;
-                lo.Left = virtualMouseLocation.X / MACRO_EDITOR_TAB * MACRO_EDITOR_TAB;
+                lo.Top = virtualMouseLocation.Y / LayoutGrid.GRID_UNIT * LayoutGrid.GRID_UNIT;
+                lo.Left = virtualMouseLocation.X / LayoutGrid.GRID_UNIT * LayoutGrid.GRID_UNIT;
                 lg.AddLayoutObject(lo, null);
                 SetModifiedSession(true);
                 monitorWallControl.Invalidate();
@@ -467,8 +467,8 @@ namespace TallyConsoleApplication
                             // below advances in cells, and the result is converted back by the
                             // objects themselves.
                             Point newDestPoint = new Point(dragDest.X, dragDest.Y);
-                            newDestPoint.X = newDestPoint.X / MACRO_EDITOR_TAB;
-                            newDestPoint.Y = newDestPoint.Y / MACRO_EDITOR_TAB;
+                            newDestPoint.X = newDestPoint.X / LayoutGrid.GRID_UNIT;
+                            newDestPoint.Y = newDestPoint.Y / LayoutGrid.GRID_UNIT;
 
                             // Items that are not display units are ignored when dropping onto
                             // empty wall space.
@@ -583,11 +583,11 @@ namespace TallyConsoleApplication
                                     // A new row starts at the column of the drop point and moves
                                     // down by the height of the object just placed. Taller objects
                                     // earlier in the row are not taken into account.
-                                    newDestPoint.Y = newDestPoint.Y + (q16x9.Height / MACRO_EDITOR_TAB);
+                                    newDestPoint.Y = newDestPoint.Y + (q16x9.Height / LayoutGrid.GRID_UNIT);
                                     UMDCountOnRow = 0;
                                 }
                                 else
-                                    newDestPoint.X = newDestPoint.X + (q16x9.Width / MACRO_EDITOR_TAB) + 1;
+                                    newDestPoint.X = newDestPoint.X + (q16x9.Width / LayoutGrid.GRID_UNIT) + 1;
                             }
                             // place other umd objects...
                             for (int x = 0; x < list2.Count; x++)
@@ -635,11 +635,11 @@ namespace TallyConsoleApplication
                                         newDestPoint.X = resetXPos;
                                         // The row height comes from this display object, mirroring
                                         // the quad placement above.
-                                        newDestPoint.Y = newDestPoint.Y + (displayObj.Height / MACRO_EDITOR_TAB);
+                                        newDestPoint.Y = newDestPoint.Y + (displayObj.Height / LayoutGrid.GRID_UNIT);
                                         UMDCountOnRow = 0;
                                     }
                                     else
-                                        newDestPoint.X = newDestPoint.X + (displayObj.Width / MACRO_EDITOR_TAB) + 1;
+                                        newDestPoint.X = newDestPoint.X + (displayObj.Width / LayoutGrid.GRID_UNIT) + 1;
                                 }
                             }
                             // The control size is recalculated once after all placements, so the
