@@ -114,10 +114,10 @@ namespace TallyConsoleApplication
 							// left to other code; only the bindings are updated here.
 							if (!overrideShowPortConfigurationPanel)
 							{
-								// Devices whose legacy index equals TALLY_MAP_INPUTS_TAB use the
+								// Devices whose legacy index is UT_SMVPN use the
 								// MVP panel in place of the generic port panel. Read-only devices
 								// get that panel shown but disabled.
-								if (sdi.LegacyDeviceIndex == TALLY_MAP_INPUTS_TAB)
+								if (sdi.LegacyDeviceIndex == (int)StatusDeviceTypes.UT_SMVPN)
 								{
 									MVPConfigurationPanel.Visible = true;
 									portConfigurationPanel.Visible = false;
@@ -317,7 +317,7 @@ namespace TallyConsoleApplication
 						mvpIPListBox.DataSource = portDevice.MVPIPAddressList;
 						if (!overrideShowPortConfigurationPanel)
 						{
-							if (sdi.LegacyDeviceIndex == TALLY_MAP_INPUTS_TAB)
+							if (sdi.LegacyDeviceIndex == (int)StatusDeviceTypes.UT_SMVPN)
 							{
 								MVPConfigurationPanel.Visible = true;
 								portConfigurationPanel.Visible = false;

@@ -573,7 +573,7 @@ namespace TallyConsoleApplication
             if (!e.Bounds.IsEmpty) {
                 if (mtv.IsHeaderNode(e.Node)) {
                     HeaderNode headerNode = mtv.GetHeaderNode(e.Node);
-                    int lvlMove = e.Node.Level * RCP_LAYOUT_TAB;
+                    int lvlMove = e.Node.Level * HeaderNode.LevelIndent;
 
                     // make sure we don't draw hidden nodes
                     if (!mtv.NodeIsHidden(e.Node)) {

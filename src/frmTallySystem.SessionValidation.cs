@@ -119,7 +119,7 @@ namespace TallyConsoleApplication
                     {
                         // UMD devices that belong to the tally-map-inputs tab get the monitor
                         // panel for MVP assignment; every other device gets the port panel.
-                        if (portDevice.Type == PortDeviceType.UMD && portDevice.GetStatusDeviceInfo().LegacyDeviceIndex == TALLY_MAP_INPUTS_TAB) //show the monitor selection panel, allow for MVP assignment
+                        if (portDevice.Type == PortDeviceType.UMD && portDevice.GetStatusDeviceInfo().LegacyDeviceIndex == (int)StatusDeviceTypes.UT_SMVPN) //show the monitor selection panel, allow for MVP assignment
                         {
                             // When the override is set, panel visibility is left alone and only
                             // the cell-change logic runs.

@@ -96,7 +96,7 @@ namespace TallyConsoleApplication
                 if (umdInfo.IsScreenDevice)
                 {
                     // For Tally Map Inputs with separate list scrolling and thumbnail windows.
-                    if (umdInfo.LegacyDeviceIndex == TALLY_MAP_INPUTS_TAB)
+                    if (umdInfo.LegacyDeviceIndex == (int)StatusDeviceTypes.UT_SMVPN)
                     {
                         // Each multiviewer address gets its own name and serial ID. The first
                         // address gives "Name/1" with "B000", the second "Name/2" with "B001".

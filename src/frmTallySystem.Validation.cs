@@ -206,7 +206,7 @@ namespace TallyConsoleApplication
             if (pd.deviceInfo == null || usage == null)
                 return val_result;
 
-            if (pd.Type == PortDeviceType.UMD && pd.GetStatusDeviceInfo() != null && pd.GetStatusDeviceInfo().LegacyDeviceIndex == TALLY_MAP_INPUTS_TAB)
+            if (pd.Type == PortDeviceType.UMD && pd.GetStatusDeviceInfo() != null && pd.GetStatusDeviceInfo().LegacyDeviceIndex == (int)StatusDeviceTypes.UT_SMVPN)
             {
                 if (pd.MVPIPAddressList.Count == 0)
                     AddRowError(val_result, row, "No multiviewer IP address assigned to port " + pd.Name);
