@@ -209,7 +209,7 @@ namespace TallyConsoleApplication
                                 // The block character becomes a one-space segment of its own with
                                 // the inverted colour; afterwards the colour drops back to its
                                 // non-inverted form.
-                                if (ch == 219) // Tally block
+                                if (ch == Constants.CHR_INVERT_COLOUR_VALUE) // Tally block
                                 {
                                     currentColour |= ColourStyle.INVERTED;
                                     if (currentColour != parsedCTColour || currentJustification != parsedCTJustification)

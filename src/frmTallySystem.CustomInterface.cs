@@ -576,11 +576,11 @@ namespace TallyConsoleApplication
                             string filePath = fileDisplay.Substring(0, indexPartOfPath + 1);
                             string filename = fileDisplay.Substring(lastBackSlash + 1);
                             
-                            if(filename.Length > 40)    // if filename has more than 40 chars, just display it with the path at the front
+                            if(filename.Length > Constants.MRU_DISPLAY_LENGTH)    // if filename has more than 40 chars, just display it with the path at the front
                             {
                                 shortenDisplay = String.Format("&{0} {1}...\\{2}", i + 1, filePath, filename);
                             }
-                            else if(fileDisplay.Length > 40)        // if file name has less than 40 chars, but the total with path has more than 40 chars
+                            else if(fileDisplay.Length > Constants.MRU_DISPLAY_LENGTH)        // if file name has less than 40 chars, but the total with path has more than 40 chars
                             {
 
                                 int indexBackslash = indexPartOfPath + 1;
@@ -593,7 +593,7 @@ namespace TallyConsoleApplication
                                 {
                                     if((indexBackslash = fileDisplay.IndexOf('\\', indexBackslash)) != -1 && indexBackslash != lastBackSlash)
                                     {
-                                        if(fileDisplay.Substring(indexBackslash).Length < 40)
+                                        if(fileDisplay.Substring(indexBackslash).Length < Constants.MRU_DISPLAY_LENGTH)
                                         {
                                             indexBackSlashOld = indexBackslash;
                                             break;

@@ -227,7 +227,7 @@ namespace TallyConsoleApplication
                 // 23-character name gives 27 and is rejected. Shortening the prefix clears the
                 // error for every row.
                 string vOutName = Config.VGPIOutputDefaultPrefix + gpiOut.Name;
-                if (vOutName.Length > 26)
+                if (vOutName.Length > Constants.MAX_STAT_DEV_NAME_LENGTH)
                     val_result.AddError(GPIOutGridView.GetExclusionPageWithColumn(GPIOutGridView.PrimaryColumnIndex), GPIOutGridView.PrimaryColumnIndex, row, GPIOutGridView._mappedColumn.DisplayedColumnIndex(GPIOutGridView.PrimaryColumnIndex), "Name of Virtual GPI Output '" + vOutName + "' exceeds maximum length allowed.\r\nTry changing Virtual GPI Output prefix under Management > Configuration");
             }
 
@@ -469,27 +469,27 @@ namespace TallyConsoleApplication
             {
                 val_result.AddError(UMDGridView.GetExclusionPageWithColumn(UMDDeviceNameColumn.Index), UMDDeviceNameColumn.Index, row, UMDGridView._mappedColumn.DisplayedColumnIndex(UMDDeviceNameColumn.Index), "Name cannot end with a space");
             }
-            else if (!string.IsNullOrEmpty(umd.StatusDeviceNameOnTSI) && umd.StatusDeviceNameOnTSI.Length > 26)
+            else if (!string.IsNullOrEmpty(umd.StatusDeviceNameOnTSI) && umd.StatusDeviceNameOnTSI.Length > Constants.MAX_STAT_DEV_NAME_LENGTH)
             {
                 int prefixLength = umd.InfoStatusDeviceNameOnTSI.preFixLength;
                 // rem is the room left for the name components after the prefix. For example, a
                 // 10-character prefix leaves 16.
-                int rem = 26 - prefixLength;
+                int rem = Constants.MAX_STAT_DEV_NAME_LENGTH - prefixLength;
                 if (rem == 0)
                 {
-                    val_result.AddError(UMDGridView.GetExclusionPageWithColumn(UMDDeviceNameColumn.Index), UMDDeviceNameColumn.Index, row, UMDGridView._mappedColumn.DisplayedColumnIndex(UMDDeviceNameColumn.Index), "UMD Port/VIP Group Name" + " exceeds length limit by " + (umd.StatusDeviceNameOnTSI.Length - 26).ToString() + " character(s)");
+                    val_result.AddError(UMDGridView.GetExclusionPageWithColumn(UMDDeviceNameColumn.Index), UMDDeviceNameColumn.Index, row, UMDGridView._mappedColumn.DisplayedColumnIndex(UMDDeviceNameColumn.Index), "UMD Port/VIP Group Name" + " exceeds length limit by " + (umd.StatusDeviceNameOnTSI.Length - Constants.MAX_STAT_DEV_NAME_LENGTH).ToString() + " character(s)");
                 }
                 else if (rem > 0)
                 {
                     // When room remains, the message names the components that overflowed.
-                    val_result.AddError(UMDGridView.GetExclusionPageWithColumn(UMDDeviceNameColumn.Index), UMDDeviceNameColumn.Index, row, UMDGridView._mappedColumn.DisplayedColumnIndex(UMDDeviceNameColumn.Index), umd.InfoStatusDeviceNameOnTSI.components.ToString() + "exceeds length limit by " + (umd.StatusDeviceNameOnTSI.Length - 26).ToString() + " character(s)");
+                    val_result.AddError(UMDGridView.GetExclusionPageWithColumn(UMDDeviceNameColumn.Index), UMDDeviceNameColumn.Index, row, UMDGridView._mappedColumn.DisplayedColumnIndex(UMDDeviceNameColumn.Index), umd.InfoStatusDeviceNameOnTSI.components.ToString() + "exceeds length limit by " + (umd.StatusDeviceNameOnTSI.Length - Constants.MAX_STAT_DEV_NAME_LENGTH).ToString() + " character(s)");
                 }
 
                 // This branch runs separately from the branches above. It covers a prefix longer
                 // than 26 or a negative prefix length.
                 if (rem < 0 || prefixLength < 0)
                 {
-                    val_result.AddError(UMDGridView.GetExclusionPageWithColumn(UMDDeviceNameColumn.Index), UMDDeviceNameColumn.Index, row, UMDGridView._mappedColumn.DisplayedColumnIndex(UMDDeviceNameColumn.Index), "DevicPortName/GroupName exceeds length limit by " + (umd.StatusDeviceNameOnTSI.Length - 26).ToString() + " character(s)");
+                    val_result.AddError(UMDGridView.GetExclusionPageWithColumn(UMDDeviceNameColumn.Index), UMDDeviceNameColumn.Index, row, UMDGridView._mappedColumn.DisplayedColumnIndex(UMDDeviceNameColumn.Index), "DevicPortName/GroupName exceeds length limit by " + (umd.StatusDeviceNameOnTSI.Length - Constants.MAX_STAT_DEV_NAME_LENGTH).ToString() + " character(s)");
                 }
             }
 

@@ -126,7 +126,7 @@ namespace TallyConsoleApplication.Communication
                 _tcpClient = null;
             }
 
-            Trace.Write(TsiIPAddress + ": TCP/IP Port " + 10023 + " Disconnected");
+            Trace.Write(TsiIPAddress + ": TCP/IP Port " + Config.DEFAULT_TCPIP_PORT + " Disconnected");
         }
 
         private void Connect()
@@ -134,9 +134,9 @@ namespace TallyConsoleApplication.Communication
             if (_tcpClient == null) _tcpClient = new TcpClient();
 
             if (!_tcpClient.Connected)
-                _tcpClient.Connect(TsiIPAddress, 10023);
+                _tcpClient.Connect(TsiIPAddress, Config.DEFAULT_TCPIP_PORT);
             
-            Trace.Write(TsiIPAddress + ": TCP/IP Port " + 10023 + " Connected");
+            Trace.Write(TsiIPAddress + ": TCP/IP Port " + Config.DEFAULT_TCPIP_PORT + " Connected");
         }
 
         /// <summary>
