@@ -165,7 +165,7 @@ namespace TallyConsoleApplication
         public int MillisecondsToFrames(int milliseconds)
         {
             // fps of zero makes the result 0.
-            double result = (double)(milliseconds * _fps) / 1000.0;
+            double result = milliseconds * _fps / 1000.0;
             return (int)result;
         }
     }
