@@ -7,8 +7,8 @@ namespace TallyConsoleApplication
     /// <summary>
     /// The table checks that frmTallySystem.TableValidation.cs does not hold. Each row check
     /// returns the errors of one row; each unique check returns every duplicate in the table,
-    /// flagged on both rows as the source check does. StartSessionValidation runs them over the whole session and the
-    /// *_PassiveValidation methods run them on the row being edited.
+    /// flagged on both rows as the source check does. StartSessionValidation runs them over the
+    /// whole session and the *_PassiveValidation methods run them on the row being edited.
     /// </summary>
     partial class frmTallySystem
     {
