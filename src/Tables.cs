@@ -601,8 +601,9 @@ namespace TallyConsoleApplication
 
                             // The order matters. The incoming interconnect is first removed from
                             // the list, and then the index is read. The source is re-pointed at
-                            // the existing object, the new values are copied into it, and the key
-                            // tables are re-keyed to the new key. This step assumes the incoming
+                            // the existing object, its old key is dropped before the new values
+                            // (the key among them) are copied into it, and the key tables are
+                            // re-keyed to the new key. This step assumes the incoming
                             // interconnect sat after refIntIdx in the list, or was absent, so
                             // removing it does not shift the existing row.
                             if (refIntIdx >= 0)
@@ -614,17 +615,17 @@ namespace TallyConsoleApplication
                                 ilist1.Remove(intToRemove);
                                 ((Source)entryToAdd).referencedInterconnect = (Interconnect)ilist1[refIntIdx];
 
+                                frmTallySystem.mainFormControl.uniqueIDPKTables.interconnects.Remove(oldSource.referencedInterconnect.PrimaryKey);
                                 // And copy the new to the old 
                                 intToRemove.CopyTo((Interconnect)ilist1[refIntIdx]);
 
                                 // and swap keys..
-                                frmTallySystem.mainFormControl.uniqueIDPKTables.interconnects.Remove(oldSource.referencedInterconnect.PrimaryKey);
-                                // The key and name tables hold intToRemove itself (the incoming
-                                // object), not the list entry it was copied into. The name entry
-                                // is written with no owner.
-                                frmTallySystem.mainFormControl.uniqueIDPKTables.interconnects[intToRemove.PrimaryKey] = intToRemove;
+                                // The key and name tables hold the surviving list entry, which
+                                // the rest of the session references. The name entry is written
+                                // with no owner.
+                                frmTallySystem.mainFormControl.uniqueIDPKTables.interconnects[intToRemove.PrimaryKey] = ilist1[refIntIdx];
                                 frmTallySystem.mainFormControl.namePKTables.interconnects[intToRemove.PrimaryName] = new Tables.NameKey
-                                    { Name = intToRemove.PrimaryName, OwnerID = null, Entry = intToRemove };
+                                    { Name = intToRemove.PrimaryName, OwnerID = null, Entry = ilist1[refIntIdx] };
                             }
 
                             // The same re-link and re-key steps as for the interconnect, applied
@@ -636,14 +637,14 @@ namespace TallyConsoleApplication
                                 ilist2.Remove(destToRemove);
                                 ((Source)entryToAdd).referencedDestination = (Destination)ilist2[refDestIdx];
 
+                                frmTallySystem.mainFormControl.uniqueIDPKTables.destinations.Remove(oldSource.referencedDestination.PrimaryKey);
                                 // And copy the new to the old 
                                 destToRemove.CopyTo((Destination)ilist2[refDestIdx]);
 
                                 // and swap keys..
-                                frmTallySystem.mainFormControl.uniqueIDPKTables.destinations.Remove(oldSource.referencedDestination.PrimaryKey);
-                                frmTallySystem.mainFormControl.uniqueIDPKTables.destinations[destToRemove.PrimaryKey] = destToRemove;
+                                frmTallySystem.mainFormControl.uniqueIDPKTables.destinations[destToRemove.PrimaryKey] = ilist2[refDestIdx];
                                 frmTallySystem.mainFormControl.namePKTables.destinations[destToRemove.PrimaryName] = new Tables.NameKey
-                                    { Name = destToRemove.PrimaryName, OwnerID = null, Entry = destToRemove };
+                                    { Name = destToRemove.PrimaryName, OwnerID = null, Entry = ilist2[refDestIdx] };
                             }
 
                             // The same re-link and re-key steps for the resource item, using the
@@ -660,14 +661,14 @@ namespace TallyConsoleApplication
                                 ilist3.Remove(item);
                                 ((Source)entryToAdd).referencedResourceItem = (ResourceItemIO)(ilist3[refRIIdx]);
 
+                                to[null].pkInputs.Remove(oldSource.referencedResourceItem.PrimaryKey);
                                 // And copy the new to the old 
                                 item.CopyTo((ResourceItemIO)(ilist3[refRIIdx]));
 
                                 // and swap keys..
-                                to[null].pkInputs.Remove(oldSource.referencedResourceItem.PrimaryKey);
-                                to[null].pkInputs[item.PrimaryKey] = item;
+                                to[null].pkInputs[item.PrimaryKey] = oldRef;
                                 to[null].nameInputsHash[item.PrimaryName] = new Tables.NameKey
-                                    { Name = item.PrimaryName, OwnerID = null, Entry = item };
+                                    { Name = item.PrimaryName, OwnerID = null, Entry = oldRef };
 
                             }
 
