@@ -79,11 +79,13 @@ namespace TallyConsoleApplication
                                     TSIActiveMergeEntry.ToMetadataStringExpression(tsiAMEntry));
                                 Session.metadataEntries.Add(mentry);
                             }
-                            // A file that names further files is only peeked here and never loaded
-                            // itself; only its options, merge list and active-state entries are
-                            // taken. Files it lists are flagged as support files, so they are
-                            // loaded without being peeked and their own merge lists are never
-                            // expanded.
+                            // Files it lists are flagged as support files, so they are loaded
+                            // without being peeked and their own merge lists are never expanded.
+                            // The file that names them is re-queued at the end as a support file,
+                            // as in the other loaders, so its own tables load after them.
+                            MergeSessionInfo info = sessions[sessionIdx];
+                            info.IsSupportFile = true;
+                            sessions.Add(info);
                             continue;
                         }
                         else
