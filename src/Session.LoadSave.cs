@@ -44,6 +44,8 @@ namespace TallyConsoleApplication
             // Starts true so that a skipped or unknown first section, or a comment, is not taken
             // for a cancel.
             bool fNoExceptions = true;
+            // Set when a loader cancels, which reports its own finished event.
+            bool cancelled = false;
             // When the file is not a support file, the metadata loader receives true here, so it
             // only inserts the description from that file.
             bool insertDescriptionOnly = !isSupportFile ? true : false;
@@ -563,12 +565,11 @@ namespace TallyConsoleApplication
                                 throw exception;
                             else
                             {
-                                // Returning from inside the try still runs the finally block. So a
-                                // cancelled load raises OnFinishedLoad twice: first with CANCELLED
-                                // here, then with FINISHED or EXCEPTION from the finally block.
-                                // Handlers of that event see both calls.
+                                // Returning from inside the try still runs the finally block,
+                                // which then raises no second finished event.
                                 SessionEventArgs userCancelled = new SessionEventArgs(s, ReadStatus.CANCELLED, new Exception("User cancelled operation"));
                                 OnFinishedLoad(userCancelled);
+                                cancelled = true;
                                 return false;
                             }
                         }
@@ -599,10 +600,11 @@ namespace TallyConsoleApplication
                 // succeeded, failed or was cancelled.
                 Tables.ResetAccessedNameHashTables();
 
-                // Every exit path gets a finished event carrying the path, the status and the
-                // stored exception.
+                // Every other exit path gets a finished event carrying the path, the status and
+                // the stored exception.
                 SessionEventArgs sea = new SessionEventArgs(s, rs, _exception);
-                OnFinishedLoad(sea);
+                if (!cancelled)
+                    OnFinishedLoad(sea);
             }
 
             // LoadExtension only runs after a load that finished.
