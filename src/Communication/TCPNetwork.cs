@@ -29,6 +29,8 @@ namespace TallyConsoleApplication.Communication
         // if set, will repeat the WHOISONLINE request until the disable button is pressed
         private System.Timers.Timer _queryRepeatTimer = null;
         private bool _repeatQuery = false;
+        // 1 while a timer tick runs; a tick that comes meanwhile is skipped.
+        private int _tickRunning = 0;
 
         // Attributes
 
@@ -107,8 +109,8 @@ namespace TallyConsoleApplication.Communication
         {
             Trace.Write("TSI: " + TsiIPAddress + " TCP Send Command");
 
-            _ConfigDirectCommand = true;
             _sendBuffer = dataMsg;
+            _ConfigDirectCommand = true;
         }
 
         /// <summary>
@@ -140,26 +142,31 @@ namespace TallyConsoleApplication.Communication
         }
 
         /// <summary>
-        /// A timer in the ERROR state is stopped, but the current tick still sends once.
+        /// A timer in the ERROR state is stopped, but the current tick still sends once. Ticks do
+        /// not overlap, so each send's read is the only one pending.
         /// </summary>
         private void _queryRepeatTimer_Elapsed(object sender, System.Timers.ElapsedEventArgs e)
         {
+            if (Interlocked.Exchange(ref _tickRunning, 1) == 1)
+                return;
+
             if (_currentState == TCP_COMMS_STATE.ERROR)
                 _queryRepeatTimer.Stop();
 
             if (_ConfigDirectCommand)
             {
+                // Cleared before the send, so a command queued from here on waits for the next tick.
+                _ConfigDirectCommand = false;
                 SendData(_sendBuffer);
                 // The one-second pause after a command keeps the next query from arriving before
                 // the TSI's reply.
                 System.Threading.Thread.Sleep(1000);
-                _ConfigDirectCommand = false;
             }
             else
             {
                 SendData(UDPControlMessages.DeviceDiscoveryQuery());
             }
-            
+            _tickRunning = 0;
         }
 
         /***************************************************************************
@@ -232,6 +239,12 @@ namespace TallyConsoleApplication.Communication
                 Trace.Write("TSI: " + TsiIPAddress + " TCP WHOISONLINE Reply");
 
                 int receivedCount = stream.EndRead(results);
+                // No bytes means the TSI closed the connection: a failed receive.
+                if (receivedCount == 0)
+                {
+                    SetState(TCP_COMMS_STATE.ERROR);
+                    return;
+                }
 
                 byte[] reply = new byte[receivedCount];
                 Array.Copy(_recvBuffer, reply, receivedCount);
@@ -255,8 +268,8 @@ namespace TallyConsoleApplication.Communication
 
         /// <summary>
         /// Acts only in ERROR. Failures after a connect, send or stop always report null. Failures
-        /// after a receive are counted up to MAX_RETRY_COUNT when not repeating, and reported
-        /// otherwise.
+        /// after a receive are retried with a new query up to MAX_RETRY_COUNT times when not
+        /// repeating, and reported otherwise.
         /// </summary>
         private void RetryProcess()
         {
@@ -275,6 +288,7 @@ namespace TallyConsoleApplication.Communication
                     if (_repeatQuery == false && _retryCount < MAX_RETRY_COUNT)
                     {
                         _retryCount++;
+                        SendData(UDPControlMessages.DeviceDiscoveryQuery());
                     }
                     else
                     {
