@@ -266,8 +266,8 @@ namespace TallyConsoleApplication
 				if (e.ColumnIndex == RouterLevelColumn.Index)
 				{
 					// The level editor looks up the topology entry by the row's primary-column
-					// value, which must already be set. A null cell value throws here.
-					TopologyObject topo = Tables.GetSwitcherRouterEntry( portDeviceGridView[portDeviceGridView.PrimaryColumnIndex, e.RowIndex].Value.ToString());
+					// value. An empty name finds no entry, so there is nothing to edit.
+					TopologyObject topo = Tables.GetSwitcherRouterEntry(Convert.ToString(portDeviceGridView[portDeviceGridView.PrimaryColumnIndex, e.RowIndex].Value));
 					if (topo != null)
 					{
 						if (!string.IsNullOrEmpty(topo.LevelNames))
@@ -398,8 +398,7 @@ namespace TallyConsoleApplication
 									// Handle single drops
 									NodeName.NodeNameStruct parsedNodeText = NodeName.Read(tnl[0].Name);
 									// When a row already has a control style, a missing default
-									// expression is tolerated. The check below still reads
-									// expr.Name, so a null expr reaches that line.
+									// expression is tolerated, and the row keeps its style.
 									StatusDeviceControlExpression expr = Tables.GetDefaultUMDExpression(dragDrop.Reference[0].type);
 									if (expr == null) 
 									{											
@@ -416,7 +415,7 @@ namespace TallyConsoleApplication
 									// The monitor style is replaced only when none is set yet, or
 									// when the current one is a "Tally Map" style. A style the
 									// user chose is otherwise kept.
-									if (String.IsNullOrEmpty(monitorExpressionName) && (monitorExpressionName != expr.Name) || ((monitorExpressionName != null) && monitorExpressionName.Contains("Tally Map")))//System := Tally Map GPO
+									if (expr != null && (String.IsNullOrEmpty(monitorExpressionName) && (monitorExpressionName != expr.Name) || ((monitorExpressionName != null) && monitorExpressionName.Contains("Tally Map"))))//System := Tally Map GPO
 									{
 										Tables.umdDeviceList[hit.RowIndex].GetMonitorControl().ControlStyleName = expr.Name;
 									}
