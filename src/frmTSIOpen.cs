@@ -792,17 +792,14 @@ namespace TallyConsoleApplication
             string Filename;
             string StemName = Path.GetFileName( Tc2File );
             Filename = StemName + TsiSSH.default_extension_file_extension;
-            if( File.Exists( Filename ) )
+            TsiSSH Sh = new TsiSSH();
+            if( Sh.TsiSSHdownload( IPAddress, TsiSSH.default_tc2_directory, Filename, Config.RemoteTempFolder, Filename, ts ) ) 
             {
-                TsiSSH Sh = new TsiSSH();
-                if( Sh.TsiSSHdownload( IPAddress, TsiSSH.default_tc2_directory, Filename, Config.RemoteTempFolder, Filename, ts ) ) 
-                {
-                    success = true;
-                }
-                else
-                {
-                    Trace.WriteLine(String.Format("Remote Extension file {0} not found ", Filename));
-                }
+                success = true;
+            }
+            else
+            {
+                Trace.WriteLine(String.Format("Remote Extension file {0} not found ", Filename));
             }
             return success;
         }
