@@ -139,6 +139,35 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
+        public void ABackupQueryToAUnitThatDropsTheConnectionEndsAsFailed()
+        {
+            // The unit reads the query, then closes the connection, or resets it.
+            foreach (bool reset in new[] { false, true })
+            {
+                TcpListener unit = new TcpListener(System.Net.IPAddress.Parse(StandIn.Address), 10023);
+                unit.Start();
+                try
+                {
+                    ManualResetEventSlim failed = new ManualResetEventSlim();
+                    TSIDiscoveryTCP query = new TSIDiscoveryTCP(StandIn.Address);
+                    query.TCPReceived += (s, e) => { if (e == null) failed.Set(); };
+                    query.StartQuery(false);
+                    using (TcpClient peer = unit.AcceptTcpClient())
+                    {
+                        peer.GetStream().Read(new byte[2000], 0, 2000);
+                        if (reset)
+                            peer.LingerState = new LingerOption(true, 0);
+                    }
+                    Assert.True(failed.Wait(TimeSpan.FromSeconds(10)), "the query did not end (reset: " + reset + ")");
+                }
+                finally
+                {
+                    unit.Stop();
+                }
+            }
+        }
+
+        [Fact]
         public void FramesSentEscapeBackslashesAndBytesOver127()
         {
             MessageSend sender = new MessageSend(null);

@@ -79,6 +79,16 @@ namespace TallyConsole.Tests
                 Assert.Equal("UMD_SRC", umd.ControlStyleName);
                 Assert.Equal("ac(1)Camera 2", umd.RawExpression);
                 Assert.Equal("Name of *_DA::CAM2", umd.ControlDescription);
+
+                // With no default style for what is dropped, a display with a tally map style
+                // keeps its style and takes the object.
+                Tables.umdControlExpList.First(x => x.Name == "UMD_SRC").DefaultType = "None";
+                Tables.umdControlExpList.First(x => x.Name == "UMD_TM").Name = "UMD Tally Map";
+                UMDDevice mon2 = Tables.umdDeviceList.First(u => u.Name == "MON2");
+                mon2.ControlStyleName = "UMD Tally Map";
+                Drag.DropOnCell(grid, grid.Columns["UMDStyleDescColumn"].Index, Tables.umdDeviceList.IndexOf(mon2), SourceNode("CAM2"));
+                Assert.Equal("UMD Tally Map", mon2.ControlStyleName);
+                Assert.Equal("tm(*_DA::CAM2)", mon2.RawExpression);
             });
         }
 

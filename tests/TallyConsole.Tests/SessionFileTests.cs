@@ -94,6 +94,45 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
+        public void MergingAFileThatNamesAnotherLoadsBothFiles()
+        {
+            Func<string, string, string> session = (metadata, source) =>
+                "<TallyConsoleApplication><version>1.1</version><session>" + metadata + "<source><source_entry><name>" + source +
+                "</name><priority>1</priority></source_entry></source></session></TallyConsoleApplication>";
+            string other = Sessions.Temp("other.tc2"), lib = Sessions.Temp("lib.tc2");
+            File.WriteAllText(other, session("<session_metadata />", "OTHERCAM"));
+            File.WriteAllText(lib, session("<session_metadata><merge_file>" + other + ";False;LEAVE</merge_file></session_metadata>", "LIBCAM"));
+            Sessions.Open(ui, Sessions.Example);
+            Merge(lib, MergeType.LEAVE);
+            string[] merged = Tables_();
+            Assert.Single(merged, l => l.StartsWith("SOURCE|OTHERCAM|"));
+            Assert.Single(merged, l => l.StartsWith("SOURCE|LIBCAM|"));
+        }
+
+        [Fact]
+        public void CancellingAtADuplicateEndsTheMergeOnceAsCancelled()
+        {
+            Sessions.Open(ui, Sessions.Example);
+            List<ReadStatus> ends = new List<ReadStatus>();
+            bool loaded = true;
+            Thread t = new Thread(() =>
+            {
+                TallyConsoleApplication.Session merge = new TallyConsoleApplication.Session(ui.Form);
+                merge.FinishedLoad += (s, e) => ends.Add(e.Status);
+                frmTallySystem.currentMergeMode = MergeType.ASK_USER;
+                loaded = merge.LoadSession(Sessions.Data("merge.tc2"), false, false, false, true);
+            }) { IsBackground = true };
+            t.Start();
+            // CAM1 is asked about, and the user cancels the merge.
+            bool asked = false;
+            Assert.True(Poll.Until(() => { ui.Run(() => asked = frmTallySystem.duplicateDialog.Visible); return asked; }), "no duplicate was asked about");
+            ui.Run(() => Private.Get<System.Windows.Forms.Button>(frmTallySystem.duplicateDialog, "cancelButton").PerformClick());
+            Assert.True(t.Join(TimeSpan.FromSeconds(60)), "the merge did not end");
+            Assert.False(loaded);
+            Assert.Equal(ReadStatus.CANCELLED, Assert.Single(ends));
+        }
+
+        [Fact]
         public void TheExampleAndACopyWithCommentsInsideItsSectionsLoadTheSameTables()
         {
             Sessions.Open(ui, Sessions.Example);
