@@ -222,6 +222,22 @@ namespace TallyConsole.Tests
         }
 
         [Fact]
+        public void EditingTheLevelOfARouterPortReadFromAFileWithoutItsNameStarts()
+        {
+            string noName = Sessions.Temp("noname.tc2");
+            System.IO.File.WriteAllText(noName, System.IO.File.ReadAllText(Sessions.Example).Replace("<name>RTR_PORT1</name>", ""));
+            Sessions.Open(ui, noName);
+            ui.Run(() =>
+            {
+                ui.Form.NavigateToTable(TableType.RTR_PORTS, null, true);
+                DataGridView grid = Private.Get<DataGridView>(ui.Form, "portDeviceGridView");
+                grid.CurrentCell = grid[Private.Get<DataGridViewColumn>(ui.Form, "RouterLevelColumn").Index, 0];
+                Assert.True(grid.BeginEdit(true));
+                grid.CancelEdit();
+            });
+        }
+
+        [Fact]
         public void ASourceNameTypedTwiceInTheGridGetsOneNodeAndTheRowsAfterItTheirs()
         {
             Sessions.Open(ui, Sessions.Example);
