@@ -13,16 +13,18 @@ namespace TallyConsole.Tests
 {
     /// <summary>
     /// The stand-in for a TSI's file services (stubs/TsiFileStandIn): its FTP server on port 2121
-    /// of this test run's stand-in address (no SSH), serving Folder/ftp; stopped on Dispose.
+    /// of this test run's stand-in address, serving Folder/ftp, and its SSH/SFTP server on 2222
+    /// when asked for, serving Folder/tc2; stopped on Dispose.
     /// </summary>
     internal sealed class FileStandIn : IDisposable
     {
         public const int Port = 2121;
+        public const int SshPort = 2222;
         public readonly string Folder = Sessions.Temp("tsi-files");
         private readonly string log = Sessions.Temp("tsi-files.log");
         private readonly Process process;
 
-        public FileStandIn()
+        public FileStandIn(bool ssh = false)
         {
             string dir = AppDomain.CurrentDomain.BaseDirectory;
             while (!File.Exists(Path.Combine(dir, "stubs/TsiFileStandIn/start.sh")))
@@ -30,8 +32,8 @@ namespace TallyConsole.Tests
             if (Directory.Exists(Folder))
                 Directory.Delete(Folder, true);
             File.Delete(log);
-            process = Process.Start(new ProcessStartInfo("bash", string.Format("stubs/TsiFileStandIn/start.sh --address {0} --ftp-port {1} --ssh-port 0 --dir {2} --log {3}",
-                StandIn.Address, Port, Folder, log))
+            process = Process.Start(new ProcessStartInfo("bash", string.Format("stubs/TsiFileStandIn/start.sh --address {0} --ftp-port {1} --ssh-port {2} --dir {3} --log {4}",
+                StandIn.Address, Port, ssh ? SshPort : 0, Folder, log))
             {
                 WorkingDirectory = dir,
                 UseShellExecute = false,
@@ -43,7 +45,7 @@ namespace TallyConsole.Tests
             process.BeginOutputReadLine();
             process.BeginErrorReadLine();
             DateTime until = DateTime.Now.AddSeconds(120);
-            while (!(File.Exists(log) && File.ReadAllText(log).Contains("FTP on")))
+            while (!(File.Exists(log) && File.ReadAllText(log).Contains("FTP on") && (!ssh || File.ReadAllText(log).Contains("SFTP on"))))
             {
                 Assert.False(process.HasExited, "the FTP stand-in did not start (python3-pyftpdlib, python3-asyncssh)");
                 Assert.True(DateTime.Now < until, "the FTP stand-in did not start listening");
@@ -68,6 +70,9 @@ namespace TallyConsole.Tests
     [Collection("MainForm")]
     public class BackupRestoreTests
     {
+        private readonly MainForm ui;
+        public BackupRestoreTests(MainForm ui) { this.ui = ui; }
+
         private static ushort Crc(byte[] data) { return CRC16.Calculate(data, data.Length); }
 
         [Fact]
@@ -113,6 +118,37 @@ namespace TallyConsole.Tests
                 Assert.True(done.Wait(TimeSpan.FromSeconds(60)), "the restore did not end");
                 Assert.Null(failed);
                 Assert.Equal(File.ReadAllBytes(Sessions.Example), File.ReadAllBytes(Path.Combine(restored, "example.tc2")));
+            }
+        }
+
+        [Fact]
+        public void ASessionOpenedFromATSIComesWithItsExtensionFile()
+        {
+            using (FileStandIn files = new FileStandIn(true))
+            {
+                string tc2 = Directory.CreateDirectory(Path.Combine(files.Folder, "tc2")).FullName;
+                File.Copy(Sessions.Example, Path.Combine(tc2, "show.tc2"));
+                File.WriteAllText(Path.Combine(tc2, "show.tc2.ext"), "EXT");
+                // The units File > Open from TSI keeps, and the folder files are brought to.
+                string local = Directory.CreateDirectory(Sessions.Temp("remote")).FullName + "/";
+                File.WriteAllText(local + "RemoteTSIs.json", "[{\"TSIName\":\"unit\",\"IPAddress1\":\"" + StandIn.Address + "\",\"IPAddress2\":\"\"}]");
+                object install = Private.Config("InstallFolder"), temp = Private.Config("RemoteTempFolder");
+                Private.Config("InstallFolder", local);
+                Private.Config("RemoteTempFolder", local);
+                TallyConsoleApplication.SSH_handler.TsiSSH.default_sshport = FileStandIn.SshPort;
+                try
+                {
+                    string path = "", file = "", ip = "", folder = "";
+                    ui.Run(() => Assert.True(TSIRemoteSession.LoadRemoteSessionPath("unit", "show.tc2", ref path, ref file, ref ip, ref folder, ui.Form)));
+                    Assert.Equal(File.ReadAllBytes(Sessions.Example), File.ReadAllBytes(local + "show.tc2"));
+                    Assert.Equal("EXT", File.ReadAllText(local + "show.tc2.ext"));
+                }
+                finally
+                {
+                    Private.Config("InstallFolder", install);
+                    Private.Config("RemoteTempFolder", temp);
+                    TallyConsoleApplication.SSH_handler.TsiSSH.default_sshport = 22;
+                }
             }
         }
     }
