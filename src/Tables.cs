@@ -666,9 +666,9 @@ namespace TallyConsoleApplication
                                 item.CopyTo((ResourceItemIO)(ilist3[refRIIdx]));
 
                                 // and swap keys..
-                                to[null].pkInputs[item.PrimaryKey] = oldRef;
+                                to[null].pkInputs[item.PrimaryKey] = ilist3[refRIIdx];
                                 to[null].nameInputsHash[item.PrimaryName] = new Tables.NameKey
-                                    { Name = item.PrimaryName, OwnerID = null, Entry = oldRef };
+                                    { Name = item.PrimaryName, OwnerID = null, Entry = ilist3[refRIIdx] };
 
                             }
 

@@ -133,6 +133,7 @@ namespace TallyConsole.Tests
                 string local = Directory.CreateDirectory(Sessions.Temp("remote")).FullName + "/";
                 File.WriteAllText(local + "RemoteTSIs.json", "[{\"TSIName\":\"unit\",\"IPAddress1\":\"" + StandIn.Address + "\",\"IPAddress2\":\"\"}]");
                 object install = Private.Config("InstallFolder"), temp = Private.Config("RemoteTempFolder");
+                int port = TallyConsoleApplication.SSH_handler.TsiSSH.default_sshport;
                 Private.Config("InstallFolder", local);
                 Private.Config("RemoteTempFolder", local);
                 TallyConsoleApplication.SSH_handler.TsiSSH.default_sshport = FileStandIn.SshPort;
@@ -147,7 +148,7 @@ namespace TallyConsole.Tests
                 {
                     Private.Config("InstallFolder", install);
                     Private.Config("RemoteTempFolder", temp);
-                    TallyConsoleApplication.SSH_handler.TsiSSH.default_sshport = 22;
+                    TallyConsoleApplication.SSH_handler.TsiSSH.default_sshport = port;
                 }
             }
         }
